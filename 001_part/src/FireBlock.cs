@@ -1,0 +1,94 @@
+using System;
+using UnityEngine;
+
+[System.Serializable]
+public class FireBlock : MonoBehaviour {
+	
+	public float radius = 1;
+	public object timeSave;
+	public float spreadTimer = 7;
+	public float killTimer = 20;
+	
+	public bool isBase;
+	
+	
+	void Start (){
+		// The loaded prefab is copied once, and that copy is cloned as a child. The child's name
+		// therefore ends in "(Clone)(Clone)", which Douse searches for.
+		GameObject fire = Instantiate(Resources.Load("burn")) as GameObject;
+		GameObject me =  Instantiate(fire,transform.position,transform.rotation) as GameObject;
+		me.transform.parent = gameObject.transform;
+		timeSave = spreadTimer;
+	}
+	
+	void Update (){
+		// Spreading and burning out only advance while the body is non-kinematic. The default
+		// burn-out is 20 seconds.
+		if(GetComponent<Rigidbody2D>().isKinematic == false){
+			if(spreadTimer>0){
+				spreadTimer -= Time.deltaTime;
+				if(spreadTimer<=0){
+					Spread();
+				}
+			}
+			if(killTimer>0){
+				killTimer -= Time.deltaTime;
+				if(killTimer<=0){
+					Kill();
+				}
+			}
+		}
+	}
+	
+	public virtual void Spread (){
+		Vector2 sphere = transform.position;
+		Collider2D[] colliders2D = Physics2D.OverlapCircleAll(sphere,radius);
+		System.Collections.Generic.List<Collider2D> l = new System.Collections.Generic.List<Collider2D>();
+		foreach(Collider2D c in colliders2D){
+			l.Add(c);
+		}
+		// Neighbours are tried in random order, and at most one catches fire per spread. Water
+		// blocks, Metal-tagged, kinematic and already-burning bodies are skipped.
+		while(l.Count!=0){
+			int myI = UnityEngine.Random.Range(0,l.Count-1);
+			Collider2D newC = l[myI];
+			if(newC && newC.GetComponent<Rigidbody2D>() && newC.GetComponent<Rigidbody2D>().isKinematic == false && newC.tag != "Metal"){
+				var water = newC.GetComponent("WaterBlock") as Component;
+				if(water == null){
+					var test = newC.GetComponent("FireBlock") as Component;
+					if(test == null){
+						newC.gameObject.AddComponent<FireBlock>();
+						break;
+					}
+				}	
+			}
+			spreadTimer = (float)timeSave;
+			l.RemoveAt(myI);
+		}
+	}
+	
+	public virtual void Kill (){
+		// Base blocks survive both burning out and dousing.
+		if(isBase==false){
+			GameObject explode = Instantiate(Resources.Load("explode")) as GameObject;
+			Instantiate(explode,transform.position,transform.rotation);
+			Destroy(gameObject);
+		}
+	}
+	
+	public virtual void Douse (){
+		if(isBase==false){
+			// Destroying the component is deferred to the end of the frame, so the flame child is
+			// still removed below.
+			Destroy(this);
+			Debug.Log("SPLOOSH");
+			Transform child = gameObject.transform.Find("burn(Clone)(Clone)");
+			if(child){
+				Destroy(child.gameObject);
+			}
+		}
+	}
+	
+	
+	public virtual void Main (){}
+}

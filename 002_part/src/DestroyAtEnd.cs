@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DestroyAtEnd : MonoBehaviour {
+
+    public void DestroyMe() {
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ResetSleepTimeout : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+
+        Screen.sleepTimeout = SleepTimeout.SystemSetting;
+
+
+    }
+}
