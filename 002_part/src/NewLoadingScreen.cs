@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// The loading overlay. IsLoading is raised by LoadToScene before the old scene unloads and cleared
+/// once the new scene is up.
+/// </summary>
+public class NewLoadingScreen : MonoBehaviour
+{
+    static NewLoadingScreen s_instance;
+
+    public static bool IsLoading { get; private set; }
+
+    public static void Show()
+    {
+        IsLoading = true;
+        if (s_instance == null)
+        {
+            GameObject screen = new GameObject("NewLoadingScreen");
+            s_instance = screen.AddComponent<NewLoadingScreen>();
+            DontDestroyOnLoad(screen);
+        }
+    }
+
+    void OnLevelWasLoaded(int level)
+    {
+        IsLoading = false;
+    }
+}

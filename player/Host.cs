@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using StandIn;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// What the player's commands do to the running game: presses, touches at world points, and a listing
+/// of the scene. Tests use it too.
+/// </summary>
+public static class Host
+{
+    /// <summary>Presses the Button (or other click handler) on the active object of that name.</summary>
+    public static string Click(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        if (go == null) return "[player] no active object named \"" + name + "\"";
+        IPointerClickHandler handler = go.GetComponents<Component>().OfType<IPointerClickHandler>().FirstOrDefault();
+        if (handler == null) return "[player] \"" + name + "\" has nothing to press";
+        Button button = handler as Button;
+        if (button != null && !(button.isActiveAndEnabled && button.IsInteractable())) return "[player] \"" + name + "\" is not interactable";
+        handler.OnPointerClick(new PointerEventData(EventSystem.current) { position = Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(go.transform.position) : Vector2.zero });
+        return "[player] pressed \"" + name + "\"";
+    }
+
+    static Vector2 ToScreen(Vector2 world)
+    {
+        Camera cam = Camera.main;
+        return cam != null ? (Vector2)cam.WorldToScreenPoint(world) : world;
+    }
+
+    static Touch MakeTouch(Vector2 screen, Vector2 delta, TouchPhase phase)
+    {
+        return new Touch { fingerId = 0, position = screen, deltaPosition = delta, deltaTime = Driver.FrameTime, tapCount = 1, phase = phase };
+    }
+
+    /// <summary>A touch at a world point: it begins in one frame and ends in the next.</summary>
+    public static void Tap(Vector2 world)
+    {
+        Vector2 s = ToScreen(world);
+        Driver.QueueTouches(new[] { new[] { MakeTouch(s, Vector2.zero, TouchPhase.Began) }, new[] { MakeTouch(s, Vector2.zero, TouchPhase.Ended) } });
+        Driver.Run(3 * Driver.FrameTime);
+    }
+
+    /// <summary>A touch that moves in a straight line between two world points over the given seconds.</summary>
+    public static void Drag(Vector2 from, Vector2 to, float seconds)
+    {
+        int steps = Mathf.Max(2, Mathf.RoundToInt(seconds / Driver.FrameTime));
+        List<Touch[]> frames = new List<Touch[]>();
+        Vector2 prev = ToScreen(from);
+        frames.Add(new[] { MakeTouch(prev, Vector2.zero, TouchPhase.Began) });
+        for (int i = 1; i <= steps; i++)
+        {
+            Vector2 s = ToScreen(Vector2.Lerp(from, to, (float)i / steps));
+            frames.Add(new[] { MakeTouch(s, s - prev, TouchPhase.Moved) });
+            prev = s;
+        }
+        frames.Add(new[] { MakeTouch(prev, Vector2.zero, TouchPhase.Ended) });
+        Driver.QueueTouches(frames);
+        Driver.Run((frames.Count + 1) * Driver.FrameTime);
+    }
+
+    /// <summary>The active objects (or the one named, active or not) with their texts.</summary>
+    public static string Show(string name)
+    {
+        StringBuilder text = new StringBuilder();
+        if (name != null)
+        {
+            GameObject go = Driver.SceneObjects().FirstOrDefault(g => g.name == name);
+            if (go == null) return "[player] no object named \"" + name + "\"\n";
+            Describe(go.transform, 0, text, true);
+        }
+        else
+        {
+            text.Append("[scene \"" + Application.loadedLevelName + "\"]\n");
+            foreach (GameObject root in Driver.Roots()) Describe(root.transform, 0, text, false);
+        }
+        return text.ToString();
+    }
+
+    static void Describe(Transform t, int depth, StringBuilder text, bool all)
+    {
+        GameObject go = t.gameObject;
+        if (!all && !go.activeInHierarchy) return;
+        text.Append(new string(' ', depth * 2)).Append(go.name);
+        if (!go.activeSelf) text.Append(" [inactive]");
+        Vector3 p = t.position;
+        text.Append(string.Format(System.Globalization.CultureInfo.InvariantCulture, " @({0:0.##}, {1:0.##})", p.x, p.y));
+        if (Mathf.Abs(Mathf.DeltaAngle(t.eulerAngles.z, 0)) > 0.5f) text.Append(string.Format(System.Globalization.CultureInfo.InvariantCulture, " rot {0:0.#}", t.eulerAngles.z));
+        Text ui = go.GetComponent<Text>();
+        if (ui != null) text.Append(" text=\"" + ui.text + "\"");
+        TextMesh mesh = go.GetComponent<TextMesh>();
+        if (mesh != null) text.Append(" text=\"" + mesh.text + "\"");
+        Image image = go.GetComponent<Image>();
+        if (image != null && image.color.a < 1f) text.Append(string.Format(System.Globalization.CultureInfo.InvariantCulture, " alpha={0:0.##}", image.color.a));
+        text.Append('\n');
+        foreach (Transform child in t) Describe(child, depth + 1, text, all);
+    }
+}

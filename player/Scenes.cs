@@ -1,0 +1,81 @@
+using System;
+using StandIn;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// The scenes and prefabs, built in code from the game's own classes as the scene files held them,
+/// with just the objects and values the game's jobs need. Art is left blank.
+/// </summary>
+public static partial class Scenes
+{
+    public const string First = "Splash";
+
+    /// <summary>Registers every scene the player can build, in build order (the splash is scene 0).</summary>
+    public static void RegisterAll()
+    {
+        Driver.RegisterScene(First, BuildSplash);
+    }
+
+    // ---- helpers the builders share ----------------------------------------------------------
+
+    public static GameObject Make(string name, Transform parent = null, params Type[] components)
+    {
+        GameObject go = new GameObject(name, components);
+        if (parent != null) go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    public static GameObject MakeUI(string name, Transform parent, Vector2 position, Vector2 size, params Type[] components)
+    {
+        Type[] all = new Type[components.Length + 1];
+        all[0] = typeof(RectTransform);
+        components.CopyTo(all, 1);
+        GameObject go = Make(name, parent, all);
+        RectTransform rect = (RectTransform)go.transform;
+        rect.sizeDelta = size;
+        rect.anchoredPosition = position;
+        return go;
+    }
+
+    public static Camera MakeCamera(float size)
+    {
+        GameObject go = Make("Main Camera", null, typeof(Camera));
+        go.tag = "MainCamera";
+        go.transform.position = new Vector3(0, 0, -10);
+        Camera cam = go.GetComponent<Camera>();
+        cam.orthographicSize = size;
+        return cam;
+    }
+
+    public static Transform MakeCanvas(string name)
+    {
+        GameObject canvas = MakeUI(name, null, Vector2.zero, new Vector2(Screen.width, Screen.height), typeof(Canvas));
+        canvas.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        if (EventSystem.current == null) Make("EventSystem", null, typeof(EventSystem));
+        return canvas.transform;
+    }
+
+    // ---- the splash ---------------------------------------------------------------------------
+
+    static void BuildSplash()
+    {
+        MakeCamera(5f).gameObject.AddComponent<ResetSleepTimeout>();
+        Transform canvas = MakeCanvas("Canvas");
+        canvas.gameObject.AddComponent<BroadcastRoot>();
+
+        GameObject splash = MakeUI("SplashSequence", canvas, Vector2.zero, new Vector2(Screen.width, Screen.height), typeof(Image), typeof(Button));
+        SplashSequence sequence = splash.AddComponent<SplashSequence>();
+        sequence.GuruLogo = MakeUI("GuruLogo", splash.transform, Vector2.zero, new Vector2(400, 400), typeof(Image));
+        sequence.PRRLogo = MakeUI("PRRLogo", splash.transform, Vector2.zero, new Vector2(400, 400), typeof(Image));
+        sequence.PRRLogo.SetActive(false);
+        splash.GetComponent<Button>().onClick.AddListener(sequence.OnPressed);
+
+        // A root of its own: it is kept across scene loads.
+        GameObject fade = MakeUI("BlackFade", null, Vector2.zero, new Vector2(Screen.width, Screen.height), typeof(Canvas), typeof(Image));
+        fade.transform.position = canvas.position;
+        fade.GetComponent<Image>().raycastTarget = false;
+        fade.AddComponent<BlackFade>();
+    }
+}
