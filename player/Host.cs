@@ -18,6 +18,12 @@ public static class Host
         GameObject go = GameObject.Find(name);
         if (go == null) return "[player] no active object named \"" + name + "\"";
         IPointerClickHandler handler = go.GetComponents<Component>().OfType<IPointerClickHandler>().FirstOrDefault();
+        if (handler == null && go.GetComponent<Collider2D>() != null)
+        {
+            // A button in the world takes a touch on its collider.
+            Tap(go.transform.position);
+            return "[player] tapped \"" + name + "\"";
+        }
         if (handler == null) return "[player] \"" + name + "\" has nothing to press";
         Button button = handler as Button;
         if (button != null && !(button.isActiveAndEnabled && button.IsInteractable())) return "[player] \"" + name + "\" is not interactable";

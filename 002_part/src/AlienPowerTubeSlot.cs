@@ -4,6 +4,11 @@ using UnityEngine.UI;
 [RequireComponent(typeof(Button))]
 public class AlienPowerTubeSlot : MonoBehaviour {
 
+    /// <summary>
+    /// No slot.
+    /// </summary>
+    public static readonly AlienPowerTubeSlot NONE = null;
+
     [SerializeField]
     public Transform power;
     [SerializeField]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -11,6 +12,12 @@ public class BackEnd : SingletonBehaviour<BackEnd>
     public int score;
     public int stars;
     public Texture2D postcardTexture;
+    public CharacterDescription activeCharacter;
+
+    /// <summary>
+    /// The game's levels, by scene name, in the order they are played.
+    /// </summary>
+    public List<string> levels = new List<string>();
 
     protected override void Awake()
     {
@@ -21,5 +28,36 @@ public class BackEnd : SingletonBehaviour<BackEnd>
         }
         base.Awake();
         DontDestroyOnLoad(gameObject);
+    }
+
+    /// <summary>
+    /// Finds a level of the game's list by its scene name.
+    /// </summary>
+    public bool TryGetLevelByName(string sceneName, out LevelPath level)
+    {
+        int index = levels.IndexOf(sceneName);
+        level = index >= 0 ? new LevelPath(index, levels.Count) : null;
+        return index >= 0;
+    }
+
+    void OnSelectedPlayerChanged(CharacterDescription character)
+    {
+        activeCharacter = character;
+    }
+
+    /// <summary>
+    /// The abilities the level in play offers, in the order the scene holds them.
+    /// </summary>
+    public IList<Ability> GetAvailableAbilities()
+    {
+        List<Ability> abilities = new List<Ability>();
+        foreach (Ability ability in FindObjectsOfType<Ability>())
+        {
+            if (ability.enabled && ability.controlMode != null)
+            {
+                abilities.Add(ability);
+            }
+        }
+        return abilities;
     }
 }

@@ -35,6 +35,7 @@ namespace StandIn
             Input.Reset();
             Resources.Reset();
             AudioListener.Reset();
+            UnityEngine.Advertisements.Advertisement.Reset();
             s_log.Clear();
             if (dataFolder != null)
             {

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// An ability button in the world: a tap on it enables its control mode.
+/// </summary>
+public class ButtonEnableControlMode : InputResponder
+{
+    public ControlMode controlMode;
+
+    public override InputPassing OnTouchBegan(InputTouch touch)
+    {
+        if (controlMode == null)
+        {
+            return InputPassing.Pass;
+        }
+        controlMode.enabled = true;
+        return InputPassing.Consume;
+    }
+}
