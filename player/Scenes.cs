@@ -16,9 +16,35 @@ public static partial class Scenes
     public static void RegisterAll()
     {
         Driver.RegisterScene(First, BuildSplash);
+        RegisterLevels();
     }
 
     // ---- helpers the builders share ----------------------------------------------------------
+
+    /// <summary>Sets a serialized field as the scene file would, private ones included.</summary>
+    public static void Set(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            System.Reflection.FieldInfo f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            if (f != null)
+            {
+                f.SetValue(target, value);
+                return;
+            }
+        }
+        throw new ArgumentException(target.GetType().Name + " has no field " + field);
+    }
+
+    /// <summary>An object with a blank sprite of that size in world units.</summary>
+    public static GameObject MakeSprite(string name, Transform parent, Vector2 size, int sortingOrder = 0)
+    {
+        GameObject go = Make(name, parent, typeof(SpriteRenderer));
+        SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
+        sprite.sprite = Sprite.Blank(name, size.x, size.y);
+        sprite.sortingOrder = sortingOrder;
+        return go;
+    }
 
     public static GameObject Make(string name, Transform parent = null, params Type[] components)
     {

@@ -153,7 +153,7 @@ public class Conveyor : MonoBehaviour
     public Sprite GetPreviewSlotBottle()
     {
         if (m_slots.Last().block == null) return null;
-        return m_slots[2].block.GetComponentInChildren<SpriteRenderer>().sprite;
+        return m_slots.Last().block.GetComponentInChildren<SpriteRenderer>().sprite;
     }
 
     /// <summary>

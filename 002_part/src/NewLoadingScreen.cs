@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The loading overlay. IsLoading is raised by LoadToScene before the old scene unloads and cleared
-/// once the new scene is up.
+/// once the new scene is up; a level waiting for the loading screen is then told it has finished,
+/// and the animators stepped by hand start their clocks afresh.
 /// </summary>
 public class NewLoadingScreen : MonoBehaviour
 {
@@ -23,6 +24,19 @@ public class NewLoadingScreen : MonoBehaviour
 
     void OnLevelWasLoaded(int level)
     {
+        if (!IsLoading)
+        {
+            return;
+        }
         IsLoading = false;
+        UseAllBlocksLevelOver levelOver = FindObjectOfType<UseAllBlocksLevelOver>();
+        if (levelOver != null)
+        {
+            levelOver.LoadingFinished();
+        }
+        foreach (AnimateWhilePaused animated in FindObjectsOfType<AnimateWhilePaused>())
+        {
+            animated.ExitLoadingScreen();
+        }
     }
 }
