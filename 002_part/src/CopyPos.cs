@@ -33,8 +33,7 @@ public class CopyPos : MonoBehaviour
             if (LookAtObject != null)
             {
                 Vector3 adjacent = LookAtObject.transform.position - transform.position;
-                float tanResult = adjacent.x / adjacent.y;
-                float rotation = tanResult * Mathf.Rad2Deg;
+                float rotation = Mathf.Atan2(adjacent.x, adjacent.y) * Mathf.Rad2Deg;
 
                 transform.rotation = Quaternion.Euler(new Vector3(0, 0, -rotation));
             }

@@ -47,15 +47,15 @@ public static class CoroutineUtil
     }
   }
 
-  public static IEnumerator WaitForSecondsUpdate(float time, float minTime, System.Func<bool> callback)
+  public static IEnumerator WaitForSecondsUpdate(float waitTime, float totalTimeout, System.Func<bool> predicate)
   {
     float timer = 0f;
-    while (timer < time)
+    while (timer < waitTime)
     {
       timer += UnityEngine.Time.deltaTime;
 
-      // A false from the callback only ends the wait once minTime has passed.
-      if (!callback() && timer >= minTime) {
+      // A false from the predicate only ends the wait once totalTimeout has passed.
+      if (!predicate() && timer >= totalTimeout) {
         break;
       }
 

@@ -24,5 +24,9 @@ public class NewLoadingScreen : MonoBehaviour
     void OnLevelWasLoaded(int level)
     {
         IsLoading = false;
+        foreach (AnimateWhilePaused animated in FindObjectsOfType<AnimateWhilePaused>())
+        {
+            animated.ExitLoadingScreen();
+        }
     }
 }

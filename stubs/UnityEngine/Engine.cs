@@ -22,6 +22,7 @@ namespace UnityEngine
         internal static readonly List<string> SceneOrder = new List<string>();
         internal static int DeferAwake;
         static float s_fixedAccumulator;
+        static GameObject s_mouseOver;
 
         internal class SceneLoad { public string Name; public bool Additive; public AsyncOperation Operation; }
         class InvokeEntry { public MonoBehaviour Owner; public string Method; public float Due; public float Repeat; }
@@ -324,6 +325,7 @@ namespace UnityEngine
             Time.Advance(dt);
             Input.BeginFrame();
             RunStarts();
+            SendMouseEvents();
             s_fixedAccumulator += Time.deltaTime;
             while (s_fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0)
             {
@@ -352,6 +354,18 @@ namespace UnityEngine
             }
             EndOfFrame();
             Input.EndFrame();
+        }
+
+        /// <summary>OnMouseEnter/Over/Exit go to the object whose collider lies under the mouse, as Unity sends them before Update.</summary>
+        static void SendMouseEvents()
+        {
+            Camera cam = Input.mousePresent ? Camera.main : null;
+            Collider2D hit = cam != null ? Physics2D.OverlapPoint(cam.ScreenToWorldPoint(Input.mousePosition)) : null;
+            GameObject over = hit != null ? hit.gameObject : null;
+            if (s_mouseOver != null && s_mouseOver != over) Messages.Send(s_mouseOver, "OnMouseExit", null);
+            if (over != null && over != s_mouseOver) Messages.Send(over, "OnMouseEnter", null);
+            s_mouseOver = over;
+            if (over != null) Messages.Send(over, "OnMouseOver", null);
         }
 
         internal static void EndOfFrame()
@@ -405,6 +419,7 @@ namespace UnityEngine
             PendingLoads.Clear();
             DeferAwake = 0;
             s_fixedAccumulator = 0;
+            s_mouseOver = null;
         }
     }
 

@@ -271,6 +271,8 @@ namespace UnityEngine
         static readonly Queue<Touch[]> s_queued = new Queue<Touch[]>();
         static bool s_mouseDown, s_mouseWasDown;
         public static Vector3 mousePosition { get; set; }
+        /// <summary>True once the host has moved the mouse.</summary>
+        public static bool mousePresent { get; private set; }
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool touchSupported { get { return true; } }
 
@@ -291,11 +293,11 @@ namespace UnityEngine
 
         /// <summary>Host: the touches of each coming frame, one array a frame.</summary>
         internal static void Queue(Touch[] frame) { s_queued.Enqueue(frame); }
-        internal static void SetMouse(Vector3 position, bool down) { mousePosition = position; s_mouseDown = down; }
+        internal static void SetMouse(Vector3 position, bool down) { mousePosition = position; s_mouseDown = down; mousePresent = true; }
         internal static bool HasQueued { get { return s_queued.Count > 0; } }
         internal static void BeginFrame() { s_touches = s_queued.Count > 0 ? s_queued.Dequeue() : new Touch[0]; }
         internal static void EndFrame() { s_mouseWasDown = s_mouseDown; }
-        internal static void Reset() { s_queued.Clear(); s_touches = new Touch[0]; s_mouseDown = s_mouseWasDown = false; }
+        internal static void Reset() { s_queued.Clear(); s_touches = new Touch[0]; s_mouseDown = s_mouseWasDown = mousePresent = false; }
     }
 
     public enum KeyCode { None, Escape, Space, Return, Mouse0 }
