@@ -319,7 +319,7 @@ public static class Achievements
     // Once every tier is reached it is 1.
     if (level > 0 && level < ach.levels.Length) {
       float num = stat - ach.levels[level - 1];
-      float den = ach.levels[level];
+      float den = ach.levels[level] - ach.levels[level - 1];
       return num / den;
     } else if (level == 0) {
       return (float)stat / (float)ach.levels[level];
@@ -333,7 +333,7 @@ public static class Achievements
     int level = LevelFromStat(statId);
     if (level > 0 && level < ach.levels.Length) {
       int num = stat - ach.levels[level - 1];
-      int den = ach.levels[level];
+      int den = ach.levels[level] - ach.levels[level - 1];
       return "" + num + "/" + den;
     } else if (level == 0) {
       return "" + stat + "/" + ach.levels[level];

@@ -4,6 +4,8 @@ using UnityEngine.UI;
 [RequireComponent(typeof(Button))]
 public class AlienPowerTubeSlot : MonoBehaviour {
 
+    public static readonly AlienPowerTubeSlot NONE = null;
+
     [SerializeField]
     public Transform power;
     [SerializeField]
