@@ -17,7 +17,7 @@ public static class Program
     {
         Driver.LogWritten += line => Console.WriteLine(line);
         Scenes.RegisterAll();
-        Driver.LoadScene(Scenes.First);
+        Driver.LoadScene(args.Length > 0 ? string.Join(" ", args) : Scenes.First);
         Console.WriteLine("[player] scene \"" + Application.loadedLevelName + "\" is up; commands: wait S, click NAME, tap X Y, drag X1 Y1 X2 Y2 S, show [NAME], quit");
 
         string line;
