@@ -4,9 +4,6 @@ using UnityEngine.UI;
 [RequireComponent(typeof(Button))]
 public class AlienPowerTubeSlot : MonoBehaviour {
 
-    /// <summary>
-    /// No slot.
-    /// </summary>
     public static readonly AlienPowerTubeSlot NONE = null;
 
     [SerializeField]

@@ -91,12 +91,12 @@ public class HelperTests : World
             spinner = Make<RotateObject>("Target", null, typeof(EnableOnTrigger));
             spinner.enabled = false;
             spinner.GetComponent<EnableOnTrigger>().layers = 1 << blocks;
-            Serialized.Set(spinner.GetComponent<EnableOnTrigger>(), "m_behaviours", new MonoBehaviour[] { spinner });
+            Scenes.Set(spinner.GetComponent<EnableOnTrigger>(), "m_behaviours", new MonoBehaviour[] { spinner });
             ColliderTriggerTester tester = At(Make<ColliderTriggerTester>("Tester", null, typeof(CircleCollider2D)), 6, 0);
             tester.targetCollider = tester.GetComponent<CircleCollider2D>();
             tester.targetObject = spinner.gameObject;
-            Serialized.Set(tester, "m_message", "OnTriggerEnter2D");
-            Serialized.Set(tester, "m_layers", new[] { "Blocks" });
+            Scenes.Set(tester, "m_message", "OnTriggerEnter2D");
+            Scenes.Set(tester, "m_layers", new[] { "Blocks" });
             At(Make<BoxCollider2D>("Crate"), 6.5f, 0).gameObject.layer = blocks;
         });
 
@@ -256,9 +256,9 @@ public class HelperTests : World
             Transform canvas = Scenes.MakeCanvas("Canvas");
             bills = Scenes.MakeUI("Bills", canvas, Vector2.zero, new Vector2(100, 40), typeof(Text), typeof(PrefsText), typeof(PrefsTextUpdater)).GetComponent<Text>();
             bills.GetComponent<PrefsText>().DataToDisplay = PrefsText.Data.Bills;
-            Serialized.Set(bills.GetComponent<PrefsText>(), "m_format", "x{0}");
+            Scenes.Set(bills.GetComponent<PrefsText>(), "m_format", "x{0}");
             retries = Scenes.MakeUI("Retries", canvas, Vector2.zero, new Vector2(100, 40), typeof(Text), typeof(PlayerPrefText)).GetComponent<Text>();
-            Serialized.Set(retries.GetComponent<PlayerPrefText>(), "m_id", "profile/retries");
+            Scenes.Set(retries.GetComponent<PlayerPrefText>(), "m_id", "profile/retries");
             popUp = Make<CoinPopUp>("CoinPopUp");
             Make<TextMesh>("Amount", popUp.transform);
         });
@@ -283,8 +283,8 @@ public class HelperTests : World
         Driver.Build(() =>
         {
             EnsurePrefabInScene ensure = Make<EnsurePrefabInScene>("Ensure");
-            Serialized.Set(ensure, "m_requiredType", "GamePause");
-            Serialized.Set(ensure, "m_prefab", Driver.Prefab(Make<GamePause>("GamePause").gameObject));
+            Scenes.Set(ensure, "m_requiredType", "GamePause");
+            Scenes.Set(ensure, "m_prefab", Driver.Prefab(Make<GamePause>("GamePause").gameObject));
             Transform canvas = Scenes.MakeCanvas("Canvas");
             hud = Scenes.MakeUI("Hud", canvas, Vector2.zero, new Vector2(768, 1024), typeof(CanvasGroup)).GetComponent<CanvasGroup>();
             card = Scenes.MakeUI("Card", hud.transform, new Vector2(0, -200), new Vector2(100, 100), typeof(Image), typeof(ObjectDragger));
@@ -318,11 +318,11 @@ public class HelperTests : World
             rise.Values["amount"] = new Vector3(0, 1, 0);
             rise.Values["time"] = 0.5f;
             pool = Make<BlockPointsTextPool>("BlockPointsTextPool");
-            Serialized.Set(pool, "m_textToClone", Driver.Prefab(Make<TextMesh>("PointsText").gameObject));
-            Serialized.Set(pool, "m_plusReaction", rise.gameObject);
-            Serialized.Set(pool, "m_minusReaction", rise.gameObject);
-            Serialized.Set(pool, "m_plusIcons", new[] { null, null, null, Driver.Prefab(Make<SpriteRenderer>("Plus10Icon").gameObject) });
-            Serialized.Set(pool, "m_plusIconReaction10", rise.gameObject);
+            Scenes.Set(pool, "m_textToClone", Driver.Prefab(Make<TextMesh>("PointsText").gameObject));
+            Scenes.Set(pool, "m_plusReaction", rise.gameObject);
+            Scenes.Set(pool, "m_minusReaction", rise.gameObject);
+            Scenes.Set(pool, "m_plusIcons", new[] { null, null, null, Driver.Prefab(Make<SpriteRenderer>("Plus10Icon").gameObject) });
+            Scenes.Set(pool, "m_plusIconReaction10", rise.gameObject);
         });
 
         BlockPointsTextPool.instance.PlayPlus("+100", new Vector2(1, 2));
@@ -347,19 +347,3 @@ public class HelperTests : World
 }
 
 /// <summary>Sets a serialized field as the scene file held its value.</summary>
-static class Serialized
-{
-    public static void Set(object target, string field, object value)
-    {
-        for (System.Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new System.MissingFieldException(target.GetType().Name, field);
-    }
-}

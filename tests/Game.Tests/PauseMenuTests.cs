@@ -34,7 +34,7 @@ public class PauseMenuTests : World
         animator.runtimeAnimatorController = clips;
         animator.updateMode = AnimatorUpdateMode.UnscaledTime;
         GameMenuController controller = menu.AddComponent<GameMenuController>();
-        Serialized.Set(controller, "m_pauseMenu", animator);
+        Scenes.Set(controller, "m_pauseMenu", animator);
         controller.BlackFadeImage = fade.GetComponent<Image>();
         controller.buttonSound = menu.GetComponent<AudioSource>();
         controller.buttonSound.clip = AudioClip.Create("click", 100, 1, 1000, false);
