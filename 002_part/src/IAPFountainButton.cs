@@ -7,6 +7,7 @@ public class IAPFountainButton : MonoBehaviour {
 
     public void OnPressed()
     {
+        Purchaser.Initialize();
         // When purchasing is not initialized, the offline popup is used instead. The copy takes
         // the chosen prefab's scale and anchored position.
         GameObject go = (GameObject)Instantiate(Purchaser.IsInitialized() ? IAPPopupPrefab : OfflinePrefab);

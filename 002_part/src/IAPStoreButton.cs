@@ -7,6 +7,7 @@ public class IAPStoreButton : MonoBehaviour {
 
     public void OnPressed()
     {
+        Purchaser.Initialize();
         GameObject go = (GameObject)Instantiate(Purchaser.IsInitialized() ? IAPStorePopupPrefab : OfflinePopupPrefab);
 
             // Parents the popup under the first child of the active "_FinalCanvas" object, centred

@@ -2,9 +2,12 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using TubeControllerState = TubeController.State;
 
 // Class representing a tube/growth pod in the tube room
 public class TubeController : MonoBehaviour, IPointerClickHandler {
+
+	public enum State { Locked, Empty, Growing, Grown }
 
 	[SerializeField] public int tubeIndex;
 	[SerializeField] Text m_timerText;

@@ -645,13 +645,13 @@ public class TubeGrowthPod : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
 
         Fizz.GetComponent<Animator>().Play("BabyFadeOut");
-        yield return new WaitForSeconds(Fizz.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0).Length);
+        yield return new WaitForSeconds(Fizz.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.length);
 
         SwapFizzieForGrown();
 
         Fizz.GetComponent<Animator>().Play("FizzieGrowthAdultAnime");
         TransitionFizz.IsActive = false;
-        yield return new WaitForSeconds(Fizz.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0).Length);
+        yield return new WaitForSeconds(Fizz.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.length);
         _DoneTransitioning = true;
     }
 

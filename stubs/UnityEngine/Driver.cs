@@ -36,6 +36,7 @@ namespace StandIn
             Resources.Reset();
             AudioListener.Reset();
             UnityEngine.Advertisements.Advertisement.Reset();
+            UnityEngine.Purchasing.UnityPurchasing.Reset();
             s_log.Clear();
             if (dataFolder != null)
             {
