@@ -16,6 +16,7 @@ public static partial class Scenes
     public static void RegisterAll()
     {
         Driver.RegisterScene(First, BuildSplash);
+        RegisterFountain();
     }
 
     // ---- helpers the builders share ----------------------------------------------------------
