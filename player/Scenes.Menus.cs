@@ -23,21 +23,6 @@ public static partial class Scenes
         Driver.RegisterResource("Panel_UnlockMystery", () => BuildNoticePanel("Panel_UnlockMystery", "Mystery mode unlocked"));
     }
 
-    static GameObject MakeButton(string name, Transform parent, Vector2 position, UnityEngine.Events.UnityAction onClick)
-    {
-        GameObject go = MakeUI(name, parent, position, new Vector2(160, 60), typeof(Image), typeof(Button));
-        go.GetComponent<Image>().sprite = Sprite.Blank(name, 1.6f, 0.6f);
-        if (onClick != null) go.GetComponent<Button>().onClick.AddListener(onClick);
-        return go;
-    }
-
-    static Text MakeText(string name, Transform parent, Vector2 position, string text)
-    {
-        Text t = MakeUI(name, parent, position, new Vector2(160, 40), typeof(Text)).GetComponent<Text>();
-        t.text = text;
-        return t;
-    }
-
     static void BuildMenus()
     {
         MakeCamera(5f);
@@ -60,7 +45,7 @@ public static partial class Scenes
         GameMode.GameType[] types = { GameMode.GameType.STANDARD, GameMode.GameType.TIME, GameMode.GameType.SLOTS };
         for (int i = 0; i < tabs.Length; i++)
         {
-            GameObject tab = MakeButton(tabNames[i], main, new Vector2(-200 + 200 * i, 350), null);
+            GameObject tab = MakeButton(tabNames[i], main, new Vector2(-200 + 200 * i, 350), null).gameObject;
             tabs[i] = tab.AddComponent<GameModeToggle>();
             tabs[i].TabType = types[i];
             tabs[i].OnTab = Sprite.Blank(tabNames[i] + " on", 1.8f, 0.7f);
@@ -75,21 +60,21 @@ public static partial class Scenes
                 if (other != pressed) tab.GetComponent<Button>().onClick.AddListener(other.SetSprite);
         }
 
-        GameObject fountain = MakeButton("FizzieFountain", main, new Vector2(0, 150), null);
+        GameObject fountain = MakeButton("FizzieFountain", main, new Vector2(0, 150), null).gameObject;
         MakeUI("FountainLock", fountain.transform, Vector2.zero, new Vector2(40, 40), typeof(Image)).AddComponent<LockCheck>();
 
-        GameObject openAchievements = MakeButton("Achievements", main, new Vector2(0, 0), () => achievements.gameObject.SetActive(true));
+        GameObject openAchievements = MakeButton("Achievements", main, new Vector2(0, 0), null, () => achievements.gameObject.SetActive(true)).gameObject;
         openAchievements.GetComponent<Button>().spriteState = new SpriteState { pressedSprite = Sprite.Blank("Achievements lit", 1.6f, 0.6f) };
         AchievementButtonNotification blink = openAchievements.AddComponent<AchievementButtonNotification>();
         openAchievements.GetComponent<Button>().onClick.AddListener(blink.OnPressed);
 
         GameObject warning = MakeUI("DeleteDataWarning", main, new Vector2(0, -300), new Vector2(500, 300), typeof(Image));
         MakeText("WarningText", warning.transform, new Vector2(0, 60), "Delete all saved data?");
-        GameObject yes = MakeButton("Yes", warning.transform, new Vector2(-100, -60), null);
+        GameObject yes = MakeButton("Yes", warning.transform, new Vector2(-100, -60), null).gameObject;
         yes.GetComponent<Button>().onClick.AddListener(yes.AddComponent<DeleteDataWarning>().OnPressed);
-        MakeButton("No", warning.transform, new Vector2(100, -60), () => warning.SetActive(false));
+        MakeButton("No", warning.transform, new Vector2(100, -60), null, () => warning.SetActive(false));
         warning.SetActive(false);
-        MakeButton("DeleteData", main, new Vector2(0, -150), () => warning.SetActive(true));
+        MakeButton("DeleteData", main, new Vector2(0, -150), null, () => warning.SetActive(true));
 
         BuildAchievementMenu(achievements);
         achievements.gameObject.SetActive(false);
@@ -114,7 +99,7 @@ public static partial class Scenes
             for (int fizzie = 0; fizzie < s_fizzieNames.Length; fizzie++)
                 MakeAchievementButton(menus[stat], stat, fizzie, new Vector2(0, -buttonHeight * fizzie));
 
-            GameObject tab = MakeButton(s_statNames[stat] + " Tab", root, new Vector2(-300 + 200 * stat, 400), null);
+            GameObject tab = MakeButton(s_statNames[stat] + " Tab", root, new Vector2(-300 + 200 * stat, 400), null).gameObject;
             tabs[stat] = tab.AddComponent<AchievementTab>();
             tabs[stat].Active = Sprite.Blank("tab on", 1.6f, 0.6f);
             tabs[stat].Inactive = tab.GetComponent<Image>().sprite;
@@ -150,7 +135,7 @@ public static partial class Scenes
             Set(component, "m_achievementLevel", level);
         }
 
-        MakeButton("CloseAchievements", root, new Vector2(300, -550), () => root.gameObject.SetActive(false));
+        MakeButton("CloseAchievements", root, new Vector2(300, -550), null, () => root.gameObject.SetActive(false));
     }
 
     static void MakeAchievementButton(Transform menu, int stat, int fizzie, Vector2 position)
@@ -162,7 +147,7 @@ public static partial class Scenes
         button.AchievementIndex = stat + 1;
         button.ProgressBarMask = (RectTransform)MakeUI("ProgressBarMask", go.transform, new Vector2(-100, 0), new Vector2(30, 300), typeof(Mask), typeof(Image)).transform;
         button.Counter = MakeText("Counter", go.transform, new Vector2(150, 0), "");
-        button.ClaimButton = MakeButton("Claim " + name, go.transform, new Vector2(320, 0), button.OnPressed).GetComponent<Button>();
+        button.ClaimButton = MakeButton("Claim " + name, go.transform, new Vector2(320, 0), null, button.OnPressed);
     }
 
     static GameObject BuildClaimRewardPanel()
@@ -172,7 +157,7 @@ public static partial class Scenes
         MakeText("Title", panel.transform, new Vector2(0, 120), "Reward");
         ClaimRewardPopup popup = panel.AddComponent<ClaimRewardPopup>();
         popup.Count = MakeText("Count", panel.transform, Vector2.zero, "");
-        MakeButton("Reward OK", panel.transform, new Vector2(0, -120), panel.AddComponent<DestroyAtEnd>().DestroyMe);
+        MakeButton("Reward OK", panel.transform, new Vector2(0, -120), null, panel.AddComponent<DestroyAtEnd>().DestroyMe);
         return panel;
     }
 
@@ -180,7 +165,7 @@ public static partial class Scenes
     {
         GameObject panel = MakeUI(name, null, Vector2.zero, new Vector2(500, 300), typeof(Image));
         MakeText("Text", panel.transform, new Vector2(0, 50), text);
-        MakeButton(name + " OK", panel.transform, new Vector2(0, -80), panel.AddComponent<DestroyAtEnd>().DestroyMe);
+        MakeButton(name + " OK", panel.transform, new Vector2(0, -80), null, panel.AddComponent<DestroyAtEnd>().DestroyMe);
         return panel;
     }
 }

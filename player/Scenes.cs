@@ -1,6 +1,7 @@
 using System;
 using StandIn;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -18,6 +19,7 @@ public static partial class Scenes
         Driver.RegisterScene(First, BuildSplash);
         RegisterLevels();
         RegisterMenus();
+        RegisterFountain();
     }
 
     // ---- helpers the builders share ----------------------------------------------------------
@@ -35,6 +37,22 @@ public static partial class Scenes
             }
         }
         throw new ArgumentException(target.GetType().Name + " has no field " + field);
+    }
+
+    public static Button MakeButton(string name, Transform parent, Vector2 position, string label, params UnityAction[] onClick)
+    {
+        GameObject go = MakeUI(name, parent, position, new Vector2(160, 60), typeof(Image), typeof(Button));
+        if (label != null) MakeUI("Text", go.transform, Vector2.zero, new Vector2(160, 60), typeof(Text)).GetComponent<Text>().text = label;
+        Button button = go.GetComponent<Button>();
+        foreach (UnityAction call in onClick) button.onClick.AddListener(call);
+        return button;
+    }
+
+    public static Text MakeText(string name, Transform parent, Vector2 position, string text = "")
+    {
+        Text t = MakeUI(name, parent, position, new Vector2(200, 40), typeof(Text)).GetComponent<Text>();
+        t.text = text;
+        return t;
     }
 
     /// <summary>An object with a blank sprite of that size in world units.</summary>
