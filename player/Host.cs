@@ -18,9 +18,9 @@ public static class Host
         GameObject go = GameObject.Find(name);
         if (go == null) return "[player] no active object named \"" + name + "\"";
         IPointerClickHandler handler = go.GetComponents<Component>().OfType<IPointerClickHandler>().FirstOrDefault();
-        if (handler == null && go.GetComponent<Collider2D>() != null)
+        if (handler == null && go.GetComponentInChildren<Collider2D>() != null)
         {
-            // A button in the world takes a touch on its collider.
+            // A button in the world takes a touch on its collider (or its child's, at the same place).
             Tap(go.transform.position);
             return "[player] tapped \"" + name + "\"";
         }

@@ -17,6 +17,7 @@ public static partial class Scenes
     {
         Driver.RegisterScene(First, BuildSplash);
         RegisterLevels();
+        RegisterLevelSelect();
     }
 
     // ---- helpers the builders share ----------------------------------------------------------
@@ -103,5 +104,7 @@ public static partial class Scenes
         fade.transform.position = canvas.position;
         fade.GetComponent<Image>().raycastTarget = false;
         fade.AddComponent<BlackFade>();
+
+        BuildBackEnd();
     }
 }

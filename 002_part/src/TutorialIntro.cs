@@ -402,6 +402,8 @@ public class TutorialIntro : TutorialController
 		yield return new WaitForSeconds(1f);
 		// Releases the level-over check only after the last message.
 		m_levelOverScript.paused = false;
+		// The intro is done: later starts go to the level select.
+		SecurePersistentData.Set("firstrun.complete", true, true);
 		yield return new WaitForSeconds(1f);
 	}
 }

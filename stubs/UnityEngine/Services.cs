@@ -52,7 +52,8 @@ namespace UnityEngine
         public static string loadedLevelName { get; private set; } = "";
         public static int loadedLevel { get; private set; } = -1;
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
+        /// <summary>Reachable: the sharing services' stand-ins answer.</summary>
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool isEditor { get { return false; } }
         public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static bool isPlaying { get { return true; } }
