@@ -20,6 +20,7 @@ public static partial class Scenes
         RegisterLevels();
         RegisterMenus();
         RegisterFountain();
+        RegisterLevelSelect();
     }
 
     // ---- helpers the builders share ----------------------------------------------------------
@@ -122,5 +123,7 @@ public static partial class Scenes
         fade.transform.position = canvas.position;
         fade.GetComponent<Image>().raycastTarget = false;
         fade.AddComponent<BlackFade>();
+
+        BuildBackEnd();
     }
 }
