@@ -99,6 +99,10 @@ public static class Host
         if (ui != null) text.Append(" text=\"" + ui.text + "\"");
         TextMesh mesh = go.GetComponent<TextMesh>();
         if (mesh != null) text.Append(" text=\"" + mesh.text + "\"");
+        ControlMode mode = go.GetComponent<ControlMode>();
+        if (mode != null && mode == ControlMode.current) text.Append(" [current control mode]");
+        BlockBody block = go.GetComponent<BlockBody>();
+        if (block != null && !string.IsNullOrEmpty(block.blockType)) text.Append(" type=" + block.blockType);
         Image image = go.GetComponent<Image>();
         if (image != null && image.color.a < 1f) text.Append(string.Format(System.Globalization.CultureInfo.InvariantCulture, " alpha={0:0.##}", image.color.a));
         text.Append('\n');

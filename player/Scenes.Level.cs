@@ -61,6 +61,7 @@ public static partial class Scenes
         shared.AddComponent<LevelStart>();
 
         BuildBlocks(root);
+        AddAbilities(root);
         placement.enabled = true;
     }
 

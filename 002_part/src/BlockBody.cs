@@ -41,9 +41,9 @@ public class BlockBody : Freezable
     private string m_blockType = String.Empty;
 
     /// <summary>
-    /// The setter ignores the value and only logs an error; the type is set through serialization.
+    /// Set through serialization, or by a control mode that changes the block's type.
     /// </summary>
-    public string blockType { get { return m_blockType; } set { Debug.LogError("CANNOT SET BLOCK TYPE THIS WAY!"); } }
+    public string blockType { get { return m_blockType; } set { m_blockType = value; } }
     [SerializeField]
     private int m_order = -1;
 

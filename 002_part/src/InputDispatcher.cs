@@ -6,9 +6,10 @@ using UnityEngine;
 /// Reads the touches each frame and hands each phase to the responders, in order: those on the
 /// colliders under the touch (drawn on top first), then the current ControlMode, then the other
 /// responders that have no collider. Began goes down the list until one does not Pass; Hold keeps
-/// the later phases of that touch with the holder until it Consumes or Passes, or is disabled. A
-/// touch nobody holds goes down the list again at each phase. Two touches that turn about each
-/// other are a twist, handed down the list as OnInputRotated.
+/// the later phases of that touch with the holder until it Consumes or Passes, or is disabled. The
+/// later phases of a touch nobody holds go down the list again without the colliders' responders,
+/// which take a touch only as it begins (so a ControlMode that the Began enabled gets the rest).
+/// Two touches that turn about each other are a twist, handed down the list as OnInputRotated.
 /// </summary>
 public class InputDispatcher : MonoBehaviour
 {
@@ -67,7 +68,7 @@ public class InputDispatcher : MonoBehaviour
         }
         else
         {
-            foreach (InputResponder responder in Responders(world))
+            foreach (InputResponder responder in Responders(world, touch.phase == TouchPhase.Began))
             {
                 if (!responder.isActiveAndEnabled)
                 {
@@ -106,13 +107,13 @@ public class InputDispatcher : MonoBehaviour
     }
 
     /// <summary>
-    /// The responders for a point: on the colliders under it, topmost first; then the current
-    /// control mode; then the responders without a collider.
+    /// The responders for a point: on the colliders under it (when asked), topmost first; then the
+    /// current control mode; then the responders without a collider.
     /// </summary>
-    static List<InputResponder> Responders(Vector2 world)
+    static List<InputResponder> Responders(Vector2 world, bool withHits = true)
     {
         List<InputResponder> list = new List<InputResponder>();
-        IEnumerable<Collider2D> hits = Physics2D.OverlapPointAll(world)
+        IEnumerable<Collider2D> hits = (withHits ? Physics2D.OverlapPointAll(world) : new Collider2D[0])
             .OrderByDescending(c => SortingOrder(c))
             .ThenBy(c => c.transform.position.z);
         foreach (Collider2D hit in hits)

@@ -49,14 +49,15 @@ public class InputDispatcherTests : World
     {
         Build(InputPassing.Consume, InputPassing.Consume);
         Host.Tap(Vector2.zero);
-        Assert.Equal(new[] { "began", "ended" }, m_onCollider.Seen);
-        Assert.Empty(m_global.Seen);
+        // The later phases of a touch nobody holds skip the colliders' responders.
+        Assert.Equal(new[] { "began" }, m_onCollider.Seen);
+        Assert.Equal(new[] { "ended" }, m_global.Seen);
 
         m_onCollider.Began = InputPassing.Pass;
-        m_onCollider.Later = InputPassing.Pass;
         m_onCollider.Seen.Clear();
+        m_global.Seen.Clear();
         Host.Tap(Vector2.zero);
-        Assert.Equal(new[] { "began", "ended" }, m_onCollider.Seen);
+        Assert.Equal(new[] { "began" }, m_onCollider.Seen);
         Assert.Equal(new[] { "began", "ended" }, m_global.Seen);
     }
 

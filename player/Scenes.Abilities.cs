@@ -1,0 +1,115 @@
+using System;
+using StandIn;
+using UnityEngine;
+
+/// <summary>
+/// The level's abilities: one object per ability with its control mode (Wreck, Teleport, Chain, Slice,
+/// Modify), the AbilitySelectDialog with a button for each in a row along the bottom, the HUD whose
+/// animator the AnimationDispatcher drives, and a rock on the Default layer for the slice to cut.
+/// </summary>
+public static partial class Scenes
+{
+    /// <summary>The abilities in the order the scene holds them; the dialog's buttons follow it.</summary>
+    public static readonly string[] AbilityNames = { "Wreck", "Teleport", "Chain", "Slice", "Modify" };
+
+    /// <summary>Where the ability buttons sit: a row along the bottom, WreckButton at the left.</summary>
+    public static Vector2 AbilityButtonPosition(int index)
+    {
+        return new Vector2(-6f + 3f * index, -7.5f);
+    }
+
+    /// <summary>Where the sliceable rock starts; it falls onto the planet.</summary>
+    public static readonly Vector2 RockStart = new Vector2(-5f, 4f);
+
+    static void AddAbilities(Transform root)
+    {
+        if (SingletonBehaviour<BackEnd>.instance == null)
+        {
+            Make("BackEnd", null, typeof(BackEnd));
+        }
+        int blocksMask = 1 << LayerMask.NameToLayer("Blocks");
+        GameObject effect = Driver.Prefab(Make("AbilityEffect", null, typeof(DestroyTimer)));
+        effect.GetComponent<DestroyTimer>().timer = 1f;
+
+        GameObject abilities = Make("Abilities", root);
+        ControlMode[] modes =
+        {
+            AbilityMode<WreckMode>(abilities.transform, "Wreck"),
+            AbilityMode<TeleportMode>(abilities.transform, "Teleport"),
+            AbilityMode<ChainMode>(abilities.transform, "Chain"),
+            AbilityMode<SliceMode>(abilities.transform, "Slice"),
+            AbilityMode<ModifyMode>(abilities.transform, "Modify"),
+        };
+        foreach (ControlMode mode in modes)
+        {
+            if (mode is SelectBlockMode)
+            {
+                Set(mode, "m_selectLayer", (LayerMask)blocksMask);
+            }
+        }
+        GameObject explosion = Driver.Prefab(Make("Explosion", null, typeof(DestroyTimer)));
+        explosion.GetComponent<DestroyTimer>().timer = 1f;
+        Set(modes[0], "m_explosion", explosion);
+        Set(modes[0], "m_radius", 2f);
+
+        GameObject link = Driver.Prefab(MakeSprite("ChainLink", null, new Vector2(1f, 0.25f)));
+        // Nothing solves joints here, so the links hang where they are made instead of falling.
+        link.AddComponent<Rigidbody2D>().gravityScale = 0f;
+        HingeJoint2D hinge = link.AddComponent<HingeJoint2D>();
+        hinge.anchor = new Vector2(-0.5f, 0f);
+        hinge.connectedAnchor = new Vector2(0.5f, 0f);
+        Set(modes[2], "m_chainLink", link);
+        Set(modes[2], "m_effectPrefab", effect);
+
+        Make("Trail", modes[3].transform, typeof(TrailRenderer));
+
+        Set(modes[4], "m_effectPrefab", effect);
+        Set(modes[4], "m_targetType", "Metal");
+
+        GameObject dialog = Make("AbilitySelectDialog", root);
+        GameObject[] buttons = new GameObject[AbilityNames.Length];
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            buttons[i] = MakeSprite(AbilityNames[i] + "Button", dialog.transform, new Vector2(1.5f, 1.5f), 100);
+            buttons[i].transform.position = AbilityButtonPosition(i);
+            buttons[i].layer = LayerMask.NameToLayer("UI");
+            BoxCollider2D area = buttons[i].AddComponent<BoxCollider2D>();
+            area.size = new Vector2(1.5f, 1.5f);
+            area.isTrigger = true;
+            buttons[i].AddComponent<ButtonEnableControlMode>();
+        }
+        Set(dialog.AddComponent<AbilitySelectDialog>(), "m_abilityButtons", buttons);
+
+        GameObject hud = Make("HUD", root);
+        RuntimeAnimatorController controller = new RuntimeAnimatorController { name = "HUD" };
+        controller.AddState("Placing", 1f, true);
+        controller.AddState("UsingAbility", 1f, true);
+        foreach (string trigger in Enum.GetNames(typeof(AnimationDispatcher.TriggerEvents)))
+        {
+            if (trigger != "Count") controller.AddParameter(trigger, AnimatorControllerParameterType.Trigger);
+        }
+        controller.AddTransition("Placing", "AbilityActivated", "UsingAbility");
+        controller.AddTransition("UsingAbility", "AbilityUsed", "Placing");
+        controller.AddTransition("UsingAbility", "AbilityCancelled", "Placing");
+        controller.defaultState = "Placing";
+        hud.AddComponent<Animator>().runtimeAnimatorController = controller;
+        hud.AddComponent<AnimationDispatcher>();
+
+        GameObject rock = MakeSprite("Rock", root, new Vector2(1.5f, 1.5f));
+        rock.transform.position = RockStart;
+        rock.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 1.5f);
+        rock.AddComponent<Rigidbody2D>();
+    }
+
+    /// <summary>An ability's object: the Ability and its control mode, which starts disabled.</summary>
+    static T AbilityMode<T>(Transform parent, string name) where T : ControlMode
+    {
+        GameObject go = Make(name, parent);
+        T mode = go.AddComponent<T>();
+        mode.enabled = false;
+        Ability ability = go.AddComponent<Ability>();
+        ability.buttonSprite = Sprite.Blank(name + "Button", 1.5f, 1.5f);
+        ability.controlMode = mode;
+        return mode;
+    }
+}
