@@ -18,7 +18,7 @@ public static class Program
         Driver.LogWritten += line => Console.WriteLine(line);
         Scenes.RegisterAll();
         Driver.LoadScene(Scenes.First);
-        Console.WriteLine("[player] scene \"" + Application.loadedLevelName + "\" is up; commands: wait S, click NAME, tap X Y, drag X1 Y1 X2 Y2 S, show [NAME], quit");
+        Console.WriteLine("[player] scene \"" + Application.loadedLevelName + "\" is up; commands: wait S, click NAME, tap X Y, drag X1 Y1 X2 Y2 S, show [NAME], load SCENE, quit");
 
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -59,6 +59,10 @@ public static class Program
                 break;
             case "drag":
                 Host.Drag(new Vector2(F(w[1]), F(w[2])), new Vector2(F(w[3]), F(w[4])), w.Length > 5 ? F(w[5]) : 0.5f);
+                break;
+            case "load":
+                Scenes.LoadLevel(string.Join(" ", w.Skip(1)));
+                Driver.Step();
                 break;
             case "show":
                 Console.Write(Host.Show(w.Length > 1 ? string.Join(" ", w.Skip(1)) : null));

@@ -26,7 +26,9 @@ public static partial class Scenes
     static void RegisterLevels()
     {
         Driver.RegisterScene("Intro", BuildLevel);
-        Driver.RegisterScene("Level 1-1", BuildLevel);
+        Driver.RegisterScene("Level 1-1", BuildCollectionLevel);
+        Driver.RegisterScene("Level 1-2", BuildDestructionLevel);
+        Driver.RegisterScene("Level 1-3", BuildTimedLevel);
     }
 
     static void BuildLevel()
@@ -61,6 +63,7 @@ public static partial class Scenes
         shared.AddComponent<LevelStart>();
 
         BuildBlocks(root);
+        AddLevelFlow(root);
         placement.enabled = true;
     }
 

@@ -137,6 +137,7 @@ public class AnyInsideBonusZone : MonoBehaviour
                         m_curCollecting = m_blocks[i].Block;
                         m_blocks[i].Time = Time.time;
                         StartCollecting(m_curCollecting);
+                        break;
                     }
                     else
                     {

@@ -188,7 +188,7 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
 		if (!m_gameOver)
 		{
 			m_gameOver = true;
-			// Never cleared in the shown code. Once set, the end message is OnNoMoveMoves even if
+			// Never cleared in the shown code. Once set, the end message is OnNoMoreMoves even if
 			// stars were earned.
 			m_noValidMoves = true;
 			m_lastBlock = null;
@@ -211,7 +211,7 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
         // Proceeds once the dropped block has collided, or after m_blockCollidedTimeout seconds (5
         // by default) if it never does.
         if (m_lastBlock == null || m_lastBlock.hasCollided || m_timeSinceLastBlockDropped >= m_blockCollidedTimeout
-            || (_Collectables.GetComponentsInChildren<AlienPowerController>() == null))
+            || (_Collectables.GetComponentsInChildren<AlienPowerController>().Length == 0))
         {
             BroadcastRoot.BroadcastMessageToAll("OnBeginEndGame");
             // The flags are checked in priority order: stability, then skipCountdown, then
@@ -402,7 +402,7 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
     {
         // The held block goes back before the pause, so it is not left in placement when the level
         // freezes.
-        GameObject.Find("PlacementHolder").GetComponent<PlacementMode>().EndLevelReturnBlock();
+        GameObject.Find("PlacementMode").GetComponent<PlacementMode>().EndLevelReturnBlock();
         BroadcastRoot.BroadcastMessageToAll("OnCountdownEnd");
 
         // From here until Unpause, waits use WaitForRealSeconds and animators are switched to
@@ -455,7 +455,7 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
         // No valid moves takes precedence over both success and failure.
         if (m_noValidMoves)
         {
-            BroadcastRoot.BroadcastMessageToAll("OnNoMoveMoves");
+            BroadcastRoot.BroadcastMessageToAll("OnNoMoreMoves");
         }
         else if (levelWon)
         {
@@ -580,7 +580,7 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
             {
                 // Unscaled, so these animations keep running while GamePause holds the game.
                 anim.updateMode = AnimatorUpdateMode.UnscaledTime;
-                gameObject.AddComponent<AnimateWhilePaused>();
+                anim.gameObject.AddComponent<AnimateWhilePaused>();
             }
             
             yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(0.45f));

@@ -1,0 +1,368 @@
+using System.Collections.Generic;
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// A level from start to end: the HUD (pause button, star bar, clocks), the countdown, the bottle
+/// purchase menu, the pause menu, the level-over objects (stars, coin counter, trophy, the level-over
+/// dialog) and the level types (collection, destruction, timed) that end a level.
+/// </summary>
+public static partial class Scenes
+{
+    /// <summary>The game's levels in play order, as the BackEnd lists them.</summary>
+    public static readonly string[] LevelNames = { "Level 1-1", "Level 1-2", "Level 1-3" };
+
+    /// <summary>Where a level's aliens wait, just above the planet's surface.</summary>
+    public static readonly Vector2[] AlienPositions = { new Vector2(-3f, 2.2f), new Vector2(0f, 2.5f), new Vector2(3f, 2.2f) };
+
+    /// <summary>Coins (and points) a rescued alien is worth.</summary>
+    public const int AlienPoints = 10;
+
+    /// <summary>
+    /// Loads a level as a level button does: "Level P-N" becomes the current level key (planet P,
+    /// level N-1 of it), then the scene loads behind the loading screen.
+    /// </summary>
+    public static void LoadLevel(string sceneName)
+    {
+        if (sceneName.StartsWith("Level "))
+        {
+            string[] numbers = sceneName.Substring("Level ".Length).Split('-');
+            SaveManager.CurrentLevelKey = numbers[0] + "-" + (int.Parse(numbers[1]) - 1);
+        }
+        LoadToScene.StartLoad(sceneName);
+    }
+
+    /// <summary>A collection level: the aliens to rescue and the controller that ends the level when all are.</summary>
+    static void BuildCollectionLevel()
+    {
+        BuildLevel();
+        Transform collectables = GameObject.Find("Collectables").transform;
+        for (int i = 0; i < AlienPositions.Length; i++)
+        {
+            MakeAlien("Alien" + (i + 1), collectables, AlienPositions[i], AlienPoints);
+        }
+        CollectionLevelController collection = Make("CollectionLevel", collectables.parent).AddComponent<CollectionLevelController>();
+        collection.StarEarnedPrefab = Driver.Prefab(Timed(MakeSprite("StarEarned", null, new Vector2(1, 1)), 1.5f));
+        collection.StarLostPrefab = Driver.Prefab(Timed(MakeSprite("StarLost", null, new Vector2(1, 1)), 1.5f));
+    }
+
+    /// <summary>A destruction level: a collection level with two crates standing and (metal) wrecking balls on the conveyor.</summary>
+    static void BuildDestructionLevel()
+    {
+        BuildCollectionLevel();
+        Transform root = GameObject.Find("Level").transform;
+        foreach (BlockBody ball in root.Find("Blocks").GetComponentsInChildren<BlockBody>())
+        {
+            ball.gameObject.name = "WreckingBall";
+            Set(ball, "m_blockType", "Metal");
+        }
+        foreach (float x in new[] { -5.5f, 5.5f })
+        {
+            GameObject crate = MakeBlock("Crate", root, 2f, 2f, BlockStartMode.InLevel);
+            crate.transform.position = new Vector3(x, 3f, 0);
+            crate.AddComponent<BlockDestructionPoints>();
+        }
+        Make("DestructionLevel", root).AddComponent<DestructionLevelController>();
+    }
+
+    /// <summary>A timed level: a collection level whose clock runs down from 60 seconds.</summary>
+    static void BuildTimedLevel()
+    {
+        BuildCollectionLevel();
+        TimedLevelController timed = Make("TimedLevel", GameObject.Find("Level").transform).AddComponent<TimedLevelController>();
+        Set(timed, "m_timerText", Driver.SceneObjects().First(g => g.name == "TimerText").GetComponent<Text>());
+    }
+
+    /// <summary>A block as the level holds it: physics, the visuals, the placement points.</summary>
+    static GameObject MakeBlock(string name, Transform parent, float width, float height, BlockStartMode mode)
+    {
+        GameObject visual = Driver.Prefab(Make(name + " Visual"));
+        MakeSprite("Sprite", visual.transform, new Vector2(width, height));
+        GameObject block = Make(name, parent, typeof(Rigidbody2D), typeof(Animator));
+        block.layer = LayerMask.NameToLayer("Blocks");
+        block.AddComponent<BoxCollider2D>().size = new Vector2(width, height);
+        BlockBody body = block.AddComponent<BlockBody>();
+        body.BlockName = name;
+        Set(body, "m_startMode", mode);
+        Set(body, "m_blockTemplate", visual.transform);
+        Set(body, "m_canPlaceOnBlocks", true);
+        Set(body, "m_canPlaceOnGround", true);
+        Set(body, "m_visuals", new List<BlockVisual>());
+        AddBlockParts(body);
+        return block;
+    }
+
+    /// <summary>What a block needs in a level: its animations, its look once it carries an alien, its points.</summary>
+    static void AddBlockParts(BlockBody body)
+    {
+        body.GetComponent<Animator>().runtimeAnimatorController = Animation("Bottle", "Idle", "Conveyor", "Dropped", "Placed", "Collecting", "Count", "Saved");
+        GameObject upgraded = Driver.Prefab(Make(body.BlockName + " Upgraded"));
+        MakeSprite("Sprite", upgraded.transform, body.GetComponent<BoxCollider2D>().size);
+        Set(body, "m_upgradedTemplate", upgraded.transform);
+        body.gameObject.AddComponent<BlockPlacementPoints>();
+    }
+
+    static GameObject Timed(GameObject go, float seconds)
+    {
+        go.AddComponent<DestroyTimer>().timer = seconds;
+        return go;
+    }
+
+    static Button MakeButton(string name, Transform parent, Vector2 position, UnityEngine.Events.UnityAction action)
+    {
+        Button button = MakeUI(name, parent, position, new Vector2(160, 60), typeof(Image), typeof(Button)).GetComponent<Button>();
+        button.onClick.AddListener(action);
+        return button;
+    }
+
+    static Text MakeText(string name, Transform parent, Vector2 position, string text)
+    {
+        Text label = MakeUI(name, parent, position, new Vector2(200, 50), typeof(Text)).GetComponent<Text>();
+        label.text = text;
+        return label;
+    }
+
+    static StandardButton MakeWorldButton(string name, Transform parent, Vector2 position, UnityEngine.Events.UnityAction action)
+    {
+        GameObject go = MakeSprite(name, parent, new Vector2(2, 1), 200);
+        go.transform.position = position;
+        BoxCollider2D area = go.AddComponent<BoxCollider2D>();
+        area.size = new Vector2(2, 1);
+        area.isTrigger = true;
+        StandardButton button = go.AddComponent<StandardButton>();
+        button.onPressed.AddListener(action);
+        go.SetActive(false);
+        return button;
+    }
+
+    /// <summary>The HUD, the menus and the level-over objects every level holds.</summary>
+    static void AddLevelFlow(Transform root)
+    {
+        UseAllBlocksLevelOver levelOver = root.GetComponentInChildren<UseAllBlocksLevelOver>();
+        Transform shared = levelOver.transform;
+        Conveyor conveyor = levelOver.ConveyorForPlacement;
+        Camera camera = Object.FindObjectOfType<Camera>();
+
+        // The BackEnd lives across scenes; a level started on its own brings one.
+        GameObject backEnd = Driver.Prefab(Make("BackEnd", null, typeof(BackEnd)));
+        backEnd.GetComponent<BackEnd>().levels = new List<string>(LevelNames);
+        EnsurePrefabInScene ensure = Make("EnsureBackEnd", root).AddComponent<EnsurePrefabInScene>();
+        Set(ensure, "m_requiredType", "BackEnd");
+        Set(ensure, "m_prefab", backEnd);
+
+        // With no fizzie menu in the level, the conveyor starts at once.
+        Make("BlockSpawner", root).AddComponent<BlockSpawner>().ConveyorObject = conveyor.gameObject;
+        foreach (BlockBody block in root.Find("Blocks").GetComponentsInChildren<BlockBody>())
+        {
+            AddBlockParts(block);
+        }
+
+        // The camera launches with the rescued aliens; its scale enforcer keeps the level's view.
+        camera.gameObject.AddComponent<Animator>().runtimeAnimatorController = Animation("CamLauncher", "Idle", "Launch");
+        camera.GetComponent<Animator>().enabled = false;
+        CameraScaleEnforcer enforcer = camera.gameObject.AddComponent<CameraScaleEnforcer>();
+        Set(enforcer, "m_baseWidth", 900f);
+        Set(enforcer, "m_baseSize", 9f);
+        levelOver.CamLauncher = camera.gameObject;
+        levelOver.BottleLauncher = Make("BottleLauncher", root, typeof(Animator));
+        levelOver.BottleLauncher.GetComponent<Animator>().runtimeAnimatorController = Animation("BottleLauncher", "Idle", "Bottles-ShipLeaves");
+        Animator shipAnimator = levelOver.ShipDockHandlerObject.GetComponent<Animator>();
+        levelOver.ShipAnimator = shipAnimator;
+        shipAnimator.runtimeAnimatorController.AddEvent("ShipArrive", 0.95f, "StartTheTimer");
+
+        Transform canvas = MakeCanvas("_FinalCanvas");
+        canvas.gameObject.AddComponent<BroadcastRoot>();
+        MakeUI("Popups", canvas, Vector2.zero, new Vector2(600, 600));
+
+        // The clocks: the time attack clock counts up from the ship's arrival; a timed level's runs down.
+        LevelTimeAttackText timer = Make("TimeAttackTimer", shared).AddComponent<LevelTimeAttackText>();
+        Set(timer, "m_text", MakeText("TimeAttackText", canvas, new Vector2(250, 470), ""));
+        levelOver.timerForTimeAttack = timer;
+        levelOver.ShipDockHandlerObject.GetComponent<ShipDockHandler>().TimerObject = timer;
+        MakeText("TimerText", canvas, new Vector2(0, 470), "").gameObject.SetActive(false);
+        GameObject timeOver = MakeText("TimeOver", canvas, Vector2.zero, "Time's up!").gameObject;
+        timeOver.SetActive(false);
+        Set(levelOver, "m_timeoverObject", timeOver);
+
+        // The star bar fills as aliens are captured.
+        GameObject bar = MakeUI("StarBar", canvas, new Vector2(-250, 470), new Vector2(100, 30));
+        MakeUI("Mask", bar.transform, Vector2.zero, new Vector2(0, 100));
+        MakeUI("Tier1", bar.transform, Vector2.zero, new Vector2(4, 30));
+        MakeUI("Tier2", bar.transform, Vector2.zero, new Vector2(4, 30));
+        StarProgression progression = MakeUI("Progress", bar.transform, Vector2.zero, new Vector2(100, 30)).AddComponent<StarProgression>();
+        progression.Indicator = MakeUI("Indicator", bar.transform, new Vector2(60, 0), new Vector2(30, 30), typeof(Image)).GetComponent<Image>();
+        progression.WonTexture = Sprite.Blank("StarWon", 1, 1);
+        progression.LostTexture = Sprite.Blank("StarLost", 1, 1);
+        progression.LevelProgressionObject = bar;
+
+        // The pause menu.
+        GameMenuController menu = Make("GameMenu", canvas).AddComponent<GameMenuController>();
+        GameObject pauseMenu = MakeUI("PauseMenu", menu.transform, Vector2.zero, new Vector2(400, 400), typeof(Animator), typeof(InGamePause));
+        RuntimeAnimatorController pauseAnimation = Animation("PauseMenu", "Hidden", "Show", "Hide");
+        pauseAnimation.AddEvent("Show", 0f, "StartPause");
+        pauseAnimation.AddEvent("Hide", 0f, "EndPause");
+        pauseMenu.GetComponent<Animator>().runtimeAnimatorController = pauseAnimation;
+        pauseMenu.GetComponent<Animator>().updateMode = AnimatorUpdateMode.UnscaledTime;
+        Set(menu, "m_pauseMenu", pauseMenu.GetComponent<Animator>());
+        MakeButton("Resume", pauseMenu.transform, new Vector2(0, 80), menu.ResumeGame);
+        MakeButton("Retry", pauseMenu.transform, new Vector2(0, 0), menu.ReloadGame);
+        MakeButton("Quit", pauseMenu.transform, new Vector2(0, -80), menu.LoadLevelSelect);
+        menu.BlackFadeImage = MakeUI("PauseFade", canvas, Vector2.zero, new Vector2(Screen.width, Screen.height), typeof(Image)).GetComponent<Image>();
+        menu.BlackFadeImage.gameObject.SetActive(false);
+        levelOver.PauseButton = MakeButton("Pause Button", canvas, new Vector2(320, 470), menu.PauseGame).gameObject;
+
+        // The bottle purchase menu: three more bottles for 5 bills or an ad.
+        Make("Advertiser", canvas).AddComponent<Advertiser>().OfflinePrefab = Driver.Prefab(MakeText("OfflinePopup", null, Vector2.zero, "No connection").gameObject);
+        GameObject bottleObject = MakeUI("BottleMenu", canvas, new Vector2(0, -300), new Vector2(400, 300), typeof(Animator));
+        bottleObject.GetComponent<Animator>().runtimeAnimatorController = Animation("BottleMenu", "ButtonHidden", "FadeButtonIn", "FadeButtonOut", "BottleMenu-OpenMenu", "BottleMenu-CloseMenu");
+        BottlePurchaseMenu bottles = bottleObject.AddComponent<BottlePurchaseMenu>();
+        bottles.LevelShared = levelOver;
+        bottles.ConveyorObject = conveyor;
+        bottles.BlockHolderTransform = root.Find("Blocks");
+        bottles.BottlePrefab2x3 = Driver.Prefab(MakeBlock("2x3", null, 2f, 3f, BlockStartMode.InInventory));
+        bottles.BottlePrefab2x2 = Driver.Prefab(MakeBlock("2x2", null, 2f, 2f, BlockStartMode.InInventory));
+        bottles.CrystalAmount = MakeText("BillCount", bottleObject.transform, new Vector2(0, 100), "");
+        MakeButton("OpenBottleMenu", bottleObject.transform, new Vector2(0, 0), bottles.OpenMenu);
+        bottles.CrystalPurchasingButton = MakeButton("BuyBottles", bottleObject.transform, new Vector2(-100, -80), bottles.PurchaseWithCrystrals);
+        MakeUI("BillIcon", bottles.CrystalPurchasingButton.transform, Vector2.zero, new Vector2(30, 30), typeof(Image));
+        bottles.AdWatchingButton = MakeButton("WatchAd", bottleObject.transform, new Vector2(100, -80), bottles.ShowAd);
+        MakeButton("CloseBottleMenu", bottleObject.transform, new Vector2(0, -140), bottles.CloseMenu);
+        levelOver.BottleMenu = bottles;
+
+        // The countdown: the digits, the tick, and the level's end when it runs out.
+        GameObject countdown = MakeUI("Countdown", canvas, new Vector2(0, 200), new Vector2(200, 200), typeof(Animator), typeof(AudioSource));
+        RuntimeAnimatorController countAnimation = Animation("Countdown", "Hidden", "Count1", "StopCountdown");
+        countAnimation.AddState("StartCountdown", 3f);
+        countAnimation.AddExit("StartCountdown", "Hidden");
+        countAnimation.AddExit("StopCountdown", "Hidden");
+        List<GameObject> digits = new List<GameObject>();
+        for (int count = 1; count <= 3; count++)
+        {
+            GameObject digit = MakeText(count.ToString(), countdown.transform, Vector2.zero, count.ToString()).gameObject;
+            digit.AddComponent<DisableTimer>().timer = 0.9f;
+            digit.SetActive(false);
+            digits.Add(digit);
+            countAnimation.AddEvent("StartCountdown", (3 - count) / 3f, "PlayCount", count);
+            countAnimation.AddEvent("StartCountdown", (3 - count) / 3f, "PlaySound");
+        }
+        countAnimation.AddEvent("StartCountdown", 0.95f, "RemoveBottleMenu");
+        countAnimation.AddEvent("StartCountdown", 1f, "FinishCountdown");
+        countdown.GetComponent<Animator>().runtimeAnimatorController = countAnimation;
+        CountDown countDown = countdown.AddComponent<CountDown>();
+        countDown.LevelShare = levelOver;
+        countDown.BottleMenu = bottles;
+        Set(countdown.AddComponent<CountdownText>(), "m_numbers", digits.ToArray());
+        Set(levelOver, "m_countdownText", countdown);
+
+        // After a win: the stars earned (classic 0-2, slots 3-5), the coins and their counter.
+        GameObject stars = MakeUI("StarObject", canvas, new Vector2(0, 300), new Vector2(400, 100));
+        Animator[] bonusStars = new Animator[6];
+        for (int i = 0; i < bonusStars.Length; i++)
+        {
+            GameObject star = MakeUI((i < 3 ? "Star" : "RainbowStar") + (i % 3 + 1), stars.transform, new Vector2(-100 + 100 * (i % 3), 0), new Vector2(80, 80), typeof(Image), typeof(Animator));
+            bonusStars[i] = star.GetComponent<Animator>();
+            bonusStars[i].runtimeAnimatorController = Animation("BonusStar", "Shown", "Pop");
+            star.SetActive(false);
+        }
+        stars.SetActive(false);
+        levelOver.StarObject = stars;
+        Set(levelOver, "m_firstTimeBonusStars", bonusStars);
+        GameObject coinCounter = MakeUI("CoinCounter", canvas, new Vector2(0, 380), new Vector2(200, 50));
+        MakeText("CoinTotal", coinCounter.transform, Vector2.zero, "");
+        levelOver.CoinCountingObject = coinCounter.AddComponent<CoinCounter>();
+        coinCounter.SetActive(false);
+        GameObject coinPopUp = Timed(Driver.Prefab(Make("CoinPopUp")), 1.5f);
+        Make("Amount", coinPopUp.transform, typeof(TextMesh));
+        levelOver.CoinPopUpPrefab = coinPopUp.AddComponent<CoinPopUp>();
+        GameObject coinImage = Timed(Driver.Prefab(MakeUI("CoinPopUpImage", null, Vector2.zero, new Vector2(60, 40), typeof(Animator))), 1.5f);
+        coinImage.GetComponent<Animator>().runtimeAnimatorController = Animation("CoinPopUpImage", "Idle", "CoinPopUpImage");
+        MakeText("Amount", coinImage.transform, Vector2.zero, "");
+        levelOver.CoinPopUpCanvasPrefab = coinImage.AddComponent<CoinPopUp>();
+
+        // Time mode's trophy: this run against the best time.
+        GameObject trophy = MakeUI("Trophy", canvas, new Vector2(0, 100), new Vector2(200, 200), typeof(Animator));
+        trophy.GetComponent<Animator>().runtimeAnimatorController = Animation("Trophy", "Idle", "TrophySpawnWon", "TrophySpawnLost");
+        TimeTrophyHandler trophyTimes = trophy.AddComponent<TimeTrophyHandler>();
+        trophyTimes.Won_BestTime = MakeText("BestTime", trophy.transform, new Vector2(0, 40), "");
+        trophyTimes.Lose_TimeToBeat = MakeText("TimeToBeat", trophy.transform, new Vector2(0, 0), "");
+        trophyTimes.Lose_PlayerTime = MakeText("PlayerTime", trophy.transform, new Vector2(0, -40), "");
+        trophyTimes.Timer = timer;
+        trophy.SetActive(false);
+        levelOver.TrophyObject = trophy;
+
+        GameObject screenShot = MakeUI("ScreenShotPreview", canvas, Vector2.zero, new Vector2(300, 200), typeof(Animator));
+        ScreenShotPreview preview = screenShot.AddComponent<ScreenShotPreview>();
+        preview.ScreenShotImage = MakeUI("ScreenShotImage", screenShot.transform, Vector2.zero, new Vector2(300, 200), typeof(RawImage)).GetComponent<RawImage>();
+        preview.ScreenShotImage.gameObject.SetActive(false);
+        levelOver.ScreenShot = preview;
+
+        // The floating points of a dropped block.
+        BlockPointsTextPool pool = Make("BlockPointsTextPool", root).AddComponent<BlockPointsTextPool>();
+        GameObject pointsText = Driver.Prefab(Make("PointsText", null, typeof(TextMesh)));
+        Set(pool, "m_textToClone", pointsText);
+        GameObject rise = Driver.Prefab(Make("RiseReaction"));
+        Tween(rise, iTweenEvent.TweenType.MoveBy, 0.75f).Values["amount"] = new Vector3(0, 1.5f, 0);
+        Set(pool, "m_plusReaction", rise);
+        Set(pool, "m_minusReaction", rise);
+
+        AddLevelOverDialog(root, menu, levelOver);
+    }
+
+    /// <summary>
+    /// The level-over dialog in the world, above the planet: its animator takes the end messages
+    /// (through the AnimationDispatcher) and hands the dialog its title.
+    /// </summary>
+    static void AddLevelOverDialog(Transform root, GameMenuController menu, UseAllBlocksLevelOver levelOver)
+    {
+        GameObject dialogObject = Make("LevelOver", root, typeof(Animator));
+        dialogObject.transform.position = new Vector3(0, 8, 0);
+        // A win's dialog comes once the tally has saved the stars and paid the coins.
+        RuntimeAnimatorController dialogAnimation = Animation("LevelOver", "Hidden", "EndMenuLost", "NoMoreMoves");
+        dialogAnimation.AddState("Won", 12f);
+        dialogAnimation.AddTransition(null, "LevelWin", "Won");
+        dialogAnimation.AddTransition(null, "NoMoreMoves", "NoMoreMoves");
+        dialogAnimation.AddEvent("Won", 1f, "OnLevelOver", "Level complete!");
+        dialogAnimation.AddEvent("EndMenuLost", 0.2f, "OnLevelOver", "Level failed");
+        dialogAnimation.AddEvent("NoMoreMoves", 0.2f, "OnLevelOver", "No more moves");
+        Animator animator = dialogObject.GetComponent<Animator>();
+        animator.runtimeAnimatorController = dialogAnimation;
+        animator.updateMode = AnimatorUpdateMode.UnscaledTime;
+        dialogObject.AddComponent<AnimationDispatcher>();
+        levelOver.GameOverAnimation = animator;
+        Set(menu, "m_endGameMenu", animator);
+
+        LevelOverDialog dialog = dialogObject.AddComponent<LevelOverDialog>();
+        GameObject title = Make("Title", dialogObject.transform, typeof(TextMesh));
+        title.transform.localPosition = new Vector3(0, 2, 0);
+        Set(dialog, "m_titleText", title.GetComponent<TextMesh>());
+        GameObject score = Make("Score", dialogObject.transform, typeof(TextMesh));
+        score.transform.localPosition = new Vector3(0, 1, 0);
+        Set(dialog, "m_scoreText", score.GetComponent<TextMesh>());
+        GameObject banner = MakeSprite("WinBanner", dialogObject.transform, new Vector2(6, 1));
+        banner.SetActive(false);
+        Set(dialog, "m_winBanner", banner);
+        GameObject[] earned = new GameObject[3];
+        GameObject[] missed = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            earned[i] = MakeSprite("EarnedStar" + (i + 1), dialogObject.transform, new Vector2(1, 1));
+            missed[i] = MakeSprite("MissedStar" + (i + 1), dialogObject.transform, new Vector2(1, 1));
+            earned[i].SetActive(false);
+            missed[i].SetActive(false);
+        }
+        Set(dialog, "m_earnedStars", earned);
+        Set(dialog, "m_missedStars", missed);
+
+        int index = System.Array.IndexOf(LevelNames, Application.loadedLevelName);
+        string next = index >= 0 && index + 1 < LevelNames.Length ? LevelNames[index + 1] : null;
+        Set(dialog, "m_nextButton", MakeWorldButton("Next", dialogObject.transform, new Vector2(3, 5.5f), () => LoadLevel(next)));
+        Set(dialog, "m_otherButtons", new[]
+        {
+            MakeWorldButton("Replay", dialogObject.transform, new Vector2(0, 5.5f), menu.ReloadGame).gameObject,
+            MakeWorldButton("Menu", dialogObject.transform, new Vector2(-3, 5.5f), menu.LoadLevelSelect).gameObject
+        });
+        Set(dialog, "m_toDeactivate", new[] { levelOver.PauseButton, GameObject.Find("StarBar") });
+    }
+}
