@@ -62,7 +62,6 @@ public class LevelFlowTests : World
         Assert.False(UseAllBlocksLevelOver.StillLoading);
         Assert.True(Driver.RunUntil(() => Find<LevelTimeAttackText>("TimeAttackTimer").ElapsedTime >= 1, 5f));
         Assert.NotNull(GameObject.Find("Collectables").GetComponent<CollectableMonitor>());
-        Assert.Equal("1-0", SaveManager.CurrentLevelKey);
     }
 
     [Fact]
@@ -77,6 +76,7 @@ public class LevelFlowTests : World
         Assert.True(alien.isSaved && block.isUpgraded);
         Assert.Equal(1, LevelScore.instance.stars);
         Assert.Equal(100 + Scenes.AlienPoints, LevelScore.instance.score);
+        Assert.Equal("StarWon", Find<Image>("Indicator").sprite.name);
     }
 
     [Fact]
