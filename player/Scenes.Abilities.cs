@@ -23,10 +23,6 @@ public static partial class Scenes
 
     static void AddAbilities(Transform root)
     {
-        if (SingletonBehaviour<BackEnd>.instance == null)
-        {
-            Make("BackEnd", null, typeof(BackEnd));
-        }
         int blocksMask = 1 << LayerMask.NameToLayer("Blocks");
         GameObject effect = Driver.Prefab(Make("AbilityEffect", null, typeof(DestroyTimer)));
         effect.GetComponent<DestroyTimer>().timer = 1f;

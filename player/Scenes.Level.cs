@@ -26,16 +26,22 @@ public static partial class Scenes
     static void RegisterLevels()
     {
         Driver.RegisterScene("Intro", BuildLevel);
-        Driver.RegisterScene("Level 1-1", BuildLevel);
+        Driver.RegisterScene("Level 1-1", BuildCollectionLevel);
+        Driver.RegisterScene("Level 1-2", BuildDestructionLevel);
+        Driver.RegisterScene("Level 1-3", BuildTimedLevel);
     }
 
-    static void BuildLevel()
+    public static void BuildLevel()
     {
         Camera camera = MakeCamera(12f);
         camera.transform.position = new Vector3(0, 3, -10);
 
         GameObject level = Make("Level", null, typeof(BroadcastRoot));
         Transform root = level.transform;
+        // The BackEnd lives across scenes; a level started on its own brings one.
+        EnsurePrefabInScene ensure = Make("EnsureBackEnd", root).AddComponent<EnsurePrefabInScene>();
+        Set(ensure, "m_requiredType", "BackEnd");
+        Set(ensure, "m_prefab", Driver.Prefab(BuildBackEnd()));
         Make("InputDispatcher", root, typeof(InputDispatcher));
         Make("GamePause", root, typeof(GamePause));
         LevelScore score = Make("LevelScore", root).AddComponent<LevelScore>();
@@ -62,6 +68,7 @@ public static partial class Scenes
 
         BuildBlocks(root);
         AddAbilities(root);
+        AddLevelFlow(root);
         placement.enabled = true;
     }
 

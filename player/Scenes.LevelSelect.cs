@@ -59,13 +59,14 @@ public static partial class Scenes
     /// The BackEnd of the splash scene, kept across loads: the game's level list, the first character
     /// and the postcard.
     /// </summary>
-    static void BuildBackEnd()
+    static GameObject BuildBackEnd()
     {
         GameObject backEndObject = Make("BackEnd", null, typeof(BroadcastRoot));
         BackEnd backEnd = backEndObject.AddComponent<BackEnd>();
         backEnd.levels = LevelScenes;
         backEnd.activeCharacter = Resources.Load<CharacterDescription>(CharacterPaths[0]);
         backEnd.postcardTexture = new Texture2D(200, 100) { name = "Postcard" };
+        return backEndObject;
     }
 
     static void BuildLevelSelect()

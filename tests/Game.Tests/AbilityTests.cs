@@ -10,7 +10,7 @@ public class AbilityTests : World
     /// <summary>Starts the level and places a block at each x (they land on the planet at y≈3).</summary>
     BlockBody[] StartLevel(params float[] xs)
     {
-        Driver.LoadScene("Level 1-1");
+        Driver.LoadScene(PlainLevel);
         m_conveyor = Object.FindObjectOfType<UseAllBlocksLevelOver>().ConveyorForPlacement;
         return xs.Select(x =>
         {

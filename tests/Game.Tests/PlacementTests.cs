@@ -8,7 +8,7 @@ public class PlacementTests : World
 {
     static Conveyor StartLevel()
     {
-        Driver.LoadScene("Level 1-1");
+        Driver.LoadScene(PlainLevel);
         Conveyor conveyor = Object.FindObjectOfType<UseAllBlocksLevelOver>().ConveyorForPlacement;
         Assert.True(Driver.RunUntil(() => conveyor.conveyorSlots.All(s => s.block != null && s.readyToGrab), 10f));
         return conveyor;

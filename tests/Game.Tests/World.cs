@@ -12,11 +12,15 @@ public abstract class World : IDisposable
 {
     protected readonly string DataFolder;
 
+    /// <summary>A level as the player builds them, with nothing to rescue: only blocks to place.</summary>
+    protected const string PlainLevel = "Plain Level";
+
     protected World()
     {
         DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Driver.Reset(DataFolder);
         Scenes.RegisterAll();
+        Driver.RegisterScene(PlainLevel, Scenes.BuildLevel);
     }
 
     public void Dispose()
