@@ -80,7 +80,7 @@ public static class Host
         }
         else
         {
-            text.Append("[scene \"" + Application.loadedLevelName + "\"]\n");
+            text.Append("[scene \"" + Application.loadedLevelName + "\"" + (Time.timeScale == 0f ? ", paused" : "") + "]\n");
             foreach (GameObject root in Driver.Roots()) Describe(root.transform, 0, text, false);
         }
         return text.ToString();
