@@ -86,6 +86,30 @@ public static class Host
         return text.ToString();
     }
 
+    /// <summary>The animator's state, a body's physics (kinematic, gravity, motion), glue joints and a block's power.</summary>
+    static void DescribePowers(GameObject go, StringBuilder text)
+    {
+        System.Globalization.CultureInfo invariant = System.Globalization.CultureInfo.InvariantCulture;
+        Animator animator = go.GetComponent<Animator>();
+        AnimationClip state = animator == null || animator.runtimeAnimatorController == null ? null
+            : animator.runtimeAnimatorController.animationClips.FirstOrDefault(c => animator.GetCurrentAnimatorStateInfo(0).IsName(c.name));
+        if (state != null && animator.isActiveAndEnabled) text.Append(" anim=" + state.name);
+        Rigidbody2D body = go.GetComponent<Rigidbody2D>();
+        if (body != null && body.isKinematic) text.Append(" kinematic");
+        if (body != null && body.gravityScale != 1f) text.Append(string.Format(invariant, " gravity={0:0.##}", body.gravityScale));
+        if (body != null && body.velocity.magnitude > 0.05f) text.Append(string.Format(invariant, " v=({0:0.#}, {1:0.#})", body.velocity.x, body.velocity.y));
+        foreach (HingeJoint2D joint in go.GetComponents<HingeJoint2D>())
+        {
+            text.Append(" joint->" + (joint.connectedBody != null ? joint.connectedBody.name : "world"));
+        }
+        BaseBlockEffect power = go.GetComponent<BaseBlockEffect>();
+        if (power != null)
+        {
+            object powerState = typeof(TimedEffectBlock).GetField("m_state", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(power);
+            text.Append(" power=" + power.GetType().Name + "(" + powerState + ")");
+        }
+    }
+
     static void Describe(Transform t, int depth, StringBuilder text, bool all)
     {
         GameObject go = t.gameObject;
@@ -103,6 +127,7 @@ public static class Host
         if (mode != null && mode == ControlMode.current) text.Append(" [current control mode]");
         BlockBody block = go.GetComponent<BlockBody>();
         if (block != null && !string.IsNullOrEmpty(block.blockType)) text.Append(" type=" + block.blockType);
+        DescribePowers(go, text);
         Image image = go.GetComponent<Image>();
         if (image != null && image.color.a < 1f) text.Append(string.Format(System.Globalization.CultureInfo.InvariantCulture, " alpha={0:0.##}", image.color.a));
         text.Append('\n');

@@ -69,6 +69,7 @@ public static partial class Scenes
         BuildBlocks(root);
         AddAbilities(root);
         AddLevelFlow(root);
+        AddPowers(root);
         placement.enabled = true;
     }
 

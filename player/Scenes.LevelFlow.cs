@@ -99,6 +99,7 @@ public static partial class Scenes
         MakeSprite("Sprite", upgraded.transform, body.GetComponent<BoxCollider2D>().size);
         Set(body, "m_upgradedTemplate", upgraded.transform);
         body.gameObject.AddComponent<BlockPlacementPoints>();
+        AddPowerParts(body);
     }
 
     static GameObject Timed(GameObject go, float seconds)

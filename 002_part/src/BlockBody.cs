@@ -758,11 +758,12 @@ public class BlockBody : Freezable
     }
 
     /// <summary>
-    /// Always reports success and only makes the body kinematic; ice effects come only through
-    /// FreezeBaseBlock.
+    /// Always reports success: the freezer and its distance are kept, so the freeze can spread on,
+    /// and the body is made kinematic; ice effects come only through FreezeBaseBlock.
     /// </summary>
     public override bool Freeze(StasisBlock freezer, int freezeDistance)
     {
+        base.Freeze(freezer, freezeDistance);
         GetComponent<Rigidbody2D>().isKinematic = true;
         return true;
     }

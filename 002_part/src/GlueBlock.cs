@@ -195,9 +195,9 @@ public class GlueBlock : TimedEffectBlock {
 
     //-------------------------------------------------------------------------
     void GlueAllContacts() {
-        // Clearing m_targets lets blocks glued before be glued again. m_joints and m_blobs keep
-        // their entries.
-        m_targets.Clear();
+        // Releasing the old glue first lets blocks glued before be glued again, with the three
+        // lists kept in step.
+        ReleaseGlue();
         BlockBody us = GetComponent<BlockBody>();
         foreach (var contact in us.contacts) {
             if (contact.go != null)
