@@ -60,16 +60,19 @@ public static partial class Scenes
         Image selected = MakeUI("SelectedPower", tubeObject.transform, Vector2.zero, new Vector2(80, 80), typeof(Image)).GetComponent<Image>();
         selected.color = new Color(1, 1, 1, 0);
         Set(tube, "m_selectedPowerImage", selected);
-        Button open = MakeButton("OpenFizzieMenu", tubeObject.transform, new Vector2(0, 90), "Fizzies", tube.OpenFizzieMenu);
+        // The dock's light and its button to the menu go with the menu when a level has none.
+        GameObject inDock = MakeUI("SelectedFizzieInDock", tubeObject.transform, Vector2.zero, new Vector2(90, 90));
+        Button open = MakeButton("OpenFizzieMenu", inDock.transform, new Vector2(0, 90), "Fizzies", tube.OpenFizzieMenu);
         Set(tube, "m_openButton", open);
         tube.OpenButton = open.gameObject;
-        GameObject inDock = MakeUI("SelectedFizzieInDock", tubeObject.transform, Vector2.zero, new Vector2(90, 90));
         AlienPowerTubeSlot[] slots = new AlienPowerTubeSlot[PowerNames.Length];
         GameObject slotHolder = MakeUI("PowerSlots", tubeObject.transform, Vector2.zero, Vector2.zero);
         for (int i = 0; i < slots.Length; i++)
         {
             GameObject slot = MakeUI(PowerNames[i] + "Slot", slotHolder.transform, Vector2.zero, new Vector2(80, 80), typeof(Image), typeof(Button));
+            // The slots only hold the powers; the press goes to the loaded fizzie's image above them.
             slot.GetComponent<Image>().sprite = Sprite.Blank(FizzieNames[i], 1, 1);
+            slot.GetComponent<Image>().raycastTarget = false;
             slots[i] = slot.AddComponent<AlienPowerTubeSlot>();
             slots[i].power = fizzies[i];
             slots[i].itemId = PowerNames[i];
@@ -238,6 +241,11 @@ public static partial class Scenes
         AlienPowerController fizzie = MakeAlien(FizzieNames[index], null, Vector2.zero, 0, 0f);
         RuntimeAnimatorController states = Animation("power_alien", "Idle", "Capturing", "Captured", "CanDrop", "CannotDrop", "Calm", "Activate", "Deactivate");
         states.AddState("Warn", WarnSeconds);
+        // The fizzie's face follows the alien's states.
+        states.AddEvent("Captured", 0f, "SetAnimationCaptured");
+        states.AddEvent("Warn", 0f, "SetAnimationAngryWarn");
+        states.AddEvent("Calm", 0f, "SetAnimationTapped");
+        states.AddEvent("Deactivate", 0f, "SetAnimationDeactivated");
         fizzie.GetComponent<Animator>().runtimeAnimatorController = states;
         fizzie.visualType = (BlockType)index;
         fizzie.m_behaviour = template;

@@ -251,11 +251,23 @@ namespace UnityEngine
             List<KeyValuePair<Pair, bool>> current = now.Select(p => new KeyValuePair<Pair, bool>(p.Value, s_pairs.ContainsKey(p.Key))).ToList();
             s_pairs = now;
             foreach (Pair p in exits) Dispatch(p, p.Trigger ? "OnTriggerExit2D" : "OnCollisionExit2D", false);
+            // A body that comes into contact stops moving into the other before the contact is reported, as after a
+            // solver step (a callback that makes it kinematic must not leave it drifting on).
+            foreach (KeyValuePair<Pair, bool> p in current)
+                if (!p.Value && !p.Key.Trigger) { Halt(p.Key.BodyA, p.Key.Contact.N); Halt(p.Key.BodyB, -p.Key.Contact.N); }
             foreach (KeyValuePair<Pair, bool> p in current)
             {
                 if (!p.Value) Dispatch(p.Key, p.Key.Trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D", true);
                 else if (p.Key.Trigger) Dispatch(p.Key, "OnTriggerStay2D", false);
             }
+        }
+
+        /// <summary>Takes away the part of a dynamic body's velocity that goes along the normal, toward the other collider.</summary>
+        static void Halt(Rigidbody2D rb, Vector2 towardOther)
+        {
+            if (!Dynamic(rb)) return;
+            float into = Vector2.Dot(rb.velocity, towardOther);
+            if (into > 0f) rb.velocity -= towardOther * into;
         }
 
         static void Dispatch(Pair p, string message, bool withContacts)

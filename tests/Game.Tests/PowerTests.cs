@@ -124,6 +124,8 @@ public class PowerTests : World
         Assert.Equal("Gloop", block.GetComponentInChildren<AlienPowerController>().FizzieName);
         Assert.Equal(2, StoreData.InventoryCount(Powerups.Gloop));
         Assert.Equal(1, Stat(Glue, 3));
+        // The press on the loaded fizzie showed its power in the info card.
+        Assert.Equal("Gloop", GameObject.Find("PowerImage").GetComponent<Image>().overrideSprite.name);
     }
 
     [Fact]
