@@ -27,6 +27,14 @@ public static partial class Scenes
     {
         Driver.RegisterScene("Intro", BuildLevel);
         Driver.RegisterScene("Level 1-1", BuildLevel);
+        Driver.RegisterScene("Level 2-1", HazardLevel(AddCows));
+        Driver.RegisterScene("Level 2-2", HazardLevel(AddWind));
+        Driver.RegisterScene("Level 2-3", HazardLevel(AddEarthquake));
+        Driver.RegisterScene("Level 2-4", HazardLevel(AddFire));
+        Driver.RegisterScene("Level 2-5", HazardLevel(AddGuns));
+        Driver.RegisterScene("Level 2-6", HazardLevel(AddKillZones));
+        Driver.RegisterScene("Level 2-7", HazardLevel(AddUnstable));
+        Driver.RegisterScene("Level 2-8", HazardLevel(AddExplosives));
     }
 
     static void BuildLevel()

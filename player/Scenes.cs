@@ -17,6 +17,7 @@ public static partial class Scenes
     {
         Driver.RegisterScene(First, BuildSplash);
         RegisterLevels();
+        RegisterHazardResources();
     }
 
     // ---- helpers the builders share ----------------------------------------------------------

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 [System.Serializable]
@@ -21,17 +22,17 @@ public class ExtendedBeatsBlock : MonoBehaviour {
 		// The beats flag latches on the first frame the body is non-kinematic, so SwitchOn runs
 		// only once.
 		if(beats==false && GetComponent<Rigidbody2D>().isKinematic == false){
-			SwitchOn();
+			StartCoroutine(SwitchOn());
 		}
 	}
 	
-	public virtual void SwitchOn (){
+	public virtual IEnumerator SwitchOn (){
 		beats = true;
 		GetComponent<AudioSource>().Play();
 		// Each beatsTime entry adds one upward push to every rigidbody in the radius. The push
 		// uses power rather than upForce, and Contents-tagged bodies are included.
 		foreach(float time in beatsTime){
-			new WaitForSeconds(time);
+			yield return new WaitForSeconds(time);
 			Vector2 explosionPos = transform.position;
 			Collider2D[] colliders2D = Physics2D.OverlapCircleAll(explosionPos, radius);
 			foreach (Collider2D hit in colliders2D) {

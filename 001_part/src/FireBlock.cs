@@ -49,8 +49,9 @@ public class FireBlock : MonoBehaviour {
 		}
 		// Neighbours are tried in random order, and at most one catches fire per spread. Water
 		// blocks, Metal-tagged, kinematic and already-burning bodies are skipped.
+		spreadTimer = (float)timeSave;
 		while(l.Count!=0){
-			int myI = UnityEngine.Random.Range(0,l.Count-1);
+			int myI = UnityEngine.Random.Range(0,l.Count);
 			Collider2D newC = l[myI];
 			if(newC && newC.GetComponent<Rigidbody2D>() && newC.GetComponent<Rigidbody2D>().isKinematic == false && newC.tag != "Metal"){
 				var water = newC.GetComponent("WaterBlock") as Component;
@@ -62,7 +63,6 @@ public class FireBlock : MonoBehaviour {
 					}
 				}	
 			}
-			spreadTimer = (float)timeSave;
 			l.RemoveAt(myI);
 		}
 	}

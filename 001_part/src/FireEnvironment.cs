@@ -36,8 +36,9 @@ public class FireEnvironment : MonoBehaviour {
 		foreach(Collider2D c in colliders2D){
 			l.Add(c);
 		}
+		spreadTimer = (float)timeSave;
 		while(l.Count!=0){
-			int myI = UnityEngine.Random.Range(0,l.Count-1);
+			int myI = UnityEngine.Random.Range(0,l.Count);
 			Collider2D newC = l[myI];
 			if(newC && newC.GetComponent<Rigidbody2D>() && newC.GetComponent<Rigidbody2D>().isKinematic == false && newC.tag != "Metal"){
 				var water = newC.GetComponent("WaterBlock") as Component;
@@ -50,7 +51,6 @@ public class FireEnvironment : MonoBehaviour {
 					}
 				}	
 			}
-			spreadTimer = (float)timeSave;
 			l.RemoveAt(myI);
 		}
 	}

@@ -37,7 +37,7 @@ public partial class Turret : MonoBehaviour {
 		// Each collider found in the radius is handled at most once in random order, then removed
 		// from this local list.
 		while (colliders2DList.Count != 0) {
-			int iRandomIndex = Random.Range(0, colliders2DList.Count-1);
+			int iRandomIndex = Random.Range(0, colliders2DList.Count);
 			Collider2D hit = colliders2DList[iRandomIndex];
 
 			if (hit.tag == "Cow") {
@@ -49,7 +49,7 @@ public partial class Turret : MonoBehaviour {
 				newRotCow.y = 0;
 
 	        	// Turns only part of the way per call: 0.02 s * 5 = 0.1 of the angle.
-	        	turret.transform.rotation = Quaternion.Slerp(transform.rotation, newRotCow, Time.deltaTime*turnSpeed);
+	        	turret.transform.rotation = Quaternion.Slerp(turret.transform.rotation, newRotCow, Time.deltaTime*turnSpeed);
 	        	laser.SetPosition (0, new Vector3(turret.transform.position.x, turret.transform.position.y, turret.transform.position.z));
 				laser.SetPosition (1, new Vector3(hit.transform.position.x, hit.transform.position.y, hit.transform.position.z));
 	        	// The target can be destroyed during this wait, and Unity's null check on
@@ -75,7 +75,7 @@ public partial class Turret : MonoBehaviour {
 	        	newRot.x = 0;
 				newRot.y = 0;
 
-	        	turret.transform.rotation = Quaternion.Slerp(transform.rotation, newRot, Time.deltaTime*turnSpeed);
+	        	turret.transform.rotation = Quaternion.Slerp(turret.transform.rotation, newRot, Time.deltaTime*turnSpeed);
 	        	laser.SetPosition (0, new Vector3(turret.transform.position.x, turret.transform.position.y, turret.transform.position.z));
 				laser.SetPosition (1, new Vector3(hit.transform.position.x, hit.transform.position.y, hit.transform.position.z));
 	        	yield return new WaitForSeconds(killtime);

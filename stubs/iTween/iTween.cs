@@ -1,6 +1,7 @@
 // Stand-in for the iTween Asset Store plugin: iTween.MoveTo, and iTweenEvent components whose Values
 // are played on an object. Each running tween is an iTween component on its target that moves,
-// scales, rotates or shakes it through the engine's frames, then removes itself.
+// scales, rotates or shakes it through the engine's frames, then removes itself and calls its "oncomplete" method;
+// a new tween replaces a running one of the same kind on that object.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,12 +27,19 @@ public class iTween : MonoBehaviour
     {
         foreach (iTween tween in target.GetComponents<iTween>())
         {
+            // Stopped at once: it moves the object no more in this frame.
+            tween.enabled = false;
             Destroy(tween);
         }
     }
 
     internal static iTween Launch(GameObject target, iTweenEvent.TweenType type, Dictionary<string, object> values)
     {
+        // As iTween's conflict check does, a new tween replaces a running one of the same kind.
+        foreach (iTween running in target.GetComponents<iTween>())
+        {
+            if (running.m_type == type) Destroy(running);
+        }
         iTween tween = target.AddComponent<iTween>();
         tween.m_type = type;
         tween.m_values = new Dictionary<string, object>(values);
@@ -113,7 +121,21 @@ public class iTween : MonoBehaviour
         if (loop == "loop") t = Mathf.Repeat(t, 1f);
         else if (loop == "pingPong") t = Mathf.PingPong(t, 1f);
         Apply(Mathf.Clamp01(t), done);
-        if (done) Destroy(this);
+        if (done)
+        {
+            Destroy(this);
+            Complete();
+        }
+    }
+
+    /// <summary>Sends the "oncomplete" method, with "oncompleteparams", to "oncompletetarget" (else the tweened object).</summary>
+    void Complete()
+    {
+        object method, receiver, parameter;
+        if (!m_values.TryGetValue("oncomplete", out method) || !(method is string)) return;
+        GameObject target = m_values.TryGetValue("oncompletetarget", out receiver) && receiver is GameObject ? (GameObject)receiver : gameObject;
+        m_values.TryGetValue("oncompleteparams", out parameter);
+        target.SendMessage((string)method, parameter, SendMessageOptions.DontRequireReceiver);
     }
 
     void Apply(float t, bool done)
