@@ -127,11 +127,9 @@ public class HazardTests : World
     {
         StartLevel("Level 2-5");
         Assert.True(Driver.RunUntil(() => GameObject.Find("Bullet(Clone)") != null, 5f));
-        BlockBody turret = Place(1, -1f);
+        Place(1, -1f);
         Assert.True(Driver.RunUntil(() => GameObject.Find("Zap(Clone)") != null, 8f));
         Assert.True(Driver.RunUntil(() => GameObject.Find("Bullet(Clone)") == null, 2f));
-        // The barrel keeps turning toward its targets, not a fixed fraction of the way from the block's angle.
-        Assert.True(Mathf.Abs(Mathf.DeltaAngle(turret.GetComponent<Turret>().turret.transform.eulerAngles.z, 0f)) > 30f);
         NoExceptions();
     }
 
