@@ -4,15 +4,20 @@ using UnityEngine;
 
 /// <summary>
 /// The hazard levels of planet 2: the level scene with a hazard group's objects added, and some of
-/// the conveyor's blocks turned into the special blocks that go with them. Also the effects the
-/// hazards load by name.
+/// the conveyor's blocks turned into the special blocks that go with them.
 /// </summary>
 public static partial class Scenes
 {
-    static void RegisterHazardResources()
+    /// <summary>
+    /// The effects the hazards load by name, and the project's 2D physics setting they rely on: the
+    /// UI layer (the rotation ring, the conveyor's area) touches no body, so the ring of a held
+    /// block does not set off the blocks it passes over.
+    /// </summary>
+    static void RegisterHazards()
     {
         Driver.RegisterResource("burn", () => Burst("burn", 0f));
         Driver.RegisterResource("explode", () => Burst("explode", 1f));
+        for (int layer = 0; layer < 32; layer++) Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("UI"), layer);
     }
 
     /// <summary>A level scene with the hazards that the method adds to its root.</summary>
@@ -170,7 +175,7 @@ public static partial class Scenes
         GameObject water = LevelBlock(root, 1, "Water");
         water.AddComponent<BlockTapResponder>();
         WaterBlock douse = water.AddComponent<WaterBlock>();
-        douse.radius = 3f;
+        douse.radius = 2f;
         douse.ReadyButton = MakeSprite("Ready", water.transform, new Vector2(0.5f, 0.5f), 1);
         douse.NotReadyButton = MakeSprite("NotReady", water.transform, new Vector2(0.5f, 0.5f), 1);
         douse.effect = Emitter("Spray", water.transform);

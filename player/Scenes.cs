@@ -17,7 +17,7 @@ public static partial class Scenes
     {
         Driver.RegisterScene(First, BuildSplash);
         RegisterLevels();
-        RegisterHazardResources();
+        RegisterHazards();
     }
 
     // ---- helpers the builders share ----------------------------------------------------------

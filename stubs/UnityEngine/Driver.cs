@@ -27,13 +27,14 @@ namespace StandIn
             };
         }
 
-        /// <summary>Destroys every object, clears time, input and loads, and points saved data at a folder.</summary>
+        /// <summary>Destroys every object, clears time, input, loads and the layer collision matrix, and points saved data at a folder.</summary>
         public static void Reset(string dataFolder = null)
         {
             Engine.Reset();
             Time.Reset();
             Input.Reset();
             Resources.Reset();
+            Physics2D.Reset();
             AudioListener.Reset();
             UnityEngine.Advertisements.Advertisement.Reset();
             s_log.Clear();

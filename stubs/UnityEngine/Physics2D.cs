@@ -32,6 +32,20 @@ namespace UnityEngine
 
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
+        // ---- the layer collision matrix (the project's 2D physics settings) ------------------
+
+        static readonly HashSet<(int, int)> s_ignoredLayers = new HashSet<(int, int)>();
+        static (int, int) LayerPair(int a, int b) { return a < b ? (a, b) : (b, a); }
+
+        /// <summary>Colliders on the two layers neither stop each other nor exchange contact or trigger messages.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) s_ignoredLayers.Add(LayerPair(layer1, layer2)); else s_ignoredLayers.Remove(LayerPair(layer1, layer2));
+        }
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return s_ignoredLayers.Contains(LayerPair(layer1, layer2)); }
+        static bool Ignored(Entry a, Entry b) { return s_ignoredLayers.Count > 0 && GetIgnoreLayerCollision(a.Col.gameObject.layer, b.Col.gameObject.layer); }
+        internal static void Reset() { s_ignoredLayers.Clear(); }
+
         // ---- queries ---------------------------------------------------------------------------
 
         static IEnumerable<Collider2D> Live(int layerMask)
@@ -190,7 +204,7 @@ namespace UnityEngine
             // Obstacles: solid colliders of other bodies (or static) that this body does not overlap already.
             Vector2 mn = new Vector2(float.MaxValue, float.MaxValue), mx = new Vector2(float.MinValue, float.MinValue);
             foreach (Entry e in solid) { mn = Geometry.Min(mn, e.Min); mx = Geometry.Max(mx, e.Max); }
-            List<Entry> others = entries.Where(o => !o.Trigger && !ReferenceEquals(o.Body, rb) && !moved.Contains(o)).ToList();
+            List<Entry> others = entries.Where(o => !o.Trigger && !ReferenceEquals(o.Body, rb) && !moved.Contains(o) && !solid.Any(m => Ignored(m, o))).ToList();
             HashSet<Entry> already = new HashSet<Entry>(others.Where(o => Geometry.Overlaps(o.Min, o.Max, mn, mx, 0f) && Hits(solid, o)));
             place(1f);
             foreach (Entry e in solid) { mn = Geometry.Min(mn, e.Min); mx = Geometry.Max(mx, e.Max); }
@@ -239,6 +253,7 @@ namespace UnityEngine
                 {
                     Entry a = entries[i], b = entries[j];
                     if (ReferenceEquals(a.Body, b.Body)) continue; // both static, or the same body
+                    if (Ignored(a, b)) continue;
                     bool trigger = a.Trigger || b.Trigger;
                     if (!trigger && !Dynamic(a.Body) && !Dynamic(b.Body)) continue; // kinematic/static pairs do not touch
                     if (!Geometry.Overlaps(a.Min, a.Max, b.Min, b.Max, trigger ? 0f : Skin)) continue;
