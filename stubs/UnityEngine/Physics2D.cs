@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's 2D physics (UnityEngine.Physics2D, RaycastHit2D): collider queries and a plain fixed step (gravity, forces, stop on contact) with trigger and collision messages.
+// Stand-in for the Unity engine's 2D physics (UnityEngine.Physics2D, RaycastHit2D): collider queries and a plain fixed step (gravity, forces, stop on contact) with trigger and collision messages, and the layer collision matrix.
 using System;
 using System.Collections.Generic;
 using System.Linq;
