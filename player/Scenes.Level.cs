@@ -29,6 +29,14 @@ public static partial class Scenes
         Driver.RegisterScene("Level 1-1", BuildCollectionLevel);
         Driver.RegisterScene("Level 1-2", BuildDestructionLevel);
         Driver.RegisterScene("Level 1-3", BuildTimedLevel);
+        Driver.RegisterScene("Level 2-1", HazardLevel(AddCows));
+        Driver.RegisterScene("Level 2-2", HazardLevel(AddWind));
+        Driver.RegisterScene("Level 2-3", HazardLevel(AddEarthquake));
+        Driver.RegisterScene("Level 2-4", HazardLevel(AddFire));
+        Driver.RegisterScene("Level 2-5", HazardLevel(AddGuns));
+        Driver.RegisterScene("Level 2-6", HazardLevel(AddKillZones));
+        Driver.RegisterScene("Level 2-7", HazardLevel(AddUnstable));
+        Driver.RegisterScene("Level 2-8", HazardLevel(AddExplosives));
     }
 
     public static void BuildLevel()
