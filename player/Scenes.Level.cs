@@ -37,6 +37,11 @@ public static partial class Scenes
         Driver.RegisterScene("Level 2-6", HazardLevel(AddKillZones));
         Driver.RegisterScene("Level 2-7", HazardLevel(AddUnstable));
         Driver.RegisterScene("Level 2-8", HazardLevel(AddExplosives));
+        // The game's other levels are rescue levels like the first.
+        foreach (string level in LevelScenes)
+        {
+            if (!Driver.HasScene(level)) Driver.RegisterScene(level, BuildCollectionLevel);
+        }
     }
 
     public static void BuildLevel()
