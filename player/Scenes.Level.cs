@@ -25,7 +25,7 @@ public static partial class Scenes
 
     static void RegisterLevels()
     {
-        Driver.RegisterScene("Intro", BuildLevel);
+        Driver.RegisterScene("Intro", BuildIntro);
         Driver.RegisterScene("Level 1-1", BuildCollectionLevel);
         Driver.RegisterScene("Level 1-2", BuildDestructionLevel);
         Driver.RegisterScene("Level 1-3", BuildTimedLevel);

@@ -112,6 +112,7 @@ public static partial class Scenes
         }
         mapView.SetActive(false);
         Button(canvas, "MapButton", new Vector2(-300, 450)).onClick.AddListener(cameraController.MapView);
+        MakeFountainButton(canvas, new Vector2(0, 450));
 
         ShipMenuController ship = Make("ShipMenu", root.transform).AddComponent<ShipMenuController>();
         Set(ship, "m_menus", new[] { planetMenu, characterMenu, optionsMenu });

@@ -162,7 +162,7 @@ public class Conveyor : MonoBehaviour
     /// </summary>
     void FillPreviewSlot()
     {
-        if (BlockBody.inactiveCount == 0)
+        if (BlockBody.inactiveCount == 0 || m_slots.Last().block != null)
             return;
 
         var moveToValues = m_shiftMoveTo.Values;
@@ -213,6 +213,7 @@ public class Conveyor : MonoBehaviour
         }
         _DoneIntro = true;
 
+        if (m_state == State.Initializing) yield break;
         SetState(State.Initializing);
             var moveToValues = m_shiftMoveTo.Values;
             var scaleToValues = m_shiftScaleTo.Values;

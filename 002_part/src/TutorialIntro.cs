@@ -93,8 +93,8 @@ public class TutorialIntro : TutorialController
 		if (!m_enforceRotation)
 			return;
 		Vector3 angles = block.transform.rotation.eulerAngles;
-		// eulerAngles.z lies in 0–360, so this accepts z within 1° of 90 or 180.
-		bool isRotated = Mathf.Abs(Mathf.Abs(angles.z) - 90f) < 1f || Mathf.Abs(Mathf.Abs(angles.z) - 180f) < 1f;
+		// eulerAngles.z lies in 0–360, so this accepts z within 1° of 90 or 270 (sideways).
+		bool isRotated = Mathf.Abs(Mathf.Abs(angles.z) - 90f) < 1f || Mathf.Abs(Mathf.Abs(angles.z) - 270f) < 1f;
 		if (m_state == State.WaitForRotation)
 		{
 			if (isRotated)

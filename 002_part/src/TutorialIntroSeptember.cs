@@ -89,8 +89,8 @@ public class TutorialIntroSeptember : TutorialController
 		if (!m_enforceRotation)
 			return;
 		Vector3 angles = block.transform.rotation.eulerAngles;
-		// Accepts z within 1° of 90 or 180.
-		bool isRotated = Mathf.Abs(Mathf.Abs(angles.z) - 90f) < 1f || Mathf.Abs(Mathf.Abs(angles.z) - 180f) < 1f;
+		// Accepts z within 1° of 90 or 270 (sideways).
+		bool isRotated = Mathf.Abs(Mathf.Abs(angles.z) - 90f) < 1f || Mathf.Abs(Mathf.Abs(angles.z) - 270f) < 1f;
 		if (m_state == State.WaitForRotation)
 		{
 			if (isRotated)

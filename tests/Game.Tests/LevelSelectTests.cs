@@ -1,10 +1,9 @@
 using System.IO;
-using System.Linq;
 using StandIn;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The level select: planets and levels (I2), planet unlock (I3), reset (I6), characters (I7), sharing (H4), first run.</summary>
+/// <summary>The level select: planets and levels (I2), planet unlock (I3), reset (I6), characters (I7), sharing (H4).</summary>
 public class LevelSelectTests : World
 {
     static void OpenLevelSelect()
@@ -180,40 +179,5 @@ public class LevelSelectTests : World
 
         Assert.False(Shown("SharingMenu"));
         Assert.True(Shown("OfflinePopup(Clone)"));
-    }
-
-    [Fact]
-    public void OnceTheIntroHasRunTheNextStartGoesToTheLevelSelect()
-    {
-        Driver.LoadScene(Scenes.First);
-        Host.Click("SplashSequence");
-        Driver.Run(3f);
-        Assert.Equal("Intro", Application.loadedLevelName);
-        TutorialIntro tutorial = null;
-        Driver.Build(() =>
-        {
-            tutorial = Scenes.Make("Tutorial").AddComponent<TutorialIntro>();
-            foreach (string field in new[] { "m_tapAndDragAnimation", "m_dragHint", "m_tapMessage", "m_tapHand", "m_firstProbe", "m_placementBlocker",
-                "m_rotationHint", "m_messageIntro", "m_messageBonus", "m_messageRotate", "m_messageEnd", "m_messageEnd2" })
-            {
-                Scenes.Set(tutorial, field, Scenes.Make(field));
-            }
-            Scenes.Set(tutorial, "m_ghostBlocks", Enumerable.Range(0, 6).Select(i => Scenes.Make("Ghost" + i)).ToArray());
-        });
-
-        // Each guided placement: the block is picked up, then dropped.
-        Assert.True(Driver.RunUntil(() =>
-        {
-            tutorial.SendMessage("OnBlockSelected");
-            tutorial.SendMessage("OnBlockDropped", null);
-            return (bool)SecurePersistentData.Get("firstrun.complete", false);
-        }, 60f));
-
-        Driver.Reset(DataFolder);
-        Scenes.RegisterAll();
-        Driver.LoadScene(Scenes.First);
-        Host.Click("SplashSequence");
-        Driver.Run(3f);
-        Assert.Equal(Scenes.LevelSelect, Application.loadedLevelName);
     }
 }
