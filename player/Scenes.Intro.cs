@@ -31,7 +31,7 @@ public static partial class Scenes
         levelOver.ConveyorObject.gameObject.SetActive(true);
         levelOver.ConveyorForPlacement.gameObject.SetActive(true);
 
-        // The first fizzie waits hidden; the level is a collection level that ends when the blocks are used.
+        // The first fizzie waits hidden; the collection controller ends the level once the blocks are used.
         AlienPowerController probe = MakeAlien("FirstProbe", GameObject.Find("Collectables").transform, IntroProbe, AlienPoints);
         probe.gameObject.SetActive(false);
         CollectionLevelController collection = Make("CollectionLevel", root).AddComponent<CollectionLevelController>();

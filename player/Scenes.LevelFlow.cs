@@ -23,7 +23,7 @@ public static partial class Scenes
     /// </summary>
     public static void LoadLevel(string sceneName)
     {
-        if (sceneName.StartsWith("Level "))
+        if (sceneName.StartsWith("Level ") && sceneName.Contains("-"))
         {
             string[] numbers = sceneName.Substring("Level ".Length).Split('-');
             SaveManager.CurrentLevelKey = numbers[0] + "-" + (int.Parse(numbers[1]) - 1);
