@@ -157,7 +157,7 @@ public class Conveyor : MonoBehaviour
     }
 
     /// <summary>
-    /// Does nothing when the pool is empty. The block is inserted before the tween starts, so the
+    /// Does nothing when the pool is empty or the preview slot is full. The block is inserted before the tween starts, so the
     /// preview slot counts as filled at once.
     /// </summary>
     void FillPreviewSlot()
