@@ -14,9 +14,12 @@ public static partial class Scenes
 {
     /// <summary>
     /// The powers in alien type order (FizziePowerup minus one, as FizzieNames): the dock slots' ids,
-    /// as the achievements name them. The black hole looks for the glue fizzie by its name, "Gloop".
+    /// as the achievements name them.
     /// </summary>
     public static readonly string[] PowerNames = { "attract", "glue", "speaker", "shield", "gravity", "platform", "timebomb", "stasis" };
+
+    /// <summary>The fizzies' names as the code spells them ("Huddle Up" is the one the menu's tutorial keeps open).</summary>
+    public static readonly string[] FizzieTitles = { "Huddle Up", "Gloop", "Radicola", "Zone", "O2 Lite", "Vita Root", "Cherry Boom", "Zero Cool" };
 
     /// <summary>What one and three fizzies cost in the vending menu, in bills.</summary>
     public const int FizziePriceOne = 2;
@@ -152,7 +155,7 @@ public static partial class Scenes
             FizzieSelectMenuButton button = buttonObject.AddComponent<FizzieSelectMenuButton>();
             button.ButtonsFizziePowerup = (FizziePowerup)(i + 1);
             button.LevelPowerIsUnlocked = unlocks[i];
-            button.FizzieName = FizzieNames[i];
+            button.FizzieName = FizzieTitles[i];
             button.PriceForOne = FizziePriceOne;
             button.PriceForThree = FizziePriceThree;
             button.Powerup = slots[i];
@@ -249,7 +252,7 @@ public static partial class Scenes
         fizzie.GetComponent<Animator>().runtimeAnimatorController = states;
         fizzie.visualType = (BlockType)index;
         fizzie.m_behaviour = template;
-        fizzie.FizzieName = FizzieNames[index];
+        fizzie.FizzieName = FizzieTitles[index];
         return Driver.Prefab(fizzie.transform);
     }
 
