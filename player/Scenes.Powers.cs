@@ -270,7 +270,7 @@ public static partial class Scenes
         ice.SetActive(false);
         Set(body, "m_iceEffect", ice);
         Make("Root", body.transform, typeof(Animator)).GetComponent<Animator>().runtimeAnimatorController = Animation("Stalk", "NoStalk", "SpawnStalk", "DespawnStalk");
-        body.RootEffect = MakeSprite("Stalk", body.transform, new Vector2(0.5f, 3f), -1);
+        body.RootEffect = MakeSprite("Roots", body.transform, new Vector2(0.5f, 3f), -1);
         body.RootEffect.transform.localPosition = new Vector3(0, -size.y / 2f - 1.5f, 0);
         BoxCollider2D stalkArea = body.RootEffect.AddComponent<BoxCollider2D>();
         stalkArea.size = new Vector2(0.5f, 3f);
