@@ -19,12 +19,12 @@ public static partial class Scenes
         Driver.RegisterResource("explode", () => Burst("explode", 1f));
     }
 
-    /// <summary>A level scene with the hazards that the method adds to its root.</summary>
+    /// <summary>A rescue level with the hazards that the method adds to its root.</summary>
     static Action HazardLevel(Action<Transform> addHazards)
     {
         return () =>
         {
-            BuildLevel();
+            BuildCollectionLevel();
             // The hazards' scripts take every collider they meet for a body, so the planet has a
             // kinematic one here.
             GameObject.Find("Planet").AddComponent<Rigidbody2D>().isKinematic = true;
