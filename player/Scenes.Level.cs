@@ -143,6 +143,7 @@ public static partial class Scenes
         controller.AddState("ShipArrive", 1f);
         controller.AddExit("ShipArrive", "Idle");
         controller.AddEvent("ShipArrive", 0.95f, "ActivateFizzieMenuFromAnimation");
+        controller.AddEvent("ShipArrive", 0.95f, "StartTutorial");
         controller.defaultState = "Idle";
         ship.AddComponent<Animator>().runtimeAnimatorController = controller;
     }

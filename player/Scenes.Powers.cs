@@ -8,7 +8,8 @@ using UnityEngine.UI;
 /// the block it captures, the fizzies that carry them, the dock (AlienPowerTubeController) that a
 /// loaded fizzie is dragged from, and the fizzie vending menu (FizzieSelectMenu) that sells fizzies
 /// for bills and loads one into the dock. The menu stays in a level only once the furthest level is
-/// past the fifth (its own rule); the ship's arrival opens it.
+/// past the fifth, or on the fifth while it is the furthest, with its tutorial (its own rule); the
+/// ship's arrival opens it.
 /// </summary>
 public static partial class Scenes
 {
@@ -188,7 +189,25 @@ public static partial class Scenes
         dockSlot.FizzieImage = tube.transform.Find("SelectedPower").GetComponent<Image>();
         dockSlot.ButtonToOpen = tube.OpenButton;
         menu.FizzieSlots = new[] { dockSlot };
+
+        // The menu's tutorial (the menu keeps it on the fifth level only): the pick, the dock, the drop, the use.
+        menu.TutorialObject = FizzieTutorial("FizzieTutorial", canvas, "Tap Huddle Up: the machine drops it into the dock.", 0f);
+        menu.SecondTutorial = FizzieTutorial("SecondTutorial", canvas, "Your fizzie waits in the dock. Drop a bottle on the planet first.");
+        menu.SecondTutorial.gameObject.AddComponent<TutorialActivate>();
+        menu.AfterBlockDropTutorial = FizzieTutorial("AfterBlockDropTutorial", canvas, "Now drag the fizzie from the dock onto the bottle.");
+        menu.FizztasticTutorial = FizzieTutorial("FizztasticTutorial", canvas, "Fizztastic!");
         return menu;
+    }
+
+    /// <summary>A tutorial overlay at the top of the screen: its words show while it plays, for its seconds (none: until it is hidden).</summary>
+    static TutorialHandler FizzieTutorial(string name, Transform canvas, string text, float seconds = 3f)
+    {
+        TutorialHandler tutorial = MakeUI(name, canvas, new Vector2(0, 470), new Vector2(600, 60)).AddComponent<TutorialHandler>();
+        GameObject content = MakeText("Content", tutorial.transform, Vector2.zero, text).gameObject;
+        content.SetActive(false);
+        Set(tutorial, "m_content", content);
+        Set(tutorial, "m_duration", seconds);
+        return tutorial;
     }
 
     /// <summary>

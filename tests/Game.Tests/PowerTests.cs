@@ -73,6 +73,40 @@ public class PowerTests : World
         return (int)SecurePersistentData.Get(Achievements.AchievementStat(power, stat), 0);
     }
 
+    static bool Showing(string tutorial)
+    {
+        return GameObject.Find(tutorial).transform.Find("Content").gameObject.activeSelf;
+    }
+
+    [Fact]
+    public void K3_TheFifthLevelsMenuTutorialShowsAtTheOpeningThePickTheFirstDropAndTheUse()
+    {
+        SaveManager.SetStars("1-3", 1, true);
+        SaveManager.CurrentLevelKey = "1-4";
+        Driver.LoadScene("Level 1-5");
+        Assert.True(Driver.RunUntil(() => SingletonBehaviour<GamePause>.instance.isPaused, 5f));
+        Assert.True(Showing("FizzieTutorial"));
+        Assert.False(Showing("SecondTutorial"));
+
+        Host.Click(Scenes.FizzieNames[0]);
+        Assert.False(Showing("FizzieTutorial"));
+        Assert.True(Driver.RunUntil(() => Time.timeScale == 1f, 3f));
+        Assert.True(Showing("SecondTutorial"));
+        // Dropped between the level's aliens.
+        BlockBody block = Place(0, 1.5f, 6);
+        Assert.True(Showing("AfterBlockDropTutorial"));
+        Assert.False(Showing("FizztasticTutorial"));
+        Load(block);
+        Assert.True(Showing("FizztasticTutorial"));
+
+        // On another level the tutorial's objects are gone (and so is the menu, with the fifth the furthest).
+        SaveManager.CurrentLevelKey = "1-3";
+        Driver.LoadScene("Level 1-4");
+        Driver.Step();
+        Assert.Null(Object.FindObjectOfType<TutorialHandler>());
+        Assert.Null(Object.FindObjectOfType<FizzieSelectMenu>());
+    }
+
     [Fact]
     public void TheMenuSellsFizziesForBillsAndLoadsOneIntoTheDock()
     {
