@@ -18,6 +18,7 @@ public static class Program
         Driver.LogWritten += line => Console.WriteLine(line);
         Scenes.RegisterAll();
         Driver.LoadScene(Scenes.First);
+        Driver.Step();
         Console.WriteLine("[player] scene \"" + Application.loadedLevelName + "\" is up; commands: wait S, click NAME, tap X Y, drag X1 Y1 X2 Y2 S, show [NAME], load SCENE, quit");
 
         string line;
