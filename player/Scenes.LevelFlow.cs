@@ -94,7 +94,15 @@ public static partial class Scenes
     /// <summary>What a block needs in a level: its animations, its look once it carries an alien, its points.</summary>
     static void AddBlockParts(BlockBody body)
     {
-        body.GetComponent<Animator>().runtimeAnimatorController = Animation("Bottle", "Idle", "Conveyor", "Dropped", "Placed", "Collecting", "Count", "Saved");
+        RuntimeAnimatorController bottle = Animation("Bottle", "Idle", "Conveyor", "Dropped", "Placed", "Collecting", "Count", "Saved");
+        // The bottle's sounds at the level's end: its water shakes while it is counted, and it lifts off once saved.
+        AnimationSound sounds = body.gameObject.AddComponent<AnimationSound>();
+        sounds.WaterShake = Sound(body.gameObject, "watershake");
+        sounds.LiftOff = Sound(body.gameObject, "liftoff", 2f);
+        bottle.AddEvent("Count", 0f, "PlayWaterShake");
+        bottle.AddEvent("Count", 0.95f, "StopWaterShake");
+        bottle.AddEvent("Saved", 0f, "PlayLiftOff");
+        body.GetComponent<Animator>().runtimeAnimatorController = bottle;
         GameObject upgraded = Driver.Prefab(Make(body.BlockName + " Upgraded"));
         MakeSprite("Sprite", upgraded.transform, body.GetComponent<BoxCollider2D>().size);
         Set(body, "m_upgradedTemplate", upgraded.transform);

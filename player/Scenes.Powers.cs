@@ -80,6 +80,12 @@ public static partial class Scenes
             slots[i] = slot.AddComponent<AlienPowerTubeSlot>();
             slots[i].power = fizzies[i];
             slots[i].itemId = PowerNames[i];
+            // The slot's stock of its power, counted in the label beside it.
+            AlienPowerSlot stock = MakeUI("Stock", slot.transform, Vector2.zero, new Vector2(80, 80), typeof(Image)).AddComponent<AlienPowerSlot>();
+            stock.GetComponent<Image>().raycastTarget = false;
+            Set(stock, "m_power", fizzies[i]);
+            stock.itemId = PowerNames[i];
+            MakeText("Count", slot.transform, new Vector2(30, -30)).raycastTarget = false;
         }
         GameObject bubbles = MakeUI("Bubbles", tubeObject.transform, Vector2.zero, Vector2.zero);
         CustomParticleSystem particles = bubbles.AddComponent<CustomParticleSystem>();
@@ -89,6 +95,9 @@ public static partial class Scenes
         // Pressing the loaded fizzie shows its power in the info card beside the dock.
         AlienPowerInfoDialog info = MakeUI("PowerInfo", canvas, dockOnCanvas + new Vector2(110, 0), new Vector2(100, 100)).AddComponent<AlienPowerInfoDialog>();
         Set(info, "m_powerImage", MakeUI("PowerImage", info.transform, Vector2.zero, new Vector2(60, 60), typeof(Image)).GetComponent<Image>());
+        // Its item buttons, for a bill each: one more of the power shown, or one used at once.
+        ItemButton<AlienPowerPurchaseItem>("BuyPower", info.transform, new Vector2(0, -80));
+        ItemButton<UIPurchaseAndUseItem>("BuyAndUsePower", info.transform, new Vector2(0, -150));
         AlienPowerSelectedPowerSlotButton slotButton = selected.gameObject.AddComponent<AlienPowerSelectedPowerSlotButton>();
         Set(slotButton, "m_menu", tube);
         slotButton.onPointerDown.AddListener(() =>
@@ -100,6 +109,15 @@ public static partial class Scenes
         menu.SelectedFizzieInDock = inDock;
         tube.FizzieMenu = menu;
         levelOver.ShipDockHandlerObject.GetComponent<ShipDockHandler>().FizzieMenu = menu;
+    }
+
+    /// <summary>A store item button: its press buys the item it is set to.</summary>
+    static T ItemButton<T>(string name, Transform parent, Vector2 position) where T : UIPurchaseItem
+    {
+        Button button = MakeButton(name, parent, position, null);
+        T item = button.gameObject.AddComponent<T>();
+        button.onClick.AddListener(item.Purchase);
+        return item;
     }
 
     /// <summary>
@@ -134,6 +152,10 @@ public static partial class Scenes
         windowAnimation.AddEvent("PauseBeforeBottleDrop", 1f, "ManualPlace");
         window.GetComponent<Animator>().runtimeAnimatorController = windowAnimation;
         window.GetComponent<Animator>().updateMode = AnimatorUpdateMode.UnscaledTime;
+        // The machine's clunk as the bottle drops, heard through the menu's pause.
+        window.AddComponent<SingleAnimationSound>().SoundToPlay = Sound(window, "vend");
+        window.AddComponent<IgnoreListenerPause>();
+        windowAnimation.AddEvent("PauseBeforeBottleDrop", 0f, "PlaySound");
         menu.FizzieWindow = window.AddComponent<FizzieWindowMonitor>();
         menu.FizzieWindow.FizzieSelect = menu;
         menu.SelectedFizzieImage = MakeUI("SelectedFizzieImage", window.transform, Vector2.zero, new Vector2(100, 100));
