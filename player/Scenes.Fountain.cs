@@ -284,6 +284,8 @@ public static partial class Scenes
             TubePurchaseItem item = button.gameObject.AddComponent<TubePurchaseItem>();
             Set(item, "m_itemId", aliens[i]);
             Set(item, "m_price", 0);
+            // The PlayerPrefs flag that lets the button fill a pod with this alien, shown under it.
+            Set(MakeText("Unlocked", button.transform, new Vector2(0, -40)).gameObject.AddComponent<PlayerPrefText>(), "m_id", "power/" + aliens[i]);
             button.onClick.AddListener(() => filler.FillTube(item));
             button.onClick.AddListener(() => fill.SetActive(false));
         }
