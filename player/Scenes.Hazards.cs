@@ -255,6 +255,32 @@ public static partial class Scenes
         hole.AddComponent<BlackHoleHandler>().WormHoleSound = AudioClip.Create("wormhole", 44100, 1, 44100, false);
         Animator swirl = MakeAnimator(hole, "Swirl");
         swirl.runtimeAnimatorController.AddEvent("Swirl", 0.5f, "Absorb");
+
+        // The kill zone's switch: a bottle dropped on its pad (which hands the touch to the switch) is
+        // taken, the pad goes, the kill zone's trigger turns off and a hint says so.
+        LayerMask blocks = 1 << LayerMask.NameToLayer("Blocks");
+        GameObject hint = MakeUI("KillZoneOffHint", GameObject.Find("_FinalCanvas").transform, new Vector2(0, 300), new Vector2(400, 60));
+        TutorialStandard shown = hint.AddComponent<TutorialStandard>();
+        shown.enabled = false;
+        GameObject words = MakeText("Content", hint.transform, Vector2.zero, "The kill zone is off.").gameObject;
+        words.SetActive(false);
+        Set(shown, "m_content", words);
+        GameObject killSwitch = Make("KillSwitch", root);
+        killSwitch.transform.position = new Vector3(1.5f, PlanetTop, 0);
+        DisableTriggerOnTrigger off = killSwitch.AddComponent<DisableTriggerOnTrigger>();
+        off.layers = blocks;
+        Set(off, "m_objects", new[] { zone });
+        EnableOnTrigger showHint = killSwitch.AddComponent<EnableOnTrigger>();
+        showHint.layers = blocks;
+        Set(showHint, "m_behaviours", new MonoBehaviour[] { shown });
+        GameObject pad = MakeSprite("Pad", killSwitch.transform, new Vector2(1f, 0.4f));
+        pad.layer = killSwitch.layer = LayerMask.NameToLayer("Ignore Raycast");
+        BoxCollider2D press = pad.AddComponent<BoxCollider2D>();
+        press.size = new Vector2(1f, 0.4f);
+        press.isTrigger = true;
+        pad.AddComponent<TriggerForwarder>();
+        pad.AddComponent<DestroyOnTrigger>().layers = blocks;
+        pad.AddComponent<DestroyOtherOnTrigger>().layers = blocks;
     }
 
     // ---- Level 2-7: unstable characters and a vanishing block ---------------------------------
