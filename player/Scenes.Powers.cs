@@ -318,6 +318,8 @@ public static partial class Scenes
         stalkArea.isTrigger = true;
         body.RootEffect.AddComponent<BlockTapForwarder>();
         body.RootEffect.SetActive(false);
+        // Glue hinges the block to its neighbours: a sudden turn on the hinge creaks.
+        body.gameObject.AddComponent<HingeHandler>().RotateSound = Sound(body.gameObject, "creak");
     }
 
     /// <summary>
