@@ -342,7 +342,12 @@ public static partial class Scenes
     static void AddExplosives(Transform root)
     {
         GameObject boom = BurstPrefab("Boom");
-        LevelBlock(root, 0, "Plain").AddComponent<BasicBlockEffect>().effect = BurstPrefab("Debris");
+        // What the wreck leaves: a pile of debris that clatters when a fast body strikes it.
+        GameObject debris = Driver.Prefab(Burst("Debris", 0f));
+        debris.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 1f);
+        debris.AddComponent<Rigidbody2D>();
+        debris.AddComponent<DebrisHandler>().CollideSound = AudioClip.Create("debris", 22050, 1, 44100, false);
+        LevelBlock(root, 0, "Plain").AddComponent<BasicBlockEffect>().effect = debris;
         MakeUnstable(LevelBlock(root, 4, "Unstable"));
 
         // The ball hangs above its pivot, so the ray it casts down starts below its own collider.
