@@ -127,6 +127,7 @@ public static class Host
         if (mode != null && mode == ControlMode.current) text.Append(" [current control mode]");
         BlockBody block = go.GetComponent<BlockBody>();
         if (block != null && !string.IsNullOrEmpty(block.blockType)) text.Append(" type=" + block.blockType);
+        if (go.GetComponent<SpriteRenderer>() is SpriteRenderer tint && tint.color != new Color(1, 1, 1, tint.color.a)) text.Append(string.Format(System.Globalization.CultureInfo.InvariantCulture, " colour=({0:0.##}, {1:0.##}, {2:0.##})", tint.color.r, tint.color.g, tint.color.b));
         DescribePowers(go, text);
         Image image = go.GetComponent<Image>();
         if (image != null && image.color.a < 1f) text.Append(string.Format(System.Globalization.CultureInfo.InvariantCulture, " alpha={0:0.##}", image.color.a));

@@ -87,9 +87,12 @@ public static partial class Scenes
         controller.AddTransition("Placing", "AbilityActivated", "UsingAbility");
         controller.AddTransition("UsingAbility", "AbilityUsed", "Placing");
         controller.AddTransition("UsingAbility", "AbilityCancelled", "Placing");
+        controller.AddState("Leave", 1f);
         controller.defaultState = "Placing";
         hud.AddComponent<Animator>().runtimeAnimatorController = controller;
         hud.AddComponent<AnimationDispatcher>();
+        // It slides down while a block is held and leaves when the level's countdown ends.
+        hud.AddComponent<GameHudController>();
 
         GameObject rock = MakeSprite("Rock", root, new Vector2(1.5f, 1.5f));
         rock.transform.position = RockStart;

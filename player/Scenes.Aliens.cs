@@ -20,7 +20,11 @@ public static partial class Scenes
         alien.AddComponent<Animator>().runtimeAnimatorController = Animation("alien", "Idle", "Capturing", "Captured", "CanDrop", "CannotDrop", "Calm");
         GameObject fizzie = MakeSprite("Fizzie", alien.transform, new Vector2(0.6f, 0.6f), 51);
         Animator fizzieAnimator = fizzie.AddComponent<Animator>();
-        fizzieAnimator.runtimeAnimatorController = Animation("good_alien", "Idle", "IdleBottle", "Capturing", "Satisfied", "Captured", "Tapped", "GoOff", "AngryWarn");
+        fizzieAnimator.runtimeAnimatorController = Animation("good_alien", "Idle", "IdleBottle", "Capturing", "Satisfied", "Captured", "Tapped", "GoOff", "AngryWarn", "Blink", "BlinkBottle");
+        // Its FizzieAnimator blinks it now and then; a blink goes back to the idle it came from.
+        fizzieAnimator.runtimeAnimatorController.AddExit("Blink", "Idle");
+        fizzieAnimator.runtimeAnimatorController.AddExit("BlinkBottle", "IdleBottle");
+        fizzie.AddComponent<FizzieAnimator>();
 
         AlienPowerController controller = alien.AddComponent<AlienPowerController>();
         controller.FizzieSpriteAnimator = fizzieAnimator;

@@ -91,13 +91,14 @@ public static partial class Scenes
         return block;
     }
 
-    /// <summary>What a block needs in a level: its animations, its look once it carries an alien, its points.</summary>
+    /// <summary>What a block needs in a level: its animations, its look (tinted) once it carries an alien, where the alien mounts, its points.</summary>
     static void AddBlockParts(BlockBody body)
     {
         body.GetComponent<Animator>().runtimeAnimatorController = Animation("Bottle", "Idle", "Conveyor", "Dropped", "Placed", "Collecting", "Count", "Saved");
         GameObject upgraded = Driver.Prefab(Make(body.BlockName + " Upgraded"));
-        MakeSprite("Sprite", upgraded.transform, body.GetComponent<BoxCollider2D>().size);
+        MakeSprite("Sprite", upgraded.transform, body.GetComponent<BoxCollider2D>().size).AddComponent<BlockTintedSprite>();
         Set(body, "m_upgradedTemplate", upgraded.transform);
+        Make("MountPoint", body.transform, typeof(BlockMountPoint));
         body.gameObject.AddComponent<BlockPlacementPoints>();
         AddPowerParts(body);
     }
