@@ -31,11 +31,12 @@ public static partial class Scenes
         go.AddComponent<PrefsTextUpdater>();
     }
 
-    /// <summary>A popup prefab: a panel with a message and a close button.</summary>
+    /// <summary>A popup prefab: a panel with a message, its icon (which it fades) and a close button.</summary>
     static GameObject MakePopupPrefab(string name, string message)
     {
         GameObject popup = MakeUI(name, null, Vector2.zero, new Vector2(500, 400), typeof(Image));
         AlphaController closer = popup.AddComponent<AlphaController>();
+        MakeSprite("Icon", popup.transform, new Vector2(1, 1));
         MakeText("Message", popup.transform, new Vector2(0, 150), message);
         MakeButton("CloseButton", popup.transform, new Vector2(0, -150), "Close", closer.DestroySelf);
         return Driver.Prefab(popup);

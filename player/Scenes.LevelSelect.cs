@@ -110,6 +110,7 @@ public static partial class Scenes
         {
             BuildMapPlanet(i, planets[i], mapView.transform, cameraController);
         }
+        AddFrontEnd(mapView.transform, spawner);
         mapView.SetActive(false);
         Button(canvas, "MapButton", new Vector2(-300, 450)).onClick.AddListener(cameraController.MapView);
         MakeFountainButton(canvas, new Vector2(0, 450));

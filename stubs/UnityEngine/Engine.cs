@@ -356,11 +356,15 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        /// <summary>OnMouseEnter/Over/Exit go to the object whose collider lies under the mouse, as Unity sends them before Update.</summary>
+        /// <summary>
+        /// OnMouseEnter/Over/Exit go to the object whose collider lies under the mouse, as Unity sends them before Update.
+        /// The first touch is the mouse while it lasts, as Unity simulates the mouse with touches.
+        /// </summary>
         static void SendMouseEvents()
         {
-            Camera cam = Input.mousePresent ? Camera.main : null;
-            Collider2D hit = cam != null ? Physics2D.OverlapPoint(cam.ScreenToWorldPoint(Input.mousePosition)) : null;
+            Camera cam = Input.mousePresent || Input.touchCount > 0 ? Camera.main : null;
+            Vector3 pointer = Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition;
+            Collider2D hit = cam != null ? Physics2D.OverlapPoint(cam.ScreenToWorldPoint(pointer)) : null;
             GameObject over = hit != null ? hit.gameObject : null;
             if (s_mouseOver != null && s_mouseOver != over) Messages.Send(s_mouseOver, "OnMouseExit", null);
             if (over != null && over != s_mouseOver) Messages.Send(over, "OnMouseEnter", null);
