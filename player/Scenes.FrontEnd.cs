@@ -26,7 +26,9 @@ public static partial class Scenes
 
         GameObject robot = MakeSprite("Robot", mapView, new Vector2(2, 2), 20);
         robot.transform.position = new Vector3(MapPosition.x - 8f, MapPosition.y, 0);
+        // No beam until a planet is pressed: its end waits on the robot.
         CopyPos beamTarget = Make("BeamTarget", mapView).AddComponent<CopyPos>();
+        beamTarget.transform.position = robot.transform.position;
         FrontEndBeam beam = Make("Beam", mapView, typeof(LineRenderer)).AddComponent<FrontEndBeam>();
         beam.robot = robot.transform;
         beam.target = beamTarget.transform;
