@@ -76,7 +76,6 @@ public static partial class Scenes
         Make("InputDispatcher", root.transform, typeof(InputDispatcher));
         Make("GamePause", root.transform, typeof(GamePause));
         PlanetViewSpawner spawner = Make("PlanetViewSpawner", root.transform).AddComponent<PlanetViewSpawner>();
-        spawner.HolderPlanetPrefabs = new GameObject[0];
         spawner.LevelSelectMusic = AudioClip.Create("LevelSelectMusic", 44100 * 60, 2, 44100, false);
         Transform canvas = MakeCanvas("Canvas");
 
