@@ -76,7 +76,6 @@ public static partial class Scenes
         Make("InputDispatcher", root.transform, typeof(InputDispatcher));
         Make("GamePause", root.transform, typeof(GamePause));
         PlanetViewSpawner spawner = Make("PlanetViewSpawner", root.transform).AddComponent<PlanetViewSpawner>();
-        spawner.HolderPlanetPrefabs = new GameObject[0];
         spawner.LevelSelectMusic = AudioClip.Create("LevelSelectMusic", 44100 * 60, 2, 44100, false);
         Transform canvas = MakeCanvas("Canvas");
 
@@ -110,6 +109,7 @@ public static partial class Scenes
         {
             BuildMapPlanet(i, planets[i], mapView.transform, cameraController);
         }
+        AddFrontEnd(mapView.transform, spawner);
         mapView.SetActive(false);
         Button(canvas, "MapButton", new Vector2(-300, 450)).onClick.AddListener(cameraController.MapView);
         MakeFountainButton(canvas, new Vector2(0, 450));
