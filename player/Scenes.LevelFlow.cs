@@ -334,10 +334,7 @@ public static partial class Scenes
         Set(dialog, "m_earnedStars", earned);
         Set(dialog, "m_missedStars", missed);
 
-        List<string> levels = LevelScenes;
-        int index = levels.IndexOf(Application.loadedLevelName);
-        string next = index >= 0 && index + 1 < levels.Count ? levels[index + 1] : null;
-        Set(dialog, "m_nextButton", MakeWorldButton("Next", dialogObject.transform, new Vector2(3, 5.5f), () => LoadLevel(next)));
+        Set(dialog, "m_nextButton", MakeWorldButton("Next", dialogObject.transform, new Vector2(3, 5.5f), menu.LoadNextLevel));
         Set(dialog, "m_otherButtons", new[]
         {
             MakeWorldButton("Replay", dialogObject.transform, new Vector2(0, 5.5f), menu.ReloadGame).gameObject,

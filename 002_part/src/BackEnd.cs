@@ -40,6 +40,24 @@ public class BackEnd : SingletonBehaviour<BackEnd>
         return index >= 0;
     }
 
+    /// <summary>
+    /// Makes the level after the one in play the current level, as its level button would (the
+    /// next planet's first after a planet's last), and gives its scene.
+    /// </summary>
+    public string NextLevel()
+    {
+        if (SaveManager.IsLastLevelOfPlanet())
+        {
+            SaveManager.CurrentPlanet += 1;
+            SaveManager.CurrentLevel = 0;
+        }
+        else
+        {
+            SaveManager.CurrentLevel += 1;
+        }
+        return levels[levels.IndexOf(Application.loadedLevelName) + 1];
+    }
+
     void OnSelectedPlayerChanged(CharacterDescription character)
     {
         activeCharacter = character;

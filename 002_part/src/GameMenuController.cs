@@ -53,6 +53,14 @@ public class GameMenuController : MonoBehaviour {
         LoadToScene.StartLoad("Level Select Planet");
     }
 
+    public void LoadNextLevel() {
+        NumOfRetries = 0;
+        SingletonBehaviour<GamePause>.instance.Unpause();
+        SoundManager.Instance.PlaySoundOnce(buttonSound, 1);
+
+        LoadToScene.StartLoad(SingletonBehaviour<BackEnd>.instance.NextLevel());
+    }
+
     public void OnShowEndGameMenu() {
     }
 

@@ -114,6 +114,18 @@ public class LevelFlowTests : World
     }
 
     [Fact]
+    public void NextAfterAWinLoadsTheFollowingLevelUnderItsOwnKey()
+    {
+        Conveyor conveyor = StartLevel("Level 1-1");
+        RescueEveryAlien(conveyor);
+        Assert.True(Driver.RunUntil(() => Find<StandardButton>("Next").isActiveAndEnabled, 40f));
+
+        Host.Click("Next");
+        Assert.True(Driver.RunUntil(() => Application.loadedLevelName == "Level 1-2", 5f));
+        Assert.Equal("1-1", SaveManager.CurrentLevelKey);
+    }
+
+    [Fact]
     public void PlacingEveryBlockWithNoAlienRescuedCountsDownAndLosesWithoutSaving()
     {
         Conveyor conveyor = StartLevel("Level 1-1");
