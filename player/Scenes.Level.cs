@@ -60,6 +60,9 @@ public static partial class Scenes
         LevelScore score = Make("LevelScore", root).AddComponent<LevelScore>();
         score.starScores = new[] { 1, 2, 3 };
         score.firstTimeStarValue = new[] { 10, 20, 30 };
+        // Every fifth level gives a power, in the order LevelUnlocks gives them; its LevelScore names it.
+        int levelIndex = LevelScenes.IndexOf(Application.loadedLevelName);
+        score.powerUnlocked = levelIndex % 5 == 4 ? PowerNames[levelIndex / 5] : string.Empty;
 
         GameObject planet = MakeSprite("Planet", root, new Vector2(12, 12));
         planet.transform.position = new Vector3(0, PlanetTop - 6f, 0);

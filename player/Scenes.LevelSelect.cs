@@ -41,6 +41,7 @@ public static partial class Scenes
     static void RegisterLevelSelect()
     {
         Driver.RegisterScene(LevelSelect, BuildLevelSelect);
+        Driver.RegisterScene("End Level Transition", BuildEndLevelTransition);
         Driver.RegisterResource("Characters/Pilot", () => Character("Pilot", "Flies the ship to every planet."));
         Driver.RegisterResource("Characters/Engineer", () => Character("Engineer", "Builds the tallest towers."));
         Driver.RegisterResource("Characters/Scout", () => Character("Scout", "Finds the lost aliens."));
@@ -133,6 +134,26 @@ public static partial class Scenes
         // The capture is read at the end of the frame; the preview shows a moment later, as in a level.
         share.GetComponent<Button>().onClick.AddListener(preview.TakePreview);
         share.GetComponent<Button>().onClick.AddListener(() => preview.Invoke("ShowPreview", 0.1f));
+    }
+
+    /// <summary>
+    /// The transition a won level leaves through: in, then the level select loads, then out (its
+    /// TransitionEvents start the load and show a new power).
+    /// </summary>
+    static void BuildEndLevelTransition()
+    {
+        RuntimeAnimatorController controller = new RuntimeAnimatorController { name = "EndLevelTransition" };
+        controller.AddState("TransitionIn", 1f);
+        controller.AddState("TransitionInComplete", 1f, true);
+        controller.AddState("TransitionOut", 1f);
+        controller.AddState("TransitionOutComplete", 1f, true);
+        controller.AddExit("TransitionIn", "TransitionInComplete");
+        controller.AddExit("TransitionOut", "TransitionOutComplete");
+        TransitionEvents events = new TransitionEvents();
+        controller.AddBehaviour("TransitionInComplete", events);
+        controller.AddBehaviour("TransitionOutComplete", events);
+        GameObject transition = Make("End Level Transition", null, typeof(Animator), typeof(TransitionController));
+        transition.GetComponent<Animator>().runtimeAnimatorController = controller;
     }
 
     static Animator Menu(string name, Transform parent, Vector3 position)

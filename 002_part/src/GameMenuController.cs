@@ -50,6 +50,11 @@ public class GameMenuController : MonoBehaviour {
         SingletonBehaviour<GamePause>.instance.Unpause();
         SoundManager.Instance.PlaySoundOnce(buttonSound, 1);
         
+        // A won level leaves through the end-level transition, which loads the level select.
+        if (m_transitionLevel != null) {
+            m_transitionLevel.allowSceneActivation = true;
+            return;
+        }
         LoadToScene.StartLoad("Level Select Planet");
     }
 

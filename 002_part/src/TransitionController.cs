@@ -16,6 +16,7 @@ public class TransitionController : MonoBehaviour
 	private void Start()
 	{
 		Debug.Log("DD");
+		DontDestroyOnLoad(gameObject);
 	}
 
 	private IEnumerator BeginTransition()
@@ -45,8 +46,10 @@ public class TransitionController : MonoBehaviour
 
 		Debug.Log(nextScene);
 
-		// The additive load keeps this object alive so it can play TransitionOut afterwards.
-		AsyncOperation nextLevel = Application.LoadLevelAdditiveAsync(nextScene);
+		// The next scene replaces the level (its teardown is a scene load); this object is kept so it
+		// can play TransitionOut afterwards.
+		NewLoadingScreen.Show();
+		AsyncOperation nextLevel = Application.LoadLevelAsync(nextScene);
 
 		Debug.Log("LOADING LEVEL " + nextScene);
 

@@ -126,6 +126,21 @@ public class LevelFlowTests : World
     }
 
     [Fact]
+    public void AWonLevelThatGivesAPowerLeavesThroughTheTransitionAndTheLevelSelectShowsThePower()
+    {
+        Conveyor conveyor = StartLevel("Level 1-5");
+        RescueEveryAlien(conveyor);
+        Assert.True(Driver.RunUntil(() => GameObject.Find("Menu") != null, 40f));
+
+        Host.Click("Menu");
+        Assert.True(Driver.RunUntil(() => Application.loadedLevelName == Scenes.LevelSelect, 5f));
+        Assert.NotNull(GameObject.Find("End Level Transition"));
+        Assert.True(Driver.RunUntil(() => GameObject.Find("NewPowerDialog") != null, 3f));
+        Assert.Equal(1, PlayerPrefs.GetInt("power/attract"));
+        Assert.Null(GameObject.Find("End Level Transition"));
+    }
+
+    [Fact]
     public void PlacingEveryBlockWithNoAlienRescuedCountsDownAndLosesWithoutSaving()
     {
         Conveyor conveyor = StartLevel("Level 1-1");
