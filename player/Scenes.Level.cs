@@ -29,6 +29,8 @@ public static partial class Scenes
         Driver.RegisterScene("Level 1-1", BuildCollectionLevel);
         Driver.RegisterScene("Level 1-2", BuildDestructionLevel);
         Driver.RegisterScene("Level 1-3", BuildTimedLevel);
+        Driver.RegisterScene("Level 1-4", BuildUpsidedownLevel);
+        Driver.RegisterScene("Level 1-6", BuildDoublePointsLevel);
         Driver.RegisterScene("Level 2-1", HazardLevel(AddCows));
         Driver.RegisterScene("Level 2-2", HazardLevel(AddWind));
         Driver.RegisterScene("Level 2-3", HazardLevel(AddEarthquake));

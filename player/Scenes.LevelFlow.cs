@@ -72,6 +72,23 @@ public static partial class Scenes
         Set(timed, "m_timerText", Driver.SceneObjects().First(g => g.name == "TimerText").GetComponent<Text>());
     }
 
+    /// <summary>A level seen upside down: its camera is turned over (PlacementMode mirrors the touches it takes blocks with).</summary>
+    static void BuildUpsidedownLevel()
+    {
+        BuildCollectionLevel();
+        Make("UpsidedownLevel", GameObject.Find("Level").transform, typeof(UpsidedownLevelController));
+    }
+
+    /// <summary>A level whose blocks are worth twice their placement points.</summary>
+    static void BuildDoublePointsLevel()
+    {
+        BuildCollectionLevel();
+        foreach (BlockBody block in GameObject.Find("Level").transform.Find("Blocks").GetComponentsInChildren<BlockBody>())
+        {
+            Set(block.gameObject.AddComponent<BlockPlacementPointMultiplier>(), "m_multiplier", 2f);
+        }
+    }
+
     /// <summary>A block as the level holds it: physics, the visuals, the placement points.</summary>
     static GameObject MakeBlock(string name, Transform parent, float width, float height, BlockStartMode mode)
     {

@@ -232,17 +232,20 @@ public class LevelFlowTests : World
     }
 
     [Fact]
-    public void AnUpsideDownLevelTurnsTheCameraAndAMultiplierScalesABlocksPoints()
+    public void TheUpsideDownLevelTurnsTheCameraAndTheMultiplierLevelScalesABlocksPoints()
     {
-        Conveyor conveyor = StartLevel("Level 1-1");
-        BlockBody block = conveyor.conveyorSlots[0].block;
-        Driver.Build(() => Scenes.Set(block.gameObject.AddComponent<BlockPlacementPointMultiplier>(), "m_multiplier", 2f));
-        Driver.Step();
+        Conveyor conveyor = StartLevel("Level 1-6");
         Place(conveyor, -1.5f);
         Assert.Equal(200, LevelScore.instance.score);
 
-        Driver.Build(() => Scenes.Make("Upsidedown", null, typeof(UpsidedownLevelController)));
+        conveyor = StartLevel("Level 1-4");
         Assert.Equal(180f, Camera.main.transform.eulerAngles.z, 1);
+        BlockBody block = conveyor.conveyorSlots[0].block;
+        // The conveyor takes the touch mirrored; the drag and the drop follow the finger.
+        Host.Drag(-Scenes.SlotPositions[0], new Vector2(-3, 8), 0.3f);
+        Host.Tap(new Vector2(-3, 8));
+        Driver.Run(1f);
+        Assert.Equal(-3f, block.transform.position.x, 1);
     }
 
     [Theory]
