@@ -114,6 +114,8 @@ public static partial class Scenes
         body.GetComponent<Animator>().runtimeAnimatorController = Animation("Bottle", "Idle", "Conveyor", "Dropped", "Placed", "Collecting", "Count", "Saved");
         GameObject upgraded = Driver.Prefab(Make(body.BlockName + " Upgraded"));
         MakeSprite("Sprite", upgraded.transform, body.GetComponent<BoxCollider2D>().size);
+        // The bottle's tank, which a lost level throws back in with its alien.
+        Make("tank", upgraded.transform);
         Set(body, "m_upgradedTemplate", upgraded.transform);
         body.gameObject.AddComponent<BlockPlacementPoints>();
         AddPowerParts(body);

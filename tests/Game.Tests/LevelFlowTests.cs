@@ -207,6 +207,26 @@ public class LevelFlowTests : World
         }
     }
 
+    [Fact]
+    public void ALostLevelThrowsItsRescuedAliensBackIn()
+    {
+        GameMode.Active = GameMode.GameType.TIME;
+        try
+        {
+            Conveyor conveyor = StartLevel("Level 1-1");
+            BlockBody rescuer = Place(conveyor, Scenes.AlienPositions[0].x);
+            foreach (float x in new[] { -5.5f, 5.5f, -1.5f, 1.5f, -5.5f }) Place(conveyor, x);
+
+            Assert.True(Driver.RunUntil(() => rescuer.transform.position.y > 12f, 30f));
+            Assert.Equal("Level failed", Title);
+            Assert.True(Driver.RunUntil(() => rescuer.GetComponent<Rigidbody2D>().velocity.y < -1f, 3f));
+        }
+        finally
+        {
+            GameMode.Active = GameMode.GameType.STANDARD;
+        }
+    }
+
     [Theory]
     [InlineData(1000, false)]
     [InlineData(1, true)]
