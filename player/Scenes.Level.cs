@@ -149,6 +149,8 @@ public static partial class Scenes
         controller.AddExit("ShipArrive", "Idle");
         controller.AddEvent("ShipArrive", 0.95f, "ActivateFizzieMenuFromAnimation");
         controller.AddEvent("ShipArrive", 0.95f, "StartTutorial");
+        controller.AddState("ShipTakesOff", 1f);
+        controller.AddEvent("ShipTakesOff", 0.1f, "TakeScreenShot");
         controller.defaultState = "Idle";
         ship.AddComponent<Animator>().runtimeAnimatorController = controller;
     }

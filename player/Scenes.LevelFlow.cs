@@ -290,11 +290,10 @@ public static partial class Scenes
         trophy.SetActive(false);
         levelOver.TrophyObject = trophy;
 
-        GameObject screenShot = MakeUI("ScreenShotPreview", canvas, Vector2.zero, new Vector2(300, 200), typeof(Animator));
-        ScreenShotPreview preview = screenShot.AddComponent<ScreenShotPreview>();
-        preview.ScreenShotImage = MakeUI("ScreenShotImage", screenShot.transform, Vector2.zero, new Vector2(300, 200), typeof(RawImage)).GetComponent<RawImage>();
-        preview.ScreenShotImage.gameObject.SetActive(false);
+        // The ship's take-off captures the level; the preview shares it as the level select's does.
+        ScreenShotPreview preview = BuildShareWindow(canvas);
         levelOver.ScreenShot = preview;
+        levelOver.ShipDockHandlerObject.GetComponent<ShipDockHandler>().CaptureImageObject = preview;
 
         // The floating points of a dropped block.
         BlockPointsTextPool pool = Make("BlockPointsTextPool", root).AddComponent<BlockPointsTextPool>();

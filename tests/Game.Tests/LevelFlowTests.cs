@@ -31,6 +31,13 @@ public class LevelFlowTests : World
         foreach (Vector2 alien in Scenes.AlienPositions) Place(conveyor, alien.x);
     }
 
+    /// <summary>Rescues every alien of the level, then runs until the level's end shows what is waited for.</summary>
+    static void Win(string level, System.Func<bool> shown)
+    {
+        RescueEveryAlien(StartLevel(level));
+        Assert.True(Driver.RunUntil(shown, 40f));
+    }
+
     static void PlaceEveryBlockAwayFromTheAliens(Conveyor conveyor)
     {
         foreach (float x in new[] { -5.5f, -1.5f, 1.5f, 5.5f, -5.5f, 5.5f }) Place(conveyor, x);
@@ -116,9 +123,7 @@ public class LevelFlowTests : World
     [Fact]
     public void NextAfterAWinLoadsTheFollowingLevelUnderItsOwnKey()
     {
-        Conveyor conveyor = StartLevel("Level 1-1");
-        RescueEveryAlien(conveyor);
-        Assert.True(Driver.RunUntil(() => Find<StandardButton>("Next").isActiveAndEnabled, 40f));
+        Win("Level 1-1", () => Find<StandardButton>("Next").isActiveAndEnabled);
 
         Host.Click("Next");
         Assert.True(Driver.RunUntil(() => Application.loadedLevelName == "Level 1-2", 5f));
@@ -128,9 +133,7 @@ public class LevelFlowTests : World
     [Fact]
     public void AWonLevelThatGivesAPowerLeavesThroughTheTransitionAndTheLevelSelectShowsThePower()
     {
-        Conveyor conveyor = StartLevel("Level 1-5");
-        RescueEveryAlien(conveyor);
-        Assert.True(Driver.RunUntil(() => GameObject.Find("Menu") != null, 40f));
+        Win("Level 1-5", () => GameObject.Find("Menu") != null);
 
         Host.Click("Menu");
         Assert.True(Driver.RunUntil(() => Application.loadedLevelName == Scenes.LevelSelect, 5f));
@@ -138,6 +141,17 @@ public class LevelFlowTests : World
         Assert.True(Driver.RunUntil(() => GameObject.Find("NewPowerDialog") != null, 3f));
         Assert.Equal(1, PlayerPrefs.GetInt("power/attract"));
         Assert.Null(GameObject.Find("End Level Transition"));
+    }
+
+    [Fact]
+    public void TheShipsTakeOffCapturesAWonLevelWhosePreviewSharesIt()
+    {
+        Win("Level 1-1", () => GameObject.Find("ScreenShotImage") != null);
+
+        Host.Click("ScreenShotImage");
+        Driver.Step();
+        Host.Click("PostToFacebook");
+        Assert.Contains("[facebook] would post \"Look at the tower I built!\" with 768x1024 picture", Driver.Log);
     }
 
     [Fact]
