@@ -1,6 +1,9 @@
-// Stand-in for the Twitter sharing plugin (namespace Twitter) that TwitterHandler calls: each request
-// answers with success on the next frame, and a tweet is written to the log; nothing is sent anywhere.
+// Stand-in for the Twitter sharing plugin (namespace Twitter) that TwitterHandler calls: it issues request
+// tokens, gives an access token only for a request token it issued and a PIN, and posts a tweet (writes it to the
+// log) only with an access token it issued; each request answers on the next frame, any other one with the failure
+// the callbacks take. Nothing is sent anywhere.
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Twitter
@@ -24,10 +27,15 @@ namespace Twitter
 
     public static class API
     {
+        static readonly HashSet<string> s_requestTokens = new HashSet<string>();
+        static readonly HashSet<string> s_accessTokens = new HashSet<string>();
+
         public static IEnumerator GetRequestToken(string consumerKey, string consumerSecret, RequestTokenCallback callback)
         {
             yield return null;
-            callback(true, new RequestTokenResponse { Token = "request-token" });
+            string token = "request-token-" + (s_requestTokens.Count + 1);
+            s_requestTokens.Add(token);
+            callback(true, new RequestTokenResponse { Token = token });
         }
 
         public static void OpenAuthorizationPage(string requestToken)
@@ -38,12 +46,24 @@ namespace Twitter
         public static IEnumerator GetAccessToken(string consumerKey, string consumerSecret, string requestToken, string pin, AccessTokenCallback callback)
         {
             yield return null;
-            callback(true, new AccessTokenResponse { UserId = "1", ScreenName = "player", Token = "access-token", TokenSecret = "access-secret" });
+            if (requestToken == null || !s_requestTokens.Contains(requestToken) || string.IsNullOrEmpty(pin))
+            {
+                callback(false, null);
+                yield break;
+            }
+            string token = "access-token-" + (s_accessTokens.Count + 1);
+            s_accessTokens.Add(token);
+            callback(true, new AccessTokenResponse { UserId = "1", ScreenName = "player", Token = token, TokenSecret = "access-secret" });
         }
 
         public static IEnumerator PostTweet(string text, Texture2D texture, string consumerKey, string consumerSecret, AccessTokenResponse response, PostTweetCallback callback)
         {
             yield return null;
+            if (response == null || response.Token == null || !s_accessTokens.Contains(response.Token))
+            {
+                callback(false);
+                yield break;
+            }
             string picture = texture != null ? texture.width + "x" + texture.height + " picture" : "no picture";
             Debug.Log("[twitter] would post \"" + text + "\" with " + picture);
             callback(true);

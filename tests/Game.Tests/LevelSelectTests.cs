@@ -148,6 +148,9 @@ public class LevelSelectTests : World
         Host.Click("ScreenShotImage");
         Driver.Step();
         Host.Click("PostToFacebook");
+        Host.Click("PostToTwitter");
+        Driver.Run(0.1f);
+        Assert.Contains("OnPostTweet - failed.", Driver.Log);
         Host.Click("ConnectTwitter");
         Driver.Run(0.1f);
         Host.Click("SubmitPin");
