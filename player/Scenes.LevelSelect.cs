@@ -115,6 +115,17 @@ public static partial class Scenes
         Button(canvas, "MapButton", new Vector2(-300, 450)).onClick.AddListener(cameraController.MapView);
         MakeFountainButton(canvas, new Vector2(0, 450));
 
+        // Only the current menu (the first) shows: a hidden menu's clip turns its contents off, so they take no taps.
+        foreach (Animator menu in new[] { planetMenu, characterMenu, optionsMenu })
+        {
+            foreach (Transform content in menu.transform)
+            {
+                if (!content.gameObject.activeSelf) continue;
+                menu.runtimeAnimatorController.AddActive("Show", content.name, true);
+                menu.runtimeAnimatorController.AddActive("Hide", content.name, false);
+            }
+        }
+        characterMenu.runtimeAnimatorController.defaultState = optionsMenu.runtimeAnimatorController.defaultState = "Hide";
         ShipMenuController ship = Make("ShipMenu", root.transform).AddComponent<ShipMenuController>();
         Set(ship, "m_menus", new[] { planetMenu, characterMenu, optionsMenu });
         GameObject newPowerDialog = MakeUI("NewPowerDialog", canvas, Vector2.zero, new Vector2(400, 300), typeof(Image));

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Animator, RuntimeAnimatorController, AnimatorStateInfo, StateMachineBehaviour ...):
-// a one-layer state machine that plays named states for their length, with triggers, exits, parameters and animation events.
+// a one-layer state machine that plays named states for their length, with triggers, exits, parameters and animation events;
+// a state's clip may set children active or not (the active flag curves), as it is entered.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,6 +42,7 @@ namespace UnityEngine
         public string Exit;
         public readonly List<(float Time, string Function, object Parameter)> Events = new List<(float, string, object)>();
         public readonly List<StateMachineBehaviour> Behaviours = new List<StateMachineBehaviour>();
+        public readonly List<(string Path, bool Active)> Actives = new List<(string, bool)>();
         public AnimationClip Clip;
 
         public AnimatorState(string name, int hash)
@@ -101,6 +103,8 @@ namespace UnityEngine
             events.Sort((a, b) => a.Time.CompareTo(b.Time));
         }
         public void AddBehaviour(string state, StateMachineBehaviour b) { Get(state).Behaviours.Add(b); }
+        /// <summary>The state's clip sets the child at that path (below the animator) active or not.</summary>
+        public void AddActive(string state, string path, bool active) { Get(state).Actives.Add((path, active)); }
     }
 
     public struct AnimatorStateInfo
@@ -201,6 +205,7 @@ namespace UnityEngine
             m_time = normalizedTime * s.Length;
             m_fresh = true;
             m_version++;
+            foreach ((string Path, bool Active) a in s.Actives) transform.Find(a.Path)?.gameObject.SetActive(a.Active);
             foreach (StateMachineBehaviour b in s.Behaviours) b.OnStateEnter(this, new AnimatorStateInfo(s, m_time), 0);
         }
 

@@ -121,9 +121,25 @@ public class LevelSelectTests : World
     }
 
     [Fact]
+    public void OnlyTheCurrentShipMenuShowsAndTakesTaps()
+    {
+        OpenLevelSelect();
+        Assert.False(Shown("CharacterSelector"));
+
+        Host.Click("NextMenu");
+        Driver.Step();
+        Assert.True(Shown("CharacterSelector"));
+        Host.Tap(new Vector2(-8, 7));
+        Driver.Run(2f);
+        Assert.Equal(Scenes.LevelSelect, Application.loadedLevelName);
+    }
+
+    [Fact]
     public void SwipingTheCarouselPicksTheNextCharacterAndThePostcardShows()
     {
         OpenLevelSelect();
+        Host.Click("NextMenu");
+        Driver.Run(0.5f);
         Assert.Equal("Pilot", GameObject.Find("CharacterName").GetComponent<TextMesh>().text);
         SpriteRenderer postcard = GameObject.Find("Postcard").GetComponent<SpriteRenderer>();
         Assert.Equal("Postcard", postcard.sprite.name);
