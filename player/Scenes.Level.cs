@@ -29,6 +29,8 @@ public static partial class Scenes
         Driver.RegisterScene("Level 1-1", BuildCollectionLevel);
         Driver.RegisterScene("Level 1-2", BuildDestructionLevel);
         Driver.RegisterScene("Level 1-3", BuildTimedLevel);
+        Driver.RegisterScene("Level 1-4", BuildUpsidedownLevel);
+        Driver.RegisterScene("Level 1-6", BuildDoublePointsLevel);
         Driver.RegisterScene("Level 2-1", HazardLevel(AddCows));
         Driver.RegisterScene("Level 2-2", HazardLevel(AddWind));
         Driver.RegisterScene("Level 2-3", HazardLevel(AddEarthquake));
@@ -60,6 +62,9 @@ public static partial class Scenes
         LevelScore score = Make("LevelScore", root).AddComponent<LevelScore>();
         score.starScores = new[] { 1, 2, 3 };
         score.firstTimeStarValue = new[] { 10, 20, 30 };
+        // Every fifth level gives a power, in the order LevelUnlocks gives them; its LevelScore names it.
+        int levelIndex = LevelScenes.IndexOf(Application.loadedLevelName);
+        score.powerUnlocked = levelIndex % 5 == 4 ? PowerNames[levelIndex / 5] : string.Empty;
 
         GameObject planet = MakeSprite("Planet", root, new Vector2(12, 12));
         planet.transform.position = new Vector3(0, PlanetTop - 6f, 0);
@@ -144,6 +149,8 @@ public static partial class Scenes
         controller.AddExit("ShipArrive", "Idle");
         controller.AddEvent("ShipArrive", 0.95f, "ActivateFizzieMenuFromAnimation");
         controller.AddEvent("ShipArrive", 0.95f, "StartTutorial");
+        controller.AddState("ShipTakesOff", 1f);
+        controller.AddEvent("ShipTakesOff", 0.1f, "TakeScreenShot");
         controller.defaultState = "Idle";
         ship.AddComponent<Animator>().runtimeAnimatorController = controller;
     }

@@ -72,6 +72,23 @@ public static partial class Scenes
         Set(timed, "m_timerText", Driver.SceneObjects().First(g => g.name == "TimerText").GetComponent<Text>());
     }
 
+    /// <summary>A level seen upside down: its camera is turned over (PlacementMode mirrors the touches it takes blocks with).</summary>
+    static void BuildUpsidedownLevel()
+    {
+        BuildCollectionLevel();
+        Make("UpsidedownLevel", GameObject.Find("Level").transform, typeof(UpsidedownLevelController));
+    }
+
+    /// <summary>A level whose blocks are worth twice their placement points.</summary>
+    static void BuildDoublePointsLevel()
+    {
+        BuildCollectionLevel();
+        foreach (BlockBody block in GameObject.Find("Level").transform.Find("Blocks").GetComponentsInChildren<BlockBody>())
+        {
+            Set(block.gameObject.AddComponent<BlockPlacementPointMultiplier>(), "m_multiplier", 2f);
+        }
+    }
+
     /// <summary>A block as the level holds it: physics, the visuals, the placement points.</summary>
     static GameObject MakeBlock(string name, Transform parent, float width, float height, BlockStartMode mode)
     {
@@ -105,6 +122,8 @@ public static partial class Scenes
         body.GetComponent<Animator>().runtimeAnimatorController = bottle;
         GameObject upgraded = Driver.Prefab(Make(body.BlockName + " Upgraded"));
         MakeSprite("Sprite", upgraded.transform, body.GetComponent<BoxCollider2D>().size).AddComponent<BlockTintedSprite>();
+        // The bottle's tank, which a lost level throws back in with its alien.
+        Make("tank", upgraded.transform);
         Set(body, "m_upgradedTemplate", upgraded.transform);
         Make("MountPoint", body.transform, typeof(BlockMountPoint));
         body.gameObject.AddComponent<BlockPlacementPoints>();
@@ -280,11 +299,10 @@ public static partial class Scenes
         trophy.SetActive(false);
         levelOver.TrophyObject = trophy;
 
-        GameObject screenShot = MakeUI("ScreenShotPreview", canvas, Vector2.zero, new Vector2(300, 200), typeof(Animator));
-        ScreenShotPreview preview = screenShot.AddComponent<ScreenShotPreview>();
-        preview.ScreenShotImage = MakeUI("ScreenShotImage", screenShot.transform, Vector2.zero, new Vector2(300, 200), typeof(RawImage)).GetComponent<RawImage>();
-        preview.ScreenShotImage.gameObject.SetActive(false);
+        // The ship's take-off captures the level; the preview shares it as the level select's does.
+        ScreenShotPreview preview = BuildShareWindow(canvas);
         levelOver.ScreenShot = preview;
+        levelOver.ShipDockHandlerObject.GetComponent<ShipDockHandler>().CaptureImageObject = preview;
 
         // The floating points of a dropped block.
         BlockPointsTextPool pool = Make("BlockPointsTextPool", root).AddComponent<BlockPointsTextPool>();
@@ -343,10 +361,7 @@ public static partial class Scenes
         Set(dialog, "m_earnedStars", earned);
         Set(dialog, "m_missedStars", missed);
 
-        List<string> levels = LevelScenes;
-        int index = levels.IndexOf(Application.loadedLevelName);
-        string next = index >= 0 && index + 1 < levels.Count ? levels[index + 1] : null;
-        Set(dialog, "m_nextButton", MakeWorldButton("Next", dialogObject.transform, new Vector2(3, 5.5f), () => LoadLevel(next)));
+        Set(dialog, "m_nextButton", MakeWorldButton("Next", dialogObject.transform, new Vector2(3, 5.5f), menu.LoadNextLevel));
         Set(dialog, "m_otherButtons", new[]
         {
             MakeWorldButton("Replay", dialogObject.transform, new Vector2(0, 5.5f), menu.ReloadGame).gameObject,

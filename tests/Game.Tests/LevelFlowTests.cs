@@ -31,6 +31,13 @@ public class LevelFlowTests : World
         foreach (Vector2 alien in Scenes.AlienPositions) Place(conveyor, alien.x);
     }
 
+    /// <summary>Rescues every alien of the level, then runs until the level's end shows what is waited for.</summary>
+    static void Win(string level, System.Func<bool> shown)
+    {
+        RescueEveryAlien(StartLevel(level));
+        Assert.True(Driver.RunUntil(shown, 40f));
+    }
+
     static void PlaceEveryBlockAwayFromTheAliens(Conveyor conveyor)
     {
         foreach (float x in new[] { -5.5f, -1.5f, 1.5f, 5.5f, -5.5f, 5.5f }) Place(conveyor, x);
@@ -114,6 +121,40 @@ public class LevelFlowTests : World
     }
 
     [Fact]
+    public void NextAfterAWinLoadsTheFollowingLevelUnderItsOwnKey()
+    {
+        Win("Level 1-1", () => Find<StandardButton>("Next").isActiveAndEnabled);
+
+        Host.Click("Next");
+        Assert.True(Driver.RunUntil(() => Application.loadedLevelName == "Level 1-2", 5f));
+        Assert.Equal("1-1", SaveManager.CurrentLevelKey);
+    }
+
+    [Fact]
+    public void AWonLevelThatGivesAPowerLeavesThroughTheTransitionAndTheLevelSelectShowsThePower()
+    {
+        Win("Level 1-5", () => GameObject.Find("Menu") != null);
+
+        Host.Click("Menu");
+        Assert.True(Driver.RunUntil(() => Application.loadedLevelName == Scenes.LevelSelect, 5f));
+        Assert.NotNull(GameObject.Find("End Level Transition"));
+        Assert.True(Driver.RunUntil(() => GameObject.Find("NewPowerDialog") != null, 3f));
+        Assert.Equal(1, PlayerPrefs.GetInt("power/attract"));
+        Assert.Null(GameObject.Find("End Level Transition"));
+    }
+
+    [Fact]
+    public void TheShipsTakeOffCapturesAWonLevelWhosePreviewSharesIt()
+    {
+        Win("Level 1-1", () => GameObject.Find("ScreenShotImage") != null);
+
+        Host.Click("ScreenShotImage");
+        Driver.Step();
+        Host.Click("PostToFacebook");
+        Assert.Contains("[facebook] would post \"Look at the tower I built!\" with 768x1024 picture", Driver.Log);
+    }
+
+    [Fact]
     public void PlacingEveryBlockWithNoAlienRescuedCountsDownAndLosesWithoutSaving()
     {
         Conveyor conveyor = StartLevel("Level 1-1");
@@ -180,6 +221,26 @@ public class LevelFlowTests : World
         }
     }
 
+    [Fact]
+    public void ALostLevelThrowsItsRescuedAliensBackIn()
+    {
+        GameMode.Active = GameMode.GameType.TIME;
+        try
+        {
+            Conveyor conveyor = StartLevel("Level 1-1");
+            BlockBody rescuer = Place(conveyor, Scenes.AlienPositions[0].x);
+            foreach (float x in new[] { -5.5f, 5.5f, -1.5f, 1.5f, -5.5f }) Place(conveyor, x);
+
+            Assert.True(Driver.RunUntil(() => rescuer.transform.position.y > 12f, 30f));
+            Assert.Equal("Level failed", Title);
+            Assert.True(Driver.RunUntil(() => rescuer.GetComponent<Rigidbody2D>().velocity.y < -1f, 3f));
+        }
+        finally
+        {
+            GameMode.Active = GameMode.GameType.STANDARD;
+        }
+    }
+
     [Theory]
     [InlineData(1000, false)]
     [InlineData(1, true)]
@@ -205,17 +266,20 @@ public class LevelFlowTests : World
     }
 
     [Fact]
-    public void AnUpsideDownLevelTurnsTheCameraAndAMultiplierScalesABlocksPoints()
+    public void TheUpsideDownLevelTurnsTheCameraAndTheMultiplierLevelScalesABlocksPoints()
     {
-        Conveyor conveyor = StartLevel("Level 1-1");
-        BlockBody block = conveyor.conveyorSlots[0].block;
-        Driver.Build(() => Scenes.Set(block.gameObject.AddComponent<BlockPlacementPointMultiplier>(), "m_multiplier", 2f));
-        Driver.Step();
+        Conveyor conveyor = StartLevel("Level 1-6");
         Place(conveyor, -1.5f);
         Assert.Equal(200, LevelScore.instance.score);
 
-        Driver.Build(() => Scenes.Make("Upsidedown", null, typeof(UpsidedownLevelController)));
+        conveyor = StartLevel("Level 1-4");
         Assert.Equal(180f, Camera.main.transform.eulerAngles.z, 1);
+        BlockBody block = conveyor.conveyorSlots[0].block;
+        // The conveyor takes the touch mirrored; the drag and the drop follow the finger.
+        Host.Drag(-Scenes.SlotPositions[0], new Vector2(-3, 8), 0.3f);
+        Host.Tap(new Vector2(-3, 8));
+        Driver.Run(1f);
+        Assert.Equal(-3f, block.transform.position.x, 1);
     }
 
     [Theory]
