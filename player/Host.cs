@@ -110,6 +110,24 @@ public static class Host
         }
     }
 
+    /// <summary>For `show NAME`: a playing sound and its volume, a sprite's alpha other than 1, and the animator's parameters.</summary>
+    static void DescribeEffects(GameObject go, StringBuilder text)
+    {
+        System.Globalization.CultureInfo invariant = System.Globalization.CultureInfo.InvariantCulture;
+        foreach (AudioSource sound in go.GetComponents<AudioSource>().Where(s => s.isPlaying))
+        {
+            text.Append(string.Format(invariant, " sound={0} volume={1:0.##}", sound.clip != null ? sound.clip.name : "", sound.volume));
+        }
+        SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
+        if (sprite != null && sprite.color.a != 1f) text.Append(string.Format(invariant, " alpha={0:0.##}", sprite.color.a));
+        Animator animator = go.GetComponent<Animator>();
+        foreach (AnimatorControllerParameter p in animator != null ? animator.parameters : new AnimatorControllerParameter[0])
+        {
+            object value = p.type == AnimatorControllerParameterType.Float ? animator.GetFloat(p.name) : p.type == AnimatorControllerParameterType.Int ? animator.GetInteger(p.name) : (object)animator.GetBool(p.name);
+            text.Append(string.Format(invariant, " {0}={1}", p.name, value));
+        }
+    }
+
     static void Describe(Transform t, int depth, StringBuilder text, bool all)
     {
         GameObject go = t.gameObject;
@@ -128,6 +146,7 @@ public static class Host
         BlockBody block = go.GetComponent<BlockBody>();
         if (block != null && !string.IsNullOrEmpty(block.blockType)) text.Append(" type=" + block.blockType);
         DescribePowers(go, text);
+        if (all) DescribeEffects(go, text);
         Image image = go.GetComponent<Image>();
         if (image != null && image.color.a < 1f) text.Append(string.Format(System.Globalization.CultureInfo.InvariantCulture, " alpha={0:0.##}", image.color.a));
         text.Append('\n');

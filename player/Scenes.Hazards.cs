@@ -285,7 +285,7 @@ public static partial class Scenes
         block.AddComponent<SpriteRenderer>().sprite = Sprite.Blank(block.name, size.x, size.y);
         block.AddComponent<BlockPlacementPoints>();
         GameObject face = Make("Face", block.transform);
-        MakeAnimator(face, "idle", "det");
+        MakeAnimator(face, "idle", "det").runtimeAnimatorController.AddParameter("count", AnimatorControllerParameterType.Int);
         GameObject eye = Make("Eye", face.transform);
 
         GameObject sensor = Make("Sensor", block.transform);
