@@ -85,6 +85,7 @@ public static partial class Scenes
         GameObject pen = Make("CowPen", root);
         pen.transform.position = new Vector3(-7f, 2.6f, 0);
         GameObject cow = MakeSprite("Cow", pen.transform, new Vector2(1.6f, 1f));
+        cow.tag = "Cow";
         cow.AddComponent<BoxCollider2D>().size = new Vector2(1.6f, 1f);
         Sound(cow, "moo");
         iTweenEvent walk = Tween(cow, iTweenEvent.TweenType.MoveTo, 6f);
@@ -113,6 +114,9 @@ public static partial class Scenes
         move.cow = cow;
         move.cowMouth = mouth;
         move.splat = BurstPrefab("Splat");
+
+        // A turret block lasers the cows that come within its reach.
+        MakeTurret(LevelBlock(root, 2, "Turret"));
     }
 
     // ---- Level 2-2: wind ----------------------------------------------------------------------
@@ -198,15 +202,16 @@ public static partial class Scenes
         bullet.AddComponent<Rigidbody2D>();
 
         GameObject gun = MakeSprite("Barrage", root, new Vector2(1f, 1f));
-        gun.transform.position = new Vector3(-10f, 3f, 0);
+        gun.transform.position = new Vector3(-11f, 4f, 0);
         MakeAnimator(gun, "Idle", "WarnAnim");
         Sound(Make("WarnSound", gun.transform), "warn");
         Barrage barrage = gun.AddComponent<Barrage>();
         barrage.bulletPrefab = bullet.transform;
-        barrage.bulletVelocityXmin = 5f;
-        barrage.bulletVelocityXmax = 7f;
-        barrage.bulletVelocityYmin = 5f;
-        barrage.bulletVelocityYmax = 7f;
+        // About half its shots fall on the planet; the rest fly over it.
+        barrage.bulletVelocityXmin = 7f;
+        barrage.bulletVelocityXmax = 9f;
+        barrage.bulletVelocityYmin = 7f;
+        barrage.bulletVelocityYmax = 9f;
         barrage.fireMin = 2f;
         barrage.fireMax = 4f;
 
@@ -218,7 +223,11 @@ public static partial class Scenes
         zone.isTrigger = true;
         floor.AddComponent<KillZone>();
 
-        GameObject block = LevelBlock(root, 1, "Turret");
+        MakeTurret(LevelBlock(root, 1, "Turret"));
+    }
+
+    static void MakeTurret(GameObject block)
+    {
         GameObject barrel = MakeSprite("Barrel", block.transform, new Vector2(0.3f, 1f), 1);
         barrel.transform.localPosition = new Vector3(0, 1.5f, 0);
         Turret turret = block.AddComponent<Turret>();
@@ -243,13 +252,18 @@ public static partial class Scenes
         kill.BottleBreakPrefab = breakage;
         kill.BottleBreakWithFizziePrefab = breakage;
 
+        // Its pull reaches 1.5 units; what comes to its middle is swallowed.
         GameObject hole = MakeSprite("BlackHole", root, new Vector2(3f, 3f));
-        hole.transform.position = new Vector3(-7f, 4f, 0);
-        CircleCollider2D mouth = hole.AddComponent<CircleCollider2D>();
-        mouth.radius = 1.5f;
+        hole.transform.position = new Vector3(-7.3f, 2.8f, 0);
+        CircleCollider2D pull = hole.AddComponent<CircleCollider2D>();
+        pull.radius = 1.5f;
+        pull.isTrigger = true;
+        GameObject middle = Make("Mouth", hole.transform);
+        CircleCollider2D mouth = middle.AddComponent<CircleCollider2D>();
+        mouth.radius = 0.5f;
         mouth.isTrigger = true;
-        Sound(hole, "crack");
-        KillZone swallow = hole.AddComponent<KillZone>();
+        Sound(middle, "crack");
+        KillZone swallow = middle.AddComponent<KillZone>();
         swallow.BottleBreakPrefab = breakage;
         swallow.BottleBreakWithFizziePrefab = breakage;
         hole.AddComponent<BlackHoleHandler>().WormHoleSound = AudioClip.Create("wormhole", 44100, 1, 44100, false);
@@ -272,6 +286,32 @@ public static partial class Scenes
 
         MakeUnstable(LevelBlock(root, 1, "Unstable"));
         MakeUnstable(LevelBlock(root, 2, "Unstable"));
+
+        // The demo: both warn, a tap calms one, the other rages and shakes.
+        GameObject[] demo = Demo(root, "RageTutorial");
+        TutorialRageBlock rage = demo[0].transform.parent.gameObject.AddComponent<TutorialRageBlock>();
+        rage.block1 = rage.shaker = demo[0];
+        rage.block2 = demo[1];
+        rage.hand = demo[2];
+        iTweenEvent shake = Tween(demo[0], iTweenEvent.TweenType.ShakePosition, 1f);
+        shake.tweenName = "shake";
+        shake.Values["amount"] = new Vector3(0.2f, 0.2f, 0);
+    }
+
+    /// <summary>
+    /// A hazard's demo at the top of the screen: two blocks whose faces act it out, and the hand
+    /// that mimes the tap on the second.
+    /// </summary>
+    static GameObject[] Demo(Transform root, string name)
+    {
+        Transform demo = Make(name, root).transform;
+        demo.position = new Vector3(-6f, 13f, 0);
+        GameObject[] parts = { MakeSprite("Block1", demo, Vector2.one), MakeSprite("Block2", demo, Vector2.one), MakeSprite("Hand", demo, Vector2.one * 0.5f, 1) };
+        parts[0].transform.localPosition = Vector3.left;
+        parts[1].transform.localPosition = parts[2].transform.localPosition = Vector3.right;
+        MakeAnimator(parts[0], "idle", "warn", "relief", "rage");
+        MakeAnimator(parts[1], "idle", "warn", "relief", "rage");
+        return parts;
     }
 
     /// <summary>
@@ -348,5 +388,18 @@ public static partial class Scenes
         pulse.beatsTime = new[] { 1f, 1f, 1f };
         pulse.beatsStrength = new[] { 1f, 1f, 1f };
         pulse.boom = Emitter("Pulse", beats.transform);
+
+        // The demo: both bombs warn, a tap calms one, the other blows up (its blast kept to the demo).
+        GameObject[] demo = Demo(root, "TimeBombTutorial");
+        TutorialTimeBomb bombs = demo[0].transform.parent.gameObject.AddComponent<TutorialTimeBomb>();
+        bombs.block1 = demo[0];
+        bombs.block2 = demo[1];
+        bombs.hand = demo[2];
+        foreach (GameObject bomb in new[] { demo[0], demo[1] })
+        {
+            TimeBomb fuse = bomb.AddComponent<TimeBomb>();
+            fuse.radius = 1f;
+            fuse.boom = boom;
+        }
     }
 }

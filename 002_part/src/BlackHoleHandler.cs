@@ -4,6 +4,16 @@ public class BlackHoleHandler : MonoBehaviour
 {
 	public AudioClip WormHoleSound;
 
+	/// <summary>
+	/// The hole's pull: a block that comes into it plays its "BlackHole" state, whose events call
+	/// Absorb and RemoveBlockFromFreezeList on the block's own handler.
+	/// </summary>
+	void OnTriggerEnter2D(Collider2D other)
+	{
+		if (!GetComponent<BlockBody>())
+			other.SendMessage("SetAnimationState", "BlackHole", SendMessageOptions.DontRequireReceiver);
+	}
+
 	public void Absorb()
 	{
 		SoundManager.Instance.PlaySoundClip(WormHoleSound, 1f);

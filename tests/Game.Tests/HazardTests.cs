@@ -70,6 +70,18 @@ public class HazardTests : World
     }
 
     [Fact]
+    public void ATurretBlockSplatsACowThatComesWithinItsReach()
+    {
+        StartLevel("Level 2-1");
+        Transform cow = GameObject.Find("Cow").transform;
+        Place(2, 1.5f);
+        Assert.True(Driver.RunUntil(() => GameObject.Find("Splat(Clone)") != null, 5f));
+        Assert.NotNull(GameObject.Find("Zap(Clone)"));
+        Assert.Equal(Vector3.zero, cow.localPosition);
+        NoExceptions();
+    }
+
+    [Fact]
     public void AGustLiftsThePlacedBlocksAndTheyFallBackWhenItStops()
     {
         StartLevel("Level 2-2");
@@ -132,6 +144,15 @@ public class HazardTests : World
         Assert.True(Driver.RunUntil(() => GameObject.Find("Zap(Clone)") != null, 8f));
         Assert.True(Driver.RunUntil(() => GameObject.Find("Bullet(Clone)") == null, 2f));
         NoExceptions();
+    }
+
+    [Fact]
+    public void ABulletThatMissesThePlanetFallsIntoTheKillZone()
+    {
+        Driver.LoadScene("Level 2-5");
+        GameObject missed = null;
+        Assert.True(Driver.RunUntil(() => (missed = GameObject.FindGameObjectsWithTag("Bullet").FirstOrDefault(b => b.transform.position.y < -8f)) != null, 40f));
+        Assert.True(Driver.RunUntil(() => missed == null, 1f));
     }
 
     [Fact]
@@ -212,34 +233,11 @@ public class HazardTests : World
     }
 
     [Fact]
-    public void TheHazardDemosPlayTheirTimelines()
+    public void TheHazardDemosPlayTheirTimelinesInTheLevelsTheyIntroduce()
     {
-        GameObject bomb1 = null, bomb2 = null, hand = null, calm = null, rage = null;
-        Driver.Build(() =>
-        {
-            GameObject boom = Driver.Prefab(Scenes.Make("Boom"));
-            GameObject[] blocks = new GameObject[4];
-            for (int i = 0; i < blocks.Length; i++)
-            {
-                RuntimeAnimatorController states = new RuntimeAnimatorController();
-                foreach (string state in new[] { "idle", "warn", "relief", "rage" }) states.AddState(state, 1f, true);
-                states.defaultState = "idle";
-                blocks[i] = Scenes.Make("Block" + i, null, typeof(Animator));
-                blocks[i].GetComponent<Animator>().runtimeAnimatorController = states;
-            }
-            hand = Scenes.Make("Hand");
-            TutorialTimeBomb bombs = Scenes.Make("BombDemo").AddComponent<TutorialTimeBomb>();
-            bombs.block1 = bomb1 = blocks[0];
-            bombs.block2 = bomb2 = blocks[1];
-            bombs.hand = hand;
-            foreach (GameObject bomb in new[] { bomb1, bomb2 }) bomb.AddComponent<TimeBomb>().boom = boom;
-            TutorialRageBlock rages = Scenes.Make("RageDemo").AddComponent<TutorialRageBlock>();
-            rages.block1 = rage = blocks[2];
-            rages.block2 = calm = blocks[3];
-            rages.hand = Scenes.Make("RageHand");
-            rages.shaker = Scenes.Make("Shaker");
-            Scenes.Tween(rages.shaker, iTweenEvent.TweenType.ShakePosition, 1f).tweenName = "shake";
-        });
+        Driver.LoadScene("Level 2-8");
+        Transform demo = GameObject.Find("TimeBombTutorial").transform;
+        GameObject bomb1 = demo.Find("Block1").gameObject, bomb2 = demo.Find("Block2").gameObject, hand = demo.Find("Hand").gameObject;
         Driver.Run(1.5f);
         Assert.True(Playing(bomb1, "warn") && Playing(bomb2, "warn"));
         Driver.Run(1.5f);
@@ -249,6 +247,11 @@ public class HazardTests : World
         Assert.True(bomb1 == null);
         Assert.True(Playing(bomb2, "idle"));
         Assert.NotNull(GameObject.Find("Boom(Clone)"));
+
+        Driver.LoadScene("Level 2-7");
+        demo = GameObject.Find("RageTutorial").transform;
+        GameObject rage = demo.Find("Block1").gameObject, calm = demo.Find("Block2").gameObject;
+        Driver.Run(3.7f);
         Assert.True(Playing(rage, "rage") && Playing(calm, "relief"));
         Driver.Run(2f);
         Assert.True(Playing(rage, "idle"));

@@ -18,11 +18,11 @@ public class PowerTests : World
     }
 
     /// <summary>A player past the fortieth level (every fizzie unlocked) with bills, in a level whose menu the ship has opened.</summary>
-    static void StartLevel(int bills)
+    static void StartLevel(int bills, string level = PlainLevel)
     {
         SaveManager.SetStars("4-9", 1, true);
         StoreData.IncrementInventory(Currencies.Bills, bills);
-        Driver.LoadScene(PlainLevel);
+        Driver.LoadScene(level);
         Assert.True(Driver.RunUntil(() => SingletonBehaviour<GamePause>.instance.isPaused, 5f));
     }
 
@@ -300,12 +300,17 @@ public class PowerTests : World
     [Fact]
     public void TheBlackHolesPullFreesABlockFromGlue()
     {
-        (BlockBody glue, BlockBody top) = PoweredBlock(Glue);
-        Assert.NotNull(top.GetComponent<HingeJoint2D>());
+        // A block glued to the left edge of a glue block reaches into the black hole's pull.
+        StartLevel(20, "Level 2-6");
+        Buy(Glue);
+        BlockBody glue = Place(0, -4.6f, 8f);
+        Load(glue);
+        BlockBody pulled = Place(1, -5.8f, 7f);
+        Assert.NotNull(pulled.GetComponent<HingeJoint2D>());
 
-        top.GetComponent<Animator>().Play("BlackHole");
         Driver.Run(0.3f);
-        Assert.Null(top.GetComponent<HingeJoint2D>());
+        Assert.Null(pulled.GetComponent<HingeJoint2D>());
+        Assert.True(pulled.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("BlackHole"));
         Assert.True(glue.GetComponent<GlueBlock>().isActive);
     }
 }
