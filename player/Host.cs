@@ -25,10 +25,30 @@ public static class Host
             return "[player] tapped \"" + name + "\"";
         }
         if (handler == null) return "[player] \"" + name + "\" has nothing to press";
+        Vector2? reach = Reach(go);
+        if (reach == null) return "[player] \"" + name + "\" is out of a touch's reach";
+        Vector2 screen = reach.Value;
         Button button = handler as Button;
         if (button != null && !(button.isActiveAndEnabled && button.IsInteractable())) return "[player] \"" + name + "\" is not interactable";
-        handler.OnPointerClick(new PointerEventData(EventSystem.current) { position = Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(go.transform.position) : Vector2.zero });
+        try { handler.OnPointerClick(new PointerEventData(EventSystem.current) { position = screen }); }
+        catch (System.Exception e) { Debug.LogException(e); }
         return "[player] pressed \"" + name + "\"";
+    }
+
+    /// <summary>A screen point (its middle first, else another on its rect) where a touch would press the object:
+    /// nothing that blocks raycasts is above it there, and no CanvasGroup lets raycasts through it.</summary>
+    static Vector2? Reach(GameObject go)
+    {
+        RectTransform rect = go.transform as RectTransform;
+        float[] at = { 0.5f, 0.1f, 0.9f, 0.3f, 0.7f };
+        if (rect != null)
+            foreach (float y in at)
+                foreach (float x in at)
+                {
+                    Vector2 screen = rect.TransformPoint(new Vector2(Mathf.Lerp(rect.rect.xMin, rect.rect.xMax, x), Mathf.Lerp(rect.rect.yMin, rect.rect.yMax, y)));
+                    if (Driver.ClickTargetAt(screen) == go) return screen;
+                }
+        return null;
     }
 
     static Vector2 ToScreen(Vector2 world)

@@ -72,9 +72,13 @@ public static partial class Scenes
             BoxCollider2D area = buttons[i].AddComponent<BoxCollider2D>();
             area.size = new Vector2(1.5f, 1.5f);
             area.isTrigger = true;
-            buttons[i].AddComponent<ButtonEnableControlMode>();
+            // Picking an ability hides the row; it shows again as the control mode changes back.
+            buttons[i].AddComponent<ButtonEnableControlMode>().onPressed.AddListener(() => dialog.SetActive(false));
         }
         Set(dialog.AddComponent<AbilitySelectDialog>(), "m_abilityButtons", buttons);
+        ChangeActiveOnControlModeChange rowShower = abilities.AddComponent<ChangeActiveOnControlModeChange>();
+        Set(rowShower, "m_toActivate", new[] { dialog });
+        Set(rowShower, "m_toDeactivate", new GameObject[0]);
 
         GameObject hud = Make("HUD", root);
         RuntimeAnimatorController controller = new RuntimeAnimatorController { name = "HUD" };

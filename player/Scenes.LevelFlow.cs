@@ -177,9 +177,11 @@ public static partial class Scenes
         // The pause menu.
         GameMenuController menu = Make("GameMenu", canvas).AddComponent<GameMenuController>();
         GameObject pauseMenu = MakeUI("PauseMenu", menu.transform, Vector2.zero, new Vector2(400, 400), typeof(Animator), typeof(InGamePause), typeof(CanvasGroup));
-        // Its animation keeps it off the screen while hidden; here it lets touches through instead.
-        pauseMenu.GetComponent<CanvasGroup>().blocksRaycasts = false;
         RuntimeAnimatorController pauseAnimation = Animation("PauseMenu", "Hidden", "Show", "Hide");
+        // Its clips keep it off the screen while hidden; here the hidden menu lets touches through and the shown one takes them.
+        pauseAnimation.AddPose("Hidden", go => go.GetComponent<CanvasGroup>().blocksRaycasts = false);
+        pauseAnimation.AddPose("Show", go => go.GetComponent<CanvasGroup>().blocksRaycasts = true);
+        pauseAnimation.AddPose("Hide", go => go.GetComponent<CanvasGroup>().blocksRaycasts = false);
         pauseAnimation.AddEvent("Show", 0f, "StartPause");
         pauseAnimation.AddEvent("Hide", 0f, "EndPause");
         pauseMenu.GetComponent<Animator>().runtimeAnimatorController = pauseAnimation;
@@ -188,8 +190,13 @@ public static partial class Scenes
         MakeButton("Resume", pauseMenu.transform, new Vector2(0, 80), null, menu.ResumeGame);
         MakeButton("Retry", pauseMenu.transform, new Vector2(0, 0), null, menu.ReloadGame);
         MakeButton("Quit", pauseMenu.transform, new Vector2(0, -80), null, menu.LoadLevelSelect);
+        InGameSettingsButton settings = MakeButton("SettingsButton", pauseMenu.transform, new Vector2(0, -160), null).gameObject.AddComponent<InGameSettingsButton>();
+        settings.GetComponent<Button>().onClick.AddListener(settings.OpenSettings);
+        settings.SettingsPrefab = MakePopupPrefab("Settings", "Settings");
+        settings.CanvasObject = canvas;
         menu.BlackFadeImage = MakeUI("PauseFade", canvas, Vector2.zero, new Vector2(Screen.width, Screen.height), typeof(Image)).GetComponent<Image>();
         menu.BlackFadeImage.gameObject.SetActive(false);
+        menu.transform.SetAsLastSibling(); // the fade lies behind the menu
         levelOver.PauseButton = MakeButton("Pause Button", canvas, new Vector2(320, 470), null, menu.PauseGame).gameObject;
 
         // The bottle purchase menu: three more bottles for 5 bills or an ad.

@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// An ability button in the world: a tap on it enables its control mode.
+/// An ability button in the world: a tap on it enables its control mode, then runs its action.
 /// </summary>
-public class ButtonEnableControlMode : InputResponder
+public class ButtonEnableControlMode : StandardButton
 {
     public ControlMode controlMode;
 
@@ -14,6 +14,6 @@ public class ButtonEnableControlMode : InputResponder
             return InputPassing.Pass;
         }
         controlMode.enabled = true;
-        return InputPassing.Consume;
+        return base.OnTouchBegan(touch);
     }
 }

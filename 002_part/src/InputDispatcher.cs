@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 /// <summary>
 /// Reads the touches each frame and hands each phase to the responders, in order: those on the
@@ -10,6 +11,8 @@ using UnityEngine;
 /// later phases of a touch nobody holds go down the list again without the colliders' responders,
 /// which take a touch only as it begins (so a ControlMode that the Began enabled gets the rest).
 /// Two touches that turn about each other are a twist, handed down the list as OnInputRotated.
+/// While the game is paused, a touch that begins over a UI element that blocks raycasts is the event
+/// system's, not the level's (unpaused, the dock's fizzie is picked up through its UI image).
 /// </summary>
 public class InputDispatcher : MonoBehaviour
 {
@@ -19,6 +22,7 @@ public class InputDispatcher : MonoBehaviour
         public Vector2 prevWorld;
         public float prevTime;
         public InputResponder holder;
+        public bool overUI;
     }
 
     Dictionary<int, TouchState> m_touches = new Dictionary<int, TouchState>();
@@ -46,6 +50,8 @@ public class InputDispatcher : MonoBehaviour
         if (touch.phase == TouchPhase.Began || !m_touches.TryGetValue(touch.fingerId, out state))
         {
             state = new TouchState { beganWorld = world, prevWorld = world, prevTime = Time.realtimeSinceStartup };
+            GamePause pause = SingletonBehaviour<GamePause>.instance;
+            state.overUI = pause != null && pause.isPaused && EventSystem.current != null && EventSystem.current.IsPointerOverGameObject(touch.fingerId);
             m_touches[touch.fingerId] = state;
         }
         float now = Time.realtimeSinceStartup;
@@ -58,7 +64,11 @@ public class InputDispatcher : MonoBehaviour
         {
             state.holder = null;
         }
-        if (state.holder != null)
+        if (state.overUI)
+        {
+            // The event system hands it to that element.
+        }
+        else if (state.holder != null)
         {
             InputPassing held = Send(state.holder, touch.phase, inputTouch);
             if (held != InputPassing.Hold)

@@ -41,6 +41,7 @@ namespace UnityEngine
         public string Exit;
         public readonly List<(float Time, string Function, object Parameter)> Events = new List<(float, string, object)>();
         public readonly List<StateMachineBehaviour> Behaviours = new List<StateMachineBehaviour>();
+        public readonly List<Action<GameObject>> Poses = new List<Action<GameObject>>();
         public AnimationClip Clip;
 
         public AnimatorState(string name, int hash)
@@ -54,7 +55,7 @@ namespace UnityEngine
 
     /// <summary>
     /// The controller asset. There are no asset files here, so AddState/AddParameter/AddTransition/AddExit/AddEvent/
-    /// AddBehaviour/defaultState are a small host-side API (not Unity's) the player uses to build controllers in code.
+    /// AddBehaviour/AddPose/defaultState are a small host-side API (not Unity's) the player uses to build controllers in code.
     /// </summary>
     public class RuntimeAnimatorController : Object
     {
@@ -101,6 +102,8 @@ namespace UnityEngine
             events.Sort((a, b) => a.Time.CompareTo(b.Time));
         }
         public void AddBehaviour(string state, StateMachineBehaviour b) { Get(state).Behaviours.Add(b); }
+        /// <summary>Host: what the state's clip sets on the animator's object (its curves), applied as the state is entered.</summary>
+        public void AddPose(string state, Action<GameObject> pose) { Get(state).Poses.Add(pose); }
     }
 
     public struct AnimatorStateInfo
@@ -201,6 +204,7 @@ namespace UnityEngine
             m_time = normalizedTime * s.Length;
             m_fresh = true;
             m_version++;
+            foreach (Action<GameObject> pose in s.Poses) pose(gameObject);
             foreach (StateMachineBehaviour b in s.Behaviours) b.OnStateEnter(this, new AnimatorStateInfo(s, m_time), 0);
         }
 

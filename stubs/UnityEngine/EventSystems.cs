@@ -76,6 +76,14 @@ namespace UnityEngine.EventSystems
             return RaycastTop(Input.touchCount > 0 ? Input.GetTouch(0).position : (Vector2)Input.mousePosition) != null;
         }
 
+        /// <summary>Whether the pointer with that id (a touch's fingerId, or -1 for the mouse) is over a UI element that blocks raycasts.</summary>
+        public bool IsPointerOverGameObject(int pointerId)
+        {
+            for (int i = 0; i < Input.touchCount; i++)
+                if (Input.GetTouch(i).fingerId == pointerId) return RaycastTop(Input.GetTouch(i).position) != null;
+            return pointerId < 0 && RaycastTop(Input.mousePosition) != null;
+        }
+
         private void Update()
         {
             if (current != this) return;
@@ -177,7 +185,7 @@ namespace UnityEngine.EventSystems
             return go.GetComponents<Component>().Where(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)).Cast<T>();
         }
 
-        static GameObject FindHandler<T>(GameObject go) where T : class
+        internal static GameObject FindHandler<T>(GameObject go) where T : class
         {
             for (Transform t = go == null ? null : go.transform; t != null; t = t.parent)
                 if (Handlers<T>(t.gameObject).Any()) return t.gameObject;

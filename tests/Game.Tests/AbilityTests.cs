@@ -45,7 +45,21 @@ public class AbilityTests : World
             Assert.Same(Mode(name), ControlMode.current);
             Assert.Same(GameObject.Find(name).GetComponent<Ability>(), Ability.activeAbility);
             Assert.True(HudIn("UsingAbility"));
+            ControlMode.current.Cancel();
         }
+    }
+
+    [Fact]
+    public void APickedAbilityHidesTheRowUntilItIsUsedSoControlComesBackToPlacement()
+    {
+        BlockBody block = StartLevel(0f)[0];
+        Host.Click("WreckButton");
+        Assert.Contains("no active object", Host.Click("ModifyButton"));
+        Host.Tap(block.transform.position);
+
+        Assert.IsType<PlacementMode>(ControlMode.current);
+        Host.Click("ModifyButton");
+        Assert.Same(Mode("Modify"), ControlMode.current);
     }
 
     [Fact]

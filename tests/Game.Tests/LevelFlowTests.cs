@@ -241,6 +241,21 @@ public class LevelFlowTests : World
     }
 
     [Fact]
+    public void TouchesUnderThePauseMenuReachTheUIAndNotTheLevel()
+    {
+        Driver.LoadScene(Scenes.First);
+        Conveyor conveyor = StartLevel("Level 1-1");
+        Host.Click("Pause Button");
+        BlockBody waiting = Place(conveyor, -3f);
+        Assert.False(waiting.isLive);
+        Assert.Same(waiting, conveyor.conveyorSlots[0].block);
+
+        Host.Click("Resume");
+        BlockBody block = Place(conveyor, -3f);
+        Assert.True(block.isLive);
+    }
+
+    [Fact]
     public void TheLevelMenuPausesResumesRetriesAndQuitsThroughTheFade()
     {
         Driver.LoadScene(Scenes.First);
@@ -264,6 +279,7 @@ public class LevelFlowTests : World
         Assert.Equal(0f, fade.color.a);
         Assert.Equal(1, GameMenuController.NumOfRetries);
 
+        Host.Click("Pause Button");
         Host.Click("Quit");
         Assert.True(Driver.RunUntil(() => Application.loadedLevelName == "Level Select Planet", 3f));
     }

@@ -8,9 +8,9 @@ public class PauseMenuTests : World
 {
     const string Level = "Pause Test Level";
 
-    static GameObject Button(string name, Transform parent, UnityEngine.Events.UnityAction action)
+    static GameObject Button(string name, Transform parent, float y, UnityEngine.Events.UnityAction action)
     {
-        GameObject button = Scenes.MakeUI(name, parent, Vector2.zero, new Vector2(100, 50), typeof(Image), typeof(Button));
+        GameObject button = Scenes.MakeUI(name, parent, new Vector2(0, y), new Vector2(100, 50), typeof(Image), typeof(Button));
         if (action != null) button.GetComponent<Button>().onClick.AddListener(action);
         return button;
     }
@@ -39,10 +39,10 @@ public class PauseMenuTests : World
         controller.buttonSound = menu.GetComponent<AudioSource>();
         controller.buttonSound.clip = AudioClip.Create("click", 100, 1, 1000, false);
 
-        Button("PauseButton", canvas, controller.PauseGame);
-        Button("RetryButton", menu.transform, controller.ReloadGame);
-        Button("QuitButton", menu.transform, controller.LoadLevelSelect);
-        InGameSettingsButton settings = Button("SettingsButton", menu.transform, null).AddComponent<InGameSettingsButton>();
+        Button("PauseButton", canvas, 450, controller.PauseGame);
+        Button("RetryButton", menu.transform, 100, controller.ReloadGame);
+        Button("QuitButton", menu.transform, 0, controller.LoadLevelSelect);
+        InGameSettingsButton settings = Button("SettingsButton", menu.transform, -100, null).AddComponent<InGameSettingsButton>();
         settings.GetComponent<Button>().onClick.AddListener(settings.OpenSettings);
         settings.SettingsPrefab = Driver.Prefab(Scenes.MakeUI("Settings", null, new Vector2(50, 50), new Vector2(300, 300)));
         settings.CanvasObject = canvas;

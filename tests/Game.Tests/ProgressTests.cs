@@ -197,7 +197,7 @@ public class ProgressTests : World
             slot.itemId = Powerups.Zone;
             dialog = Scenes.MakeUI("Info", null, Vector2.zero, Vector2.one, typeof(AlienPowerInfoDialog)).GetComponent<AlienPowerInfoDialog>();
             Scenes.Set(dialog, "m_powerImage", dialog.gameObject.AddComponent<Image>());
-            item = Scenes.MakeUI("Buy", dialog.transform, Vector2.zero, Vector2.one, typeof(Button), typeof(UIPurchaseItem)).GetComponent<UIPurchaseItem>();
+            item = Scenes.MakeUI("Buy", dialog.transform, Vector2.zero, Vector2.one, typeof(Image), typeof(Button), typeof(UIPurchaseItem)).GetComponent<UIPurchaseItem>();
             Scenes.Set(item, "m_price", 3);
             item.GetComponent<Button>().onClick.AddListener(item.Purchase);
         });
