@@ -109,9 +109,14 @@ public static partial class Scenes
     /// </summary>
     static FizzieSelectMenu BuildFizzieMenu(Transform canvas, Vector2 dockOnCanvas, AlienPowerTubeController tube, AlienPowerTubeSlot[] slots, CustomParticleSystem bubbles, GameObject conveyor)
     {
-        GameObject menuObject = MakeUI("FizzieMenu", canvas, new Vector2(0, 100), new Vector2(600, 700), typeof(Image), typeof(Animator));
+        GameObject menuObject = MakeUI("FizzieMenu", canvas, new Vector2(0, 100), new Vector2(600, 700), typeof(Image), typeof(Animator), typeof(CanvasGroup));
         Animator menuAnimator = menuObject.GetComponent<Animator>();
         menuAnimator.runtimeAnimatorController = Animation("FizzieMenu", "Closed", "FizzieMenuOpen", "FizzieMenuClose");
+        // Its clips keep it off the screen while closed; here the closed menu takes no touches.
+        foreach (string state in new[] { "Closed", "FizzieMenuOpen", "FizzieMenuClose" })
+        {
+            menuAnimator.runtimeAnimatorController.AddPose(state, go => go.GetComponent<CanvasGroup>().blocksRaycasts = state == "FizzieMenuOpen");
+        }
         menuAnimator.updateMode = AnimatorUpdateMode.UnscaledTime;
         FizzieSelectMenu menu = menuObject.AddComponent<FizzieSelectMenu>();
         menu.MenuAnimator = menuAnimator;
