@@ -42,7 +42,7 @@ namespace UnityEngine
         public string Exit;
         public readonly List<(float Time, string Function, object Parameter)> Events = new List<(float, string, object)>();
         public readonly List<StateMachineBehaviour> Behaviours = new List<StateMachineBehaviour>();
-        public readonly List<(string Path, bool Active)> Actives = new List<(string, bool)>();
+        public readonly List<Action<GameObject>> Poses = new List<Action<GameObject>>();
         public AnimationClip Clip;
 
         public AnimatorState(string name, int hash)
@@ -56,7 +56,7 @@ namespace UnityEngine
 
     /// <summary>
     /// The controller asset. There are no asset files here, so AddState/AddParameter/AddTransition/AddExit/AddEvent/
-    /// AddBehaviour/defaultState are a small host-side API (not Unity's) the player uses to build controllers in code.
+    /// AddBehaviour/AddPose/defaultState are a small host-side API (not Unity's) the player uses to build controllers in code.
     /// </summary>
     public class RuntimeAnimatorController : Object
     {
@@ -103,8 +103,10 @@ namespace UnityEngine
             events.Sort((a, b) => a.Time.CompareTo(b.Time));
         }
         public void AddBehaviour(string state, StateMachineBehaviour b) { Get(state).Behaviours.Add(b); }
+        /// <summary>Host: what the state's clip sets on the animator's object (its curves), applied as the state is entered.</summary>
+        public void AddPose(string state, Action<GameObject> pose) { Get(state).Poses.Add(pose); }
         /// <summary>The state's clip sets the child at that path (below the animator) active or not.</summary>
-        public void AddActive(string state, string path, bool active) { Get(state).Actives.Add((path, active)); }
+        public void AddActive(string state, string path, bool active) { AddPose(state, go => go.transform.Find(path)?.gameObject.SetActive(active)); }
     }
 
     public struct AnimatorStateInfo
@@ -205,7 +207,7 @@ namespace UnityEngine
             m_time = normalizedTime * s.Length;
             m_fresh = true;
             m_version++;
-            foreach ((string Path, bool Active) a in s.Actives) transform.Find(a.Path)?.gameObject.SetActive(a.Active);
+            foreach (Action<GameObject> pose in s.Poses) pose(gameObject);
             foreach (StateMachineBehaviour b in s.Behaviours) b.OnStateEnter(this, new AnimatorStateInfo(s, m_time), 0);
         }
 
