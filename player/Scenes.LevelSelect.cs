@@ -113,7 +113,7 @@ public static partial class Scenes
         AddFrontEnd(mapView.transform, spawner);
         mapView.SetActive(false);
         Button(canvas, "MapButton", new Vector2(-300, 450)).onClick.AddListener(cameraController.MapView);
-        MakeFountainButton(canvas, new Vector2(0, 450));
+        MakeFountainButton(canvas, new Vector2(-300, 350));
 
         // Only the current menu (the first) shows: a hidden menu's clip turns its contents off, so they take no taps.
         foreach (Animator menu in new[] { planetMenu, characterMenu, optionsMenu })
