@@ -212,8 +212,6 @@ public static partial class Scenes
             body.order = i;
             Set(body, "m_startMode", BlockStartMode.InInventory);
             Set(body, "m_blockTemplate", visuals[spec.name]);
-            Set(body, "m_canPlaceOnBlocks", true);
-            Set(body, "m_canPlaceOnGround", true);
             Set(body, "m_visuals", new List<BlockVisual>());
         }
     }

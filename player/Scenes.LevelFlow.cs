@@ -84,8 +84,6 @@ public static partial class Scenes
         body.BlockName = name;
         Set(body, "m_startMode", mode);
         Set(body, "m_blockTemplate", visual.transform);
-        Set(body, "m_canPlaceOnBlocks", true);
-        Set(body, "m_canPlaceOnGround", true);
         Set(body, "m_visuals", new List<BlockVisual>());
         AddBlockParts(body);
         return block;
@@ -94,7 +92,7 @@ public static partial class Scenes
     /// <summary>What a block needs in a level: its animations, its look once it carries an alien, its points.</summary>
     static void AddBlockParts(BlockBody body)
     {
-        body.GetComponent<Animator>().runtimeAnimatorController = Animation("Bottle", "Idle", "Conveyor", "Dropped", "Placed", "Collecting", "Count", "Saved");
+        body.GetComponent<Animator>().runtimeAnimatorController = Animation("Bottle", "Idle", "Conveyor", "Dropped", "Placed", "Collecting", "Count", "Saved", "CanPlace", "CannotPlace");
         GameObject upgraded = Driver.Prefab(Make(body.BlockName + " Upgraded"));
         MakeSprite("Sprite", upgraded.transform, body.GetComponent<BoxCollider2D>().size);
         Set(body, "m_upgradedTemplate", upgraded.transform);

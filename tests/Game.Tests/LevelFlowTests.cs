@@ -33,7 +33,7 @@ public class LevelFlowTests : World
 
     static void PlaceEveryBlockAwayFromTheAliens(Conveyor conveyor)
     {
-        foreach (float x in new[] { -5.5f, -1.5f, 1.5f, 5.5f, -5.5f, 5.5f }) Place(conveyor, x);
+        foreach (float x in new[] { -5.5f, -1.5f, 1.5f, 5.5f, -5.5f, 1.5f }) Place(conveyor, x);
     }
 
     static T Find<T>(string name) where T : Component

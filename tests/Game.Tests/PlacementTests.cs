@@ -40,6 +40,27 @@ public class PlacementTests : World
     }
 
     [Fact]
+    public void ADropOverlappingAPlacedBlockIsRefusedUntilTheBlockIsClearOfIt()
+    {
+        Conveyor conveyor = StartLevel();
+        PickFromSlot(conveyor, 0, new Vector2(0, 6));
+        Host.Tap(new Vector2(0, 6));
+        Driver.Run(2f);
+
+        BlockBody block = PickFromSlot(conveyor, 1, new Vector2(0, 4));
+        Host.Tap(new Vector2(0, 4));
+        Driver.Run(0.5f);
+        Assert.False(block.isLive);
+        Assert.True(block.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("CannotPlace"));
+
+        Host.Drag(new Vector2(0, 4), new Vector2(0, 6), 0.3f);
+        Assert.True(block.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("CanPlace"));
+        Host.Tap(new Vector2(0, 6));
+        Driver.Run(0.5f);
+        Assert.True(block.isLive);
+    }
+
+    [Fact]
     public void ASwipeTurnsTheHeldBlockAQuarter()
     {
         Conveyor conveyor = StartLevel();
