@@ -150,6 +150,9 @@ public static partial class Scenes
         Transform canvas = MakeCanvas("_FinalCanvas");
         canvas.gameObject.AddComponent<BroadcastRoot>();
         MakeUI("Popups", canvas, Vector2.zero, new Vector2(600, 600));
+        // The next bottle, over the conveyor's preview slot, and the count of bottles left below it.
+        MakeUI("PreviewSlot", canvas, new Vector2(192, 341), new Vector2(80, 120), typeof(Image)).AddComponent<PreviewSlot>().ConveyorObject = conveyor;
+        MakeText("BlockInventoryCount", canvas, new Vector2(192, 260)).gameObject.AddComponent<BlockInventoryCountText>();
 
         // The clocks: the time attack clock counts up from the ship's arrival; a timed level's runs down.
         LevelTimeAttackText timer = Make("TimeAttackTimer", shared).AddComponent<LevelTimeAttackText>();

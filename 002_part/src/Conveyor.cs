@@ -410,6 +410,7 @@ for (var iSlot = 0; iSlot < (maxSlots); ++iSlot)
             moveToValues["islocal"] = true;
             scaleToValues["scale"] = emptySlot.GetScaleForBlock(block);
             ReactionPlayer.Play(m_shiftReaction, block.gameObject, this);
+            moveToValues["islocal"] = false;
         }
 
         FillPreviewSlot();

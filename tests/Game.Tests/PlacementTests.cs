@@ -90,6 +90,11 @@ public class PlacementTests : World
         // The preview block moves into the emptied slot, and the queue's next one becomes the preview.
         Assert.Same(slots[3], conveyor.conveyorSlots[0].block);
         Assert.Equal("2x2", conveyor.conveyorSlots[3].block.BlockName);
+        // The preview bottle settles in its slot, the HUD's preview shows it and the count of bottles left goes down.
+        Driver.Run(0.5f);
+        Assert.Equal(Scenes.SlotPositions[3], (Vector2)conveyor.conveyorSlots[3].block.transform.position);
+        Assert.Same(conveyor.GetPreviewSlotBottle(), GameObject.Find("PreviewSlot").GetComponent<UnityEngine.UI.Image>().sprite);
+        Assert.Equal("5", GameObject.Find("BlockInventoryCount").GetComponent<UnityEngine.UI.Text>().text);
     }
 
     [Fact]
