@@ -26,8 +26,10 @@ public static partial class Scenes
         {
             BuildCollectionLevel();
             // The hazards' scripts take every collider they meet for a body, so the planet has a
-            // kinematic one here.
-            GameObject.Find("Planet").AddComponent<Rigidbody2D>().isKinematic = true;
+            // kinematic one here, and the Metal tag that wrecking and fire spare.
+            GameObject planet = GameObject.Find("Planet");
+            planet.AddComponent<Rigidbody2D>().isKinematic = true;
+            planet.tag = "Metal";
             addHazards(GameObject.Find("Level").transform);
         };
     }
@@ -288,7 +290,9 @@ public static partial class Scenes
         MakeAnimator(face, "idle", "det");
         GameObject eye = Make("Eye", face.transform);
 
+        // The sensor's range is no target for rays (the wrecking ball's looks through it to the block).
         GameObject sensor = Make("Sensor", block.transform);
+        sensor.layer = LayerMask.NameToLayer("Ignore Raycast");
         CircleCollider2D range = sensor.AddComponent<CircleCollider2D>();
         range.radius = 3.5f;
         range.isTrigger = true;
@@ -319,12 +323,7 @@ public static partial class Scenes
         LevelBlock(root, 0, "Plain").AddComponent<BasicBlockEffect>().effect = BurstPrefab("Debris");
         MakeUnstable(LevelBlock(root, 4, "Unstable"));
 
-        // The ball hangs above its pivot, so the ray it casts down starts below its own collider.
-        GameObject ball = LevelBlock(root, 1, "WreckingBall");
-        ball.GetComponent<BoxCollider2D>().offset = new Vector2(0, 1.6f);
-        WreckingBall wrecking = ball.AddComponent<WreckingBall>();
-        wrecking.target = Make("Target", ball.transform);
-        wrecking.target.SetActive(false);
+        MakeWreckingBall(LevelBlock(root, 1, "WreckingBall"));
 
         GameObject detonate = LevelBlock(root, 2, "Detonate");
         detonate.AddComponent<BlockTapResponder>();
@@ -348,5 +347,15 @@ public static partial class Scenes
         pulse.beatsTime = new[] { 1f, 1f, 1f };
         pulse.beatsStrength = new[] { 1f, 1f, 1f };
         pulse.boom = Emitter("Pulse", beats.transform);
+    }
+
+    /// <summary>A wrecking ball: it hangs above its pivot, so the ray it casts down starts below its own collider.</summary>
+    static void MakeWreckingBall(GameObject ball)
+    {
+        BoxCollider2D collider = ball.GetComponent<BoxCollider2D>();
+        collider.offset = new Vector2(0, collider.size.y / 2f + 0.1f);
+        WreckingBall wrecking = ball.AddComponent<WreckingBall>();
+        wrecking.target = Make("Target", ball.transform);
+        wrecking.target.SetActive(false);
     }
 }

@@ -161,8 +161,9 @@ public static partial class Scenes
         GameObject cursor = Make("Cursor", root, typeof(PlacementCursor));
         cursor.transform.position = new Vector3(0, 20f, 0);
         Make("Pivot", cursor.transform);
+        // The ring is no target for rays, such as the one a held wrecking ball casts from inside it.
         GameObject ring = MakeSprite("RotationRing", cursor.transform, new Vector2(5, 5), 100);
-        ring.layer = LayerMask.NameToLayer("UI");
+        ring.layer = LayerMask.NameToLayer("Ignore Raycast");
         ring.AddComponent<CircleCollider2D>().radius = 2.5f;
         PlacementRotationBase ringBase = ring.AddComponent<PlacementRotationBase>();
         GameObject handle = MakeSprite("RotationHandle", ring.transform, new Vector2(1, 1), 101);

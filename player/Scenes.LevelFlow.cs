@@ -53,13 +53,16 @@ public static partial class Scenes
         foreach (BlockBody ball in root.Find("Blocks").GetComponentsInChildren<BlockBody>())
         {
             ball.gameObject.name = "WreckingBall";
+            ball.gameObject.tag = "Metal";
             Set(ball, "m_blockType", "Metal");
+            MakeWreckingBall(ball.gameObject);
         }
         foreach (float x in new[] { -5.5f, 5.5f })
         {
             GameObject crate = MakeBlock("Crate", root, 2f, 2f, BlockStartMode.InLevel);
             crate.transform.position = new Vector3(x, 3f, 0);
             crate.AddComponent<BlockDestructionPoints>();
+            crate.AddComponent<BasicBlockEffect>().effect = BurstPrefab("Debris");
         }
         Make("DestructionLevel", root).AddComponent<DestructionLevelController>();
     }
@@ -92,7 +95,11 @@ public static partial class Scenes
     /// <summary>What a block needs in a level: its animations, its look once it carries an alien, its points.</summary>
     static void AddBlockParts(BlockBody body)
     {
-        body.GetComponent<Animator>().runtimeAnimatorController = Animation("Bottle", "Idle", "Conveyor", "Dropped", "Placed", "Collecting", "Count", "Saved", "CanPlace", "CannotPlace");
+        RuntimeAnimatorController bottle = Animation("Bottle", "Idle", "Conveyor", "Dropped", "Placed", "Collecting", "Count", "Saved", "CanPlace", "CannotPlace", "Hilite");
+        // A wrecking ball held above the block lights it up for a moment.
+        bottle.AddTransition(null, "hilite", "Hilite");
+        bottle.AddExit("Hilite", "Placed");
+        body.GetComponent<Animator>().runtimeAnimatorController = bottle;
         GameObject upgraded = Driver.Prefab(Make(body.BlockName + " Upgraded"));
         MakeSprite("Sprite", upgraded.transform, body.GetComponent<BoxCollider2D>().size);
         Set(body, "m_upgradedTemplate", upgraded.transform);

@@ -212,6 +212,37 @@ public class HazardTests : World
     }
 
     [Fact]
+    public void AHeldWreckingBallLightsUpTheBlockBelowAndSetsOffAnUnstableOne()
+    {
+        StartLevel("Level 2-8");
+        Place(0, 4f);
+        // The explosive touch blows up away from the rest; the unstable block comes next.
+        Place(0, -4.5f);
+        BlockBody unstable = Place(0, -1.5f);
+        Driver.Run(1f);
+        BlockBody ball = m_conveyor.conveyorSlots[1].block;
+        Host.Drag(Scenes.SlotPositions[1], new Vector2(-1.5f, 7.5f), 0.5f);
+        Assert.True(Playing(unstable.gameObject, "Hilite"));
+
+        Host.Tap(new Vector2(-1.5f, 7.5f));
+        Assert.True(Driver.RunUntil(() => unstable == null && ball == null, 2f));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void AWreckBesideTheGroundLeavesThePlanetStanding()
+    {
+        StartLevel("Level 2-8");
+        BlockBody block = Place(0, -1.5f);
+        Driver.Run(1f);
+        Host.Click("WreckButton");
+        Host.Tap(new Vector2(-1.5f, 2.05f));
+        Driver.Step();
+        Assert.True(block == null);
+        Assert.NotNull(GameObject.Find("Planet"));
+    }
+
+    [Fact]
     public void TheHazardDemosPlayTheirTimelines()
     {
         GameObject bomb1 = null, bomb2 = null, hand = null, calm = null, rage = null;

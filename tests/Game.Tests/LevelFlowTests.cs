@@ -146,6 +146,16 @@ public class LevelFlowTests : World
     }
 
     [Fact]
+    public void AWreckingBallDroppedOverACrateWrecksItForItsPoints()
+    {
+        Conveyor conveyor = StartLevel("Level 1-2");
+        Place(conveyor, 5.5f);
+        Driver.Run(1f);
+        Assert.Single(Object.FindObjectsOfType<BlockDestructionPoints>());
+        Assert.True(LevelScore.instance.score >= 1000);
+    }
+
+    [Fact]
     public void ATimedLevelEndsWhenItsClockRunsOut()
     {
         StartLevel("Level 1-3");
