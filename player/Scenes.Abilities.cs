@@ -49,8 +49,8 @@ public static partial class Scenes
         Set(modes[0], "m_radius", 2f);
 
         GameObject link = Driver.Prefab(MakeSprite("ChainLink", null, new Vector2(1f, 0.25f)));
-        // Nothing solves joints here, so the links hang where they are made instead of falling.
-        link.AddComponent<Rigidbody2D>().gravityScale = 0f;
+        // A link weighs little beside the objects it holds.
+        link.AddComponent<Rigidbody2D>().mass = 0.1f;
         HingeJoint2D hinge = link.AddComponent<HingeJoint2D>();
         hinge.anchor = new Vector2(-0.5f, 0f);
         hinge.connectedAnchor = new Vector2(0.5f, 0f);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's 2D physics (UnityEngine.Physics2D, RaycastHit2D): collider queries and a plain fixed step (gravity, forces, stop on contact) with trigger and collision messages, and the layer collision matrix.
+// Stand-in for the Unity engine's 2D physics (UnityEngine.Physics2D, RaycastHit2D): collider queries and a plain fixed step (gravity, forces, stop on contact, joints that keep their anchors together) with trigger and collision messages, and the layer collision matrix.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -133,6 +133,7 @@ namespace UnityEngine
         {
             List<Entry> entries = new List<Entry>();
             List<Rigidbody2D> bodies = new List<Rigidbody2D>();
+            List<AnchoredJoint2D> joints = new List<AnchoredJoint2D>();
             foreach (GameObject go in Engine.AllSceneObjects())
             {
                 if (!go.activeInHierarchy) continue;
@@ -141,11 +142,48 @@ namespace UnityEngine
                     if (c.IsDestroyed) continue;
                     if (c is Rigidbody2D rb) bodies.Add(rb);
                     else if (c is Collider2D col && col.enabled) entries.Add(new Entry(col));
+                    else if (c is AnchoredJoint2D joint && joint.enabled) joints.Add(joint);
                 }
             }
             foreach (Rigidbody2D rb in bodies) Integrate(rb, dt, entries);
+            Hold(joints, dt, true);
             foreach (Rigidbody2D rb in bodies) Move(rb, dt, entries);
+            // A body that the move stopped stops what is held to it too.
+            Hold(joints, dt, false);
             Contacts(entries);
+        }
+
+        /// <summary>
+        /// Keeps each joint's two anchor points together: before the bodies move, the ones that can move share one velocity
+        /// and are steered onto each other (by their masses), so that their move brings the anchors together as far as
+        /// obstacles let it. Without a connected body the anchor is held to its point in the world. A few passes settle chains.
+        /// Unsteered, the bodies only share their velocities.
+        /// </summary>
+        static void Hold(List<AnchoredJoint2D> joints, float dt, bool steer)
+        {
+            Dictionary<Rigidbody2D, Vector2> shift = new Dictionary<Rigidbody2D, Vector2>();
+            Func<Rigidbody2D, Vector2> shifted = rb => shift.TryGetValue(rb, out Vector2 s) ? s : Vector2.zero;
+            Func<Rigidbody2D, Vector2, Vector2> ahead = (rb, local) => (Vector2)rb.transform.TransformPoint(local) + rb.velocity * dt + shifted(rb);
+            for (int pass = 0; pass < 8 && joints.Count > 0; pass++)
+                foreach (AnchoredJoint2D joint in joints)
+                {
+                    Rigidbody2D a = joint.GetComponent<Rigidbody2D>(), b = joint.connectedBody;
+                    if (a == null || (b != null && (b.IsDestroyed || !b.gameObject.activeInHierarchy))) continue;
+                    float wa = Dynamic(a) ? 1f / Mathf.Max(a.mass, 0.0001f) : 0f, wb = Dynamic(b) ? 1f / Mathf.Max(b.mass, 0.0001f) : 0f;
+                    if (wa + wb == 0f) continue;
+                    Vector2 v = wa == 0f ? a.velocity : wb == 0f ? (b != null ? b.velocity : Vector2.zero) : (a.velocity * a.mass + b.velocity * b.mass) / (a.mass + b.mass);
+                    if (wa > 0f) a.velocity = v;
+                    if (wb > 0f) b.velocity = v;
+                    if (!steer) continue;
+                    Vector2 gap = (b != null ? ahead(b, joint.connectedAnchor) : joint.connectedAnchor) - ahead(a, joint.anchor);
+                    if (wa > 0f) shift[a] = shifted(a) + gap * (wa / (wa + wb));
+                    if (wb > 0f) shift[b] = shifted(b) - gap * (wb / (wa + wb));
+                }
+            foreach (KeyValuePair<Rigidbody2D, Vector2> s in shift)
+            {
+                s.Key.MoveTarget = s.Key.position + s.Key.velocity * dt + s.Value;
+                s.Key.StepVelocity = s.Key.velocity;
+            }
         }
 
         static void Integrate(Rigidbody2D rb, float dt, List<Entry> entries)

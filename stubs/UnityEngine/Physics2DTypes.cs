@@ -182,7 +182,7 @@ namespace UnityEngine
         public Vector2 relativeVelocity { get; internal set; }
     }
 
-    /// <summary>Joints hold their settings only; nothing solves them.</summary>
+    /// <summary>A joint keeps its anchor and its connected body's anchor together (Physics2D's fixed step holds them).</summary>
     public class Joint2D : Behaviour
     {
         public Rigidbody2D connectedBody { get; set; }

@@ -90,6 +90,11 @@ public class AbilityTests : World
         Assert.Contains(joints, j => j.connectedBody == blocks[0].GetComponent<Rigidbody2D>());
         Assert.Contains(joints, j => j.connectedBody == blocks[1].GetComponent<Rigidbody2D>());
         Assert.IsType<PlacementMode>(ControlMode.current);
+        // The chain holds a block that would rise on its own.
+        Vector3 at = blocks[1].transform.position;
+        blocks[1].GetComponent<Rigidbody2D>().gravityScale = -0.5f;
+        Driver.Run(2f);
+        Assert.True((blocks[1].transform.position - at).magnitude < 0.05f);
     }
 
     [Fact]

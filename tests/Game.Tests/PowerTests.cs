@@ -185,6 +185,22 @@ public class PowerTests : World
     }
 
     [Fact]
+    public void AGluedBlockGivenLiftStaysOnTheGlueUntilTheGlueLetsGo()
+    {
+        (BlockBody glue, BlockBody top) = PoweredBlock(Glue);
+        float y = top.transform.position.y;
+        // As O2 Lite's power does: the block now falls upward.
+        top.gameObject.AddComponent<GravityBlock>();
+        Driver.Run(3f);
+        Assert.Equal(-0.5f, top.GetComponent<Rigidbody2D>().gravityScale);
+        Assert.Equal(y, top.transform.position.y, 1);
+
+        Assert.True(Driver.RunUntil(() => top.GetComponent<HingeJoint2D>() == null, 10f));
+        Driver.Run(1f);
+        Assert.True(top.transform.position.y > y + 1f);
+    }
+
+    [Fact]
     public void ATimeBombWaitsCalmThenWarnsAndExplodesPushingItsNeighbours()
     {
         (BlockBody bomb, BlockBody top) = PoweredBlock(TimeBomb);
