@@ -183,6 +183,7 @@ public static partial class Scenes
 
         // It falls slowly from high up, onto whatever stands below it by then.
         GameObject meteor = MakeSprite("FlamingMeteor", root, new Vector2(0.8f, 0.8f), 2);
+        meteor.layer = LayerMask.NameToLayer(MeteorLayer);
         meteor.transform.position = new Vector3(-2.5f, 30f, 0);
         meteor.AddComponent<CircleCollider2D>().radius = 0.4f;
         meteor.AddComponent<Rigidbody2D>().gravityScale = 0.05f;

@@ -225,7 +225,10 @@ public static partial class Scenes
         CircleCollider2D shieldArea = shieldObject.AddComponent<CircleCollider2D>();
         shieldArea.radius = 2.5f;
         shieldArea.isTrigger = true;
-        shieldObject.AddComponent<Animator>().runtimeAnimatorController = Animation("Shield", "Shield Activated", "Shield Hit", "Shield Destroyed");
+        RuntimeAnimatorController shieldStates = Animation("Shield", "Shield Activated", "Shield Hit", "Shield Destroyed");
+        // The shield is down once its destruction has played: it comes back up when the power enables it again.
+        shieldStates.AddEnabledKey("Shield Destroyed", 1f, typeof(ShieldController), false);
+        shieldObject.AddComponent<Animator>().runtimeAnimatorController = shieldStates;
         ShieldController shield = shieldObject.AddComponent<ShieldController>();
         Set(shield, "m_layer", (LayerMask)(1 << LayerMask.NameToLayer(MeteorLayer)));
         shield.MeteorHitExplosion = Driver.Prefab(Timed(MakeSprite("MeteorHit", null, new Vector2(1f, 1f), 30), 1f));

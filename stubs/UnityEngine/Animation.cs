@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Animator, RuntimeAnimatorController, AnimatorStateInfo, StateMachineBehaviour ...):
-// a one-layer state machine that plays named states for their length, with triggers, exits, parameters and animation events.
+// a one-layer state machine that plays named states for their length, with triggers, exits, parameters, animation events and keys that switch behaviours on or off.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -100,6 +100,8 @@ namespace UnityEngine
             events.Add((normalizedTime, function, parameter));
             events.Sort((a, b) => a.Time.CompareTo(b.Time));
         }
+        /// <summary>A key of the state's clip that switches the object's behaviours of that type on or off (as a clip animates "Enabled").</summary>
+        public void AddEnabledKey(string state, float normalizedTime, Type behaviour, bool enabled) { AddEvent(state, normalizedTime, null, (behaviour, enabled)); }
         public void AddBehaviour(string state, StateMachineBehaviour b) { Get(state).Behaviours.Add(b); }
     }
 
@@ -308,7 +310,9 @@ namespace UnityEngine
                         float at = (k + e.Time) * s.Length;
                         if ((at > t0 || (fresh && at >= t0)) && at <= t1)
                         {
-                            if (!Messages.Send(gameObject, e.Function, e.Parameter))
+                            if (e.Function == null && e.Parameter is ValueTuple<Type, bool> key)
+                                foreach (Component c in GetComponents(key.Item1)) ((Behaviour)c).enabled = key.Item2;
+                            else if (!Messages.Send(gameObject, e.Function, e.Parameter))
                                 Debug.LogError("'" + name + "' AnimationEvent '" + e.Function + "' has no receiver!");
                             if (version != m_version || !m_live) return;
                         }

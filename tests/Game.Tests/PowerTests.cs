@@ -18,11 +18,11 @@ public class PowerTests : World
     }
 
     /// <summary>A player past the fortieth level (every fizzie unlocked) with bills, in a level whose menu the ship has opened.</summary>
-    static void StartLevel(int bills)
+    static void StartLevel(int bills, string level = PlainLevel)
     {
         SaveManager.SetStars("4-9", 1, true);
         StoreData.IncrementInventory(Currencies.Bills, bills);
-        Driver.LoadScene(PlainLevel);
+        Driver.LoadScene(level);
         Assert.True(Driver.RunUntil(() => SingletonBehaviour<GamePause>.instance.isPaused, 5f));
     }
 
@@ -311,6 +311,25 @@ public class PowerTests : World
 
         Assert.True(Driver.RunUntil(() => !block.GetComponent<ShieldBlock>().isActive, 8f + Scenes.WarnSeconds));
         Assert.True(shield.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Shield Destroyed"));
+    }
+
+    [Fact]
+    public void AShieldBreaksTheFireLevelsMeteorAndARearmingTapBringsItBackUp()
+    {
+        StartLevel(20, "Level 2-4");
+        Buy(Shield);
+        BlockBody block = Place(0, -1.6f, 6);
+        Load(block);
+        // The flaming meteor falls onto the block: the shield breaks it, and the block does not burn.
+        GameObject meteor = GameObject.Find("FlamingMeteor");
+        Assert.True(Driver.RunUntil(() => meteor == null, 8f));
+        Assert.Null(block.GetComponent<FireBlock>());
+
+        ShieldController shield = block.GetComponentInChildren<ShieldController>();
+        Assert.True(Driver.RunUntil(() => !shield.enabled, 8f + Scenes.WarnSeconds + 1.5f));
+        Host.Tap(block.transform.position);
+        Assert.True(shield.enabled);
+        Assert.True(shield.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Shield Activated"));
     }
 
     [Fact]
