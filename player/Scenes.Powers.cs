@@ -97,7 +97,8 @@ public static partial class Scenes
         });
 
         FizzieSelectMenu menu = BuildFizzieMenu(canvas, dockOnCanvas, tube, slots, particles, levelOver.ConveyorForPlacement.gameObject);
-        menu.SelectedFizzieInDock = inDock;
+        // The fizzie the window places shows in the dock: the object the dock hides while it is dragged, and shows again when it comes back.
+        menu.SelectedFizzieInDock = menu.SelectedFizzieImage = inDock;
         tube.FizzieMenu = menu;
         levelOver.ShipDockHandlerObject.GetComponent<ShipDockHandler>().FizzieMenu = menu;
     }
@@ -136,8 +137,6 @@ public static partial class Scenes
         window.GetComponent<Animator>().updateMode = AnimatorUpdateMode.UnscaledTime;
         menu.FizzieWindow = window.AddComponent<FizzieWindowMonitor>();
         menu.FizzieWindow.FizzieSelect = menu;
-        menu.SelectedFizzieImage = MakeUI("SelectedFizzieImage", window.transform, Vector2.zero, new Vector2(100, 100));
-        menu.SelectedFizzieImage.SetActive(false);
         menu.FizzieHolder = MakeUI("FizzieHolder", menuObject.transform, Vector2.zero, Vector2.zero);
         menu.FizzieHolder.SetActive(false);
         menu.FizziesInSlot = new GameObject[FizzieNames.Length];

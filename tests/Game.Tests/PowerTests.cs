@@ -151,6 +151,12 @@ public class PowerTests : World
         Driver.Run(0.5f);
         Assert.Equal(3, StoreData.InventoryCount(Powerups.Gloop));
         Assert.False(block.isUpgraded);
+        // It shows in the dock again, whose button opens the menu.
+        Assert.NotNull(GameObject.Find("SelectedFizzieInDock").transform.Find("Gloop Bottle"));
+        Host.Click("OpenFizzieMenu");
+        Assert.True(SingletonBehaviour<GamePause>.instance.isPaused);
+        Host.Click("ExitFizzieMenu");
+        Assert.True(Driver.RunUntil(() => Time.timeScale == 1f, 3f));
 
         Load(block);
         Assert.True(block.isUpgraded);
