@@ -53,13 +53,16 @@ public static partial class Scenes
         foreach (BlockBody ball in root.Find("Blocks").GetComponentsInChildren<BlockBody>())
         {
             ball.gameObject.name = "WreckingBall";
+            ball.gameObject.tag = "Metal";
             Set(ball, "m_blockType", "Metal");
+            MakeWreckingBall(ball.gameObject);
         }
         foreach (float x in new[] { -5.5f, 5.5f })
         {
             GameObject crate = MakeBlock("Crate", root, 2f, 2f, BlockStartMode.InLevel);
             crate.transform.position = new Vector3(x, 3f, 0);
             crate.AddComponent<BlockDestructionPoints>();
+            crate.AddComponent<BasicBlockEffect>().effect = BurstPrefab("Debris");
         }
         Make("DestructionLevel", root).AddComponent<DestructionLevelController>();
     }
@@ -101,8 +104,6 @@ public static partial class Scenes
         body.BlockName = name;
         Set(body, "m_startMode", mode);
         Set(body, "m_blockTemplate", visual.transform);
-        Set(body, "m_canPlaceOnBlocks", true);
-        Set(body, "m_canPlaceOnGround", true);
         Set(body, "m_visuals", new List<BlockVisual>());
         AddBlockParts(body);
         return block;
@@ -111,7 +112,10 @@ public static partial class Scenes
     /// <summary>What a block needs in a level: its animations, its look (tinted) once it carries an alien, where the alien mounts, its points.</summary>
     static void AddBlockParts(BlockBody body)
     {
-        RuntimeAnimatorController bottle = Animation("Bottle", "Idle", "Conveyor", "Dropped", "Placed", "Collecting", "Count", "Saved");
+        RuntimeAnimatorController bottle = Animation("Bottle", "Idle", "Conveyor", "Dropped", "Placed", "Collecting", "Count", "Saved", "CanPlace", "CannotPlace", "Hilite");
+        // A wrecking ball held above the block lights it up for a moment.
+        bottle.AddTransition(null, "hilite", "Hilite");
+        bottle.AddExit("Hilite", "Placed");
         // The bottle's sounds at the level's end: its water shakes while it is counted, and it lifts off once saved.
         AnimationSound sounds = body.gameObject.AddComponent<AnimationSound>();
         sounds.WaterShake = Sound(body.gameObject, "watershake");
@@ -180,6 +184,9 @@ public static partial class Scenes
         Transform canvas = MakeCanvas("_FinalCanvas");
         canvas.gameObject.AddComponent<BroadcastRoot>();
         MakeUI("Popups", canvas, Vector2.zero, new Vector2(600, 600));
+        // The next bottle, over the conveyor's preview slot, and the count of bottles left below it.
+        MakeUI("PreviewSlot", canvas, new Vector2(192, 341), new Vector2(80, 120), typeof(Image)).AddComponent<PreviewSlot>().ConveyorObject = conveyor;
+        MakeText("BlockInventoryCount", canvas, new Vector2(192, 260)).gameObject.AddComponent<BlockInventoryCountText>();
 
         // The clocks: the time attack clock counts up from the ship's arrival; a timed level's runs down.
         LevelTimeAttackText timer = Make("TimeAttackTimer", shared).AddComponent<LevelTimeAttackText>();

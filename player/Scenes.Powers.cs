@@ -106,7 +106,8 @@ public static partial class Scenes
         });
 
         FizzieSelectMenu menu = BuildFizzieMenu(canvas, dockOnCanvas, tube, slots, particles, levelOver.ConveyorForPlacement.gameObject);
-        menu.SelectedFizzieInDock = inDock;
+        // The fizzie the window places shows in the dock: the object the dock hides while it is dragged, and shows again when it comes back.
+        menu.SelectedFizzieInDock = menu.SelectedFizzieImage = inDock;
         tube.FizzieMenu = menu;
         levelOver.ShipDockHandlerObject.GetComponent<ShipDockHandler>().FizzieMenu = menu;
     }
@@ -163,8 +164,6 @@ public static partial class Scenes
         windowAnimation.AddEvent("PauseBeforeBottleDrop", 0f, "PlaySound");
         menu.FizzieWindow = window.AddComponent<FizzieWindowMonitor>();
         menu.FizzieWindow.FizzieSelect = menu;
-        menu.SelectedFizzieImage = MakeUI("SelectedFizzieImage", window.transform, Vector2.zero, new Vector2(100, 100));
-        menu.SelectedFizzieImage.SetActive(false);
         menu.FizzieHolder = MakeUI("FizzieHolder", menuObject.transform, Vector2.zero, Vector2.zero);
         menu.FizzieHolder.SetActive(false);
         menu.FizziesInSlot = new GameObject[FizzieNames.Length];
@@ -252,7 +251,10 @@ public static partial class Scenes
         CircleCollider2D shieldArea = shieldObject.AddComponent<CircleCollider2D>();
         shieldArea.radius = 2.5f;
         shieldArea.isTrigger = true;
-        shieldObject.AddComponent<Animator>().runtimeAnimatorController = Animation("Shield", "Shield Activated", "Shield Hit", "Shield Destroyed");
+        RuntimeAnimatorController shieldStates = Animation("Shield", "Shield Activated", "Shield Hit", "Shield Destroyed");
+        // The shield is down once its destruction has played: it comes back up when the power enables it again.
+        shieldStates.AddEnabledKey("Shield Destroyed", 1f, typeof(ShieldController), false);
+        shieldObject.AddComponent<Animator>().runtimeAnimatorController = shieldStates;
         ShieldController shield = shieldObject.AddComponent<ShieldController>();
         Set(shield, "m_layer", (LayerMask)(1 << LayerMask.NameToLayer(MeteorLayer)));
         shield.MeteorHitExplosion = Driver.Prefab(Timed(MakeSprite("MeteorHit", null, new Vector2(1f, 1f), 30), 1f));

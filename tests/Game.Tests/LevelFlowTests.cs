@@ -40,7 +40,7 @@ public class LevelFlowTests : World
 
     static void PlaceEveryBlockAwayFromTheAliens(Conveyor conveyor)
     {
-        foreach (float x in new[] { -5.5f, -1.5f, 1.5f, 5.5f, -5.5f, 5.5f }) Place(conveyor, x);
+        foreach (float x in new[] { -5.5f, -1.5f, 1.5f, 5.5f, -5.5f, 1.5f }) Place(conveyor, x);
     }
 
     static T Find<T>(string name) where T : Component
@@ -184,6 +184,16 @@ public class LevelFlowTests : World
         Assert.True(Driver.RunUntil(() => Title != "", 15f));
         Assert.Equal("No more moves", Title);
         Assert.Equal(0, SaveManager.GetStars(0, 1));
+    }
+
+    [Fact]
+    public void AWreckingBallDroppedOverACrateWrecksItForItsPoints()
+    {
+        Conveyor conveyor = StartLevel("Level 1-2");
+        Place(conveyor, 5.5f);
+        Driver.Run(1f);
+        Assert.Single(Object.FindObjectsOfType<BlockDestructionPoints>());
+        Assert.True(LevelScore.instance.score >= 1000);
     }
 
     [Fact]

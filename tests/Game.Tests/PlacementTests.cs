@@ -40,6 +40,27 @@ public class PlacementTests : World
     }
 
     [Fact]
+    public void ADropOverlappingAPlacedBlockIsRefusedUntilTheBlockIsClearOfIt()
+    {
+        Conveyor conveyor = StartLevel();
+        PickFromSlot(conveyor, 0, new Vector2(0, 6));
+        Host.Tap(new Vector2(0, 6));
+        Driver.Run(2f);
+
+        BlockBody block = PickFromSlot(conveyor, 1, new Vector2(0, 4));
+        Host.Tap(new Vector2(0, 4));
+        Driver.Run(0.5f);
+        Assert.False(block.isLive);
+        Assert.True(block.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("CannotPlace"));
+
+        Host.Drag(new Vector2(0, 4), new Vector2(0, 6), 0.3f);
+        Assert.True(block.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("CanPlace"));
+        Host.Tap(new Vector2(0, 6));
+        Driver.Run(0.5f);
+        Assert.True(block.isLive);
+    }
+
+    [Fact]
     public void ASwipeTurnsTheHeldBlockAQuarter()
     {
         Conveyor conveyor = StartLevel();
@@ -69,6 +90,11 @@ public class PlacementTests : World
         // The preview block moves into the emptied slot, and the queue's next one becomes the preview.
         Assert.Same(slots[3], conveyor.conveyorSlots[0].block);
         Assert.Equal("2x2", conveyor.conveyorSlots[3].block.BlockName);
+        // The preview bottle settles in its slot, the HUD's preview shows it and the count of bottles left goes down.
+        Driver.Run(0.5f);
+        Assert.Equal(Scenes.SlotPositions[3], (Vector2)conveyor.conveyorSlots[3].block.transform.position);
+        Assert.Same(conveyor.GetPreviewSlotBottle(), GameObject.Find("PreviewSlot").GetComponent<UnityEngine.UI.Image>().sprite);
+        Assert.Equal("5", GameObject.Find("BlockInventoryCount").GetComponent<UnityEngine.UI.Text>().text);
     }
 
     [Fact]

@@ -151,6 +151,12 @@ public class PowerTests : World
         Driver.Run(0.5f);
         Assert.Equal(3, StoreData.InventoryCount(Powerups.Gloop));
         Assert.False(block.isUpgraded);
+        // It shows in the dock again, whose button opens the menu.
+        Assert.NotNull(GameObject.Find("SelectedFizzieInDock").transform.Find("Gloop Bottle"));
+        Host.Click("OpenFizzieMenu");
+        Assert.True(SingletonBehaviour<GamePause>.instance.isPaused);
+        Host.Click("ExitFizzieMenu");
+        Assert.True(Driver.RunUntil(() => Time.timeScale == 1f, 3f));
 
         Load(block);
         Assert.True(block.isUpgraded);
@@ -182,6 +188,22 @@ public class PowerTests : World
         Assert.True(Alien(glue).IsName("Calm"));
         Assert.NotNull(top.GetComponent<HingeJoint2D>());
         Assert.Equal(1, Stat(Glue, 4));
+    }
+
+    [Fact]
+    public void AGluedBlockGivenLiftStaysOnTheGlueUntilTheGlueLetsGo()
+    {
+        (BlockBody glue, BlockBody top) = PoweredBlock(Glue);
+        float y = top.transform.position.y;
+        // As O2 Lite's power does: the block now falls upward.
+        top.gameObject.AddComponent<GravityBlock>();
+        Driver.Run(3f);
+        Assert.Equal(-0.5f, top.GetComponent<Rigidbody2D>().gravityScale);
+        Assert.Equal(y, top.transform.position.y, 1);
+
+        Assert.True(Driver.RunUntil(() => top.GetComponent<HingeJoint2D>() == null, 10f));
+        Driver.Run(1f);
+        Assert.True(top.transform.position.y > y + 1f);
     }
 
     [Fact]
@@ -295,6 +317,25 @@ public class PowerTests : World
 
         Assert.True(Driver.RunUntil(() => !block.GetComponent<ShieldBlock>().isActive, 8f + Scenes.WarnSeconds));
         Assert.True(shield.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Shield Destroyed"));
+    }
+
+    [Fact]
+    public void AShieldBreaksTheFireLevelsMeteorAndARearmingTapBringsItBackUp()
+    {
+        StartLevel(20, "Level 2-4");
+        Buy(Shield);
+        BlockBody block = Place(0, -1.6f, 6);
+        Load(block);
+        // The flaming meteor falls onto the block: the shield breaks it, and the block does not burn.
+        GameObject meteor = GameObject.Find("FlamingMeteor");
+        Assert.True(Driver.RunUntil(() => meteor == null, 8f));
+        Assert.Null(block.GetComponent<FireBlock>());
+
+        ShieldController shield = block.GetComponentInChildren<ShieldController>();
+        Assert.True(Driver.RunUntil(() => !shield.enabled, 8f + Scenes.WarnSeconds + 1.5f));
+        Host.Tap(block.transform.position);
+        Assert.True(shield.enabled);
+        Assert.True(shield.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Shield Activated"));
     }
 
     [Fact]
