@@ -12,32 +12,51 @@ using UnityEngine.UI;
 /// </summary>
 public static class Host
 {
-    /// <summary>Presses the Button (or other click handler) on the active object of that name.</summary>
+    /// <summary>
+    /// Presses the Button (or other click handler) on the first active object of that name (or path) that a touch could
+    /// reach; else says why none can be pressed.
+    /// </summary>
     public static string Click(string name)
     {
-        GameObject go = GameObject.Find(name);
-        if (go == null) return "[player] no active object named \"" + name + "\"";
-        IPointerClickHandler handler = go.GetComponents<Component>().OfType<IPointerClickHandler>().FirstOrDefault();
-        if (handler == null && go.GetComponentInChildren<Collider2D>() != null)
+        List<GameObject> named = Driver.SceneObjects().Where(g => g.activeInHierarchy && g.name == name).ToList();
+        if (named.Count == 0 && GameObject.Find(name) != null) named.Add(GameObject.Find(name));
+        if (named.Count == 0) return "[player] no active object named \"" + name + "\"";
+        string refusal = "has nothing to press";
+        foreach (GameObject go in named)
         {
-            // A button in the world takes a touch on its collider (or its child's, at the same place).
-            Tap(go.transform.position);
-            return "[player] tapped \"" + name + "\"";
+            IPointerClickHandler handler = go.GetComponents<Component>().OfType<IPointerClickHandler>().FirstOrDefault();
+            if (handler == null && go.GetComponentInChildren<Collider2D>() != null)
+            {
+                // A button in the world takes a touch on its collider (or its child's, at the same place) in the camera's view.
+                Vector3 view = Camera.main != null ? Camera.main.WorldToViewportPoint(go.transform.position) : new Vector3(0.5f, 0.5f);
+                if (view.x < 0f || view.x > 1f || view.y < 0f || view.y > 1f)
+                {
+                    refusal = "is out of a touch's reach";
+                    continue;
+                }
+                Tap(go.transform.position);
+                return "[player] tapped \"" + name + "\"";
+            }
+            if (handler == null) continue;
+            Button button = handler as Button;
+            // A button switched off takes no click, so it need only be shown: nothing above it.
+            bool switchedOff = button != null && !(button.isActiveAndEnabled && button.IsInteractable());
+            Vector2? reach = Reach(go, screen => switchedOff ? Driver.UITopAt(screen) != null && Driver.UITopAt(screen).transform.IsChildOf(go.transform) : Driver.ClickTargetAt(screen) == go);
+            if (reach == null || switchedOff)
+            {
+                refusal = reach != null || refusal == "is not interactable" ? "is not interactable" : "is out of a touch's reach";
+                continue;
+            }
+            try { handler.OnPointerClick(new PointerEventData(EventSystem.current) { position = reach.Value }); }
+            catch (System.Exception e) { Debug.LogException(e); }
+            return "[player] pressed \"" + name + "\"";
         }
-        if (handler == null) return "[player] \"" + name + "\" has nothing to press";
-        Vector2? reach = Reach(go);
-        if (reach == null) return "[player] \"" + name + "\" is out of a touch's reach";
-        Vector2 screen = reach.Value;
-        Button button = handler as Button;
-        if (button != null && !(button.isActiveAndEnabled && button.IsInteractable())) return "[player] \"" + name + "\" is not interactable";
-        try { handler.OnPointerClick(new PointerEventData(EventSystem.current) { position = screen }); }
-        catch (System.Exception e) { Debug.LogException(e); }
-        return "[player] pressed \"" + name + "\"";
+        return "[player] \"" + name + "\" " + refusal;
     }
 
-    /// <summary>A screen point (its middle first, else another on its rect) where a touch would press the object:
+    /// <summary>A screen point (its middle first, else another on its rect) where a touch would find the object as asked:
     /// nothing that blocks raycasts is above it there, and no CanvasGroup lets raycasts through it.</summary>
-    static Vector2? Reach(GameObject go)
+    static Vector2? Reach(GameObject go, System.Func<Vector2, bool> found)
     {
         RectTransform rect = go.transform as RectTransform;
         float[] at = { 0.5f, 0.1f, 0.9f, 0.3f, 0.7f };
@@ -46,7 +65,7 @@ public static class Host
                 foreach (float x in at)
                 {
                     Vector2 screen = rect.TransformPoint(new Vector2(Mathf.Lerp(rect.rect.xMin, rect.rect.xMax, x), Mathf.Lerp(rect.rect.yMin, rect.rect.yMax, y)));
-                    if (Driver.ClickTargetAt(screen) == go) return screen;
+                    if (found(screen)) return screen;
                 }
         return null;
     }

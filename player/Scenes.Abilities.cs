@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// The level's abilities: one object per ability with its control mode (Wreck, Teleport, Chain, Slice,
 /// Modify), the AbilitySelectDialog with a button for each in a row along the bottom, the HUD whose
-/// animator the AnimationDispatcher drives, and a rock on the Default layer for the slice to cut.
+/// animator the AnimationDispatcher drives (with its cancel control), and a rock on the Default layer for the slice to cut.
 /// </summary>
 public static partial class Scenes
 {
@@ -96,12 +96,27 @@ public static partial class Scenes
         hud.AddComponent<Animator>().runtimeAnimatorController = controller;
         hud.AddComponent<AnimationDispatcher>();
         // It slides down while a block is held and leaves when the level's countdown ends.
-        hud.AddComponent<GameHudController>();
+        GameHudController hudController = hud.AddComponent<GameHudController>();
+        // While an ability is in use, its cancel control sits where the ability row was.
+        GameObject cancel = MakeSprite("CancelAbility", hud.transform, new Vector2(1.5f, 1.5f), 100);
+        cancel.transform.position = AbilityButtonPosition(2);
+        cancel.layer = LayerMask.NameToLayer("UI");
+        BoxCollider2D cancelArea = cancel.AddComponent<BoxCollider2D>();
+        cancelArea.size = new Vector2(1.5f, 1.5f);
+        cancelArea.isTrigger = true;
+        cancel.AddComponent<StandardButton>().onPressed.AddListener(hudController.CancelAbility);
+        cancel.SetActive(false);
+        controller.AddActive("Placing", "CancelAbility", false);
+        controller.AddActive("UsingAbility", "CancelAbility", true);
 
         GameObject rock = MakeSprite("Rock", root, new Vector2(1.5f, 1.5f));
         rock.transform.position = RockStart;
         rock.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 1.5f);
         rock.AddComponent<Rigidbody2D>();
+        // Slice cuts only the Default layer; the rock's solid part is ground to the placement test, so no block is dropped into it.
+        GameObject solid = Make("Solid", rock.transform);
+        solid.layer = LayerMask.NameToLayer("Ground");
+        solid.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 1.5f);
     }
 
     /// <summary>An ability's object: the Ability and its control mode, which starts disabled.</summary>

@@ -67,11 +67,14 @@ public static partial class Scenes
         Make("DestructionLevel", root).AddComponent<DestructionLevelController>();
     }
 
-    /// <summary>A timed level: a collection level whose clock runs down from 60 seconds.</summary>
+    /// <summary>
+    /// A timed level: a collection level whose clock runs down from 60 seconds. The clock is on the conveyor's object,
+    /// so it starts (and finds its conveyor) when the conveyor is turned on, at once or at the ship's arrival.
+    /// </summary>
     static void BuildTimedLevel()
     {
         BuildCollectionLevel();
-        TimedLevelController timed = Make("TimedLevel", GameObject.Find("Level").transform).AddComponent<TimedLevelController>();
+        TimedLevelController timed = Make("TimedLevel", GameObject.Find("Level").transform.Find("ConveyorRoot/Conveyor")).AddComponent<TimedLevelController>();
         Set(timed, "m_timerText", Driver.SceneObjects().First(g => g.name == "TimerText").GetComponent<Text>());
     }
 
@@ -184,8 +187,12 @@ public static partial class Scenes
         Transform canvas = MakeCanvas("_FinalCanvas");
         canvas.gameObject.AddComponent<BroadcastRoot>();
         MakeUI("Popups", canvas, Vector2.zero, new Vector2(600, 600));
-        // The next bottle, over the conveyor's preview slot, and the count of bottles left below it.
-        MakeUI("PreviewSlot", canvas, new Vector2(192, 341), new Vector2(80, 120), typeof(Image)).AddComponent<PreviewSlot>().ConveyorObject = conveyor;
+        // The next bottle, on a canvas in the world over the conveyor's preview slot (it leaves with the conveyor), and the
+        // count of bottles left below it.
+        GameObject previewSlot = MakeUI("PreviewSlot", conveyor.transform, Vector2.zero, new Vector2(1.9f, 2.8f), typeof(Canvas), typeof(Image));
+        previewSlot.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
+        previewSlot.transform.position = SlotPositions[3];
+        previewSlot.AddComponent<PreviewSlot>().ConveyorObject = conveyor;
         MakeText("BlockInventoryCount", canvas, new Vector2(192, 260)).gameObject.AddComponent<BlockInventoryCountText>();
 
         // The clocks: the time attack clock counts up from the ship's arrival; a timed level's runs down.

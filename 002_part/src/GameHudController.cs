@@ -21,6 +21,12 @@ public class GameHudController : MonoBehaviour {
         iTween.MoveTo(gameObject, m_startPosition, 0.5f);
     }
 
+    /// <summary>The HUD's cancel control while an ability is in use: the current mode gives it up.</summary>
+    public void CancelAbility()
+    {
+        ControlMode.current.Cancel();
+    }
+
     public void OnCountdownEnd()
     {
         GetComponent<Animator>().Play("Leave");

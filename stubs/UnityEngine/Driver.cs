@@ -101,6 +101,8 @@ namespace StandIn
         public static void QueueTouches(IEnumerable<Touch[]> frames) { foreach (Touch[] f in frames) Input.Queue(f); }
         public static bool TouchesPending { get { return Input.HasQueued; } }
         public static void SetMouse(Vector3 screenPosition, bool down) { Input.SetMouse(screenPosition, down); }
+        /// <summary>The topmost UI element at a screen point that blocks raycasts.</summary>
+        public static GameObject UITopAt(Vector2 screen) { return UnityEngine.EventSystems.EventSystem.RaycastTop(screen); }
         /// <summary>The object a press at a screen point would click: the click handler nearest above the topmost UI element there.</summary>
         public static GameObject ClickTargetAt(Vector2 screen) { return UnityEngine.EventSystems.EventSystem.FindHandler<UnityEngine.EventSystems.IPointerClickHandler>(UnityEngine.EventSystems.EventSystem.RaycastTop(screen)); }
 

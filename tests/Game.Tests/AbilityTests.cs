@@ -63,6 +63,22 @@ public class AbilityTests : World
     }
 
     [Fact]
+    public void AnAbilityWithNothingToUseItOnIsGivenUpWithTheHudsCancelControl()
+    {
+        StartLevel();
+        Host.Click("WreckButton");
+        Driver.Step();
+        Assert.True(HudIn("UsingAbility"));
+
+        Host.Click("CancelAbility");
+        Driver.Step();
+        Assert.IsType<PlacementMode>(ControlMode.current);
+        Assert.True(HudIn("Placing"));
+        Assert.NotNull(GameObject.Find("WreckButton"));
+        Assert.Null(GameObject.Find("CancelAbility"));
+    }
+
+    [Fact]
     public void WreckDestroysTheBlocksWithinItsRadiusAndGivesControlBack()
     {
         BlockBody[] blocks = StartLevel(0f, -3f, 4f);

@@ -207,6 +207,21 @@ public class LevelFlowTests : World
         Assert.Null(GameObject.Find("TimerText"));
         Assert.True(Driver.RunUntil(() => Title != "", 5f));
         Assert.Equal("Level failed", Title);
+        // The conveyor leaves with a bottle in its preview slot, and the preview with it.
+        Driver.Run(1f);
+        Assert.DoesNotContain(Driver.Log, line => line.Contains("Exception"));
+    }
+
+    [Fact]
+    public void PastTheFifthLevelATimedLevelsClockRunsOnceTheShipHasBroughtTheConveyor()
+    {
+        SaveManager.SetStars("1-5", 1, true);
+        Scenes.LoadLevel("Level 1-3");
+        Assert.True(Driver.RunUntil(() => SingletonBehaviour<GamePause>.instance != null && SingletonBehaviour<GamePause>.instance.isPaused, 5f));
+        Host.Click("ExitFizzieMenu");
+        Driver.Run(10f);
+        Assert.StartsWith("5", Find<Text>("TimerText").text);
+        Assert.True(Driver.RunUntil(() => GameObject.Find("TimeOver") != null, 60f));
     }
 
     [Fact]
