@@ -138,9 +138,16 @@ public static partial class Scenes
         gusts.pushTime = 3f;
         gusts.effect = Emitter("Gust", wind.transform);
 
-        // The background wind: its sound and tint follow the effector's force.
-        GameObject ambience = Make("WindAmbience", root, typeof(AreaEffector2D));
-        ambience.GetComponent<AreaEffector2D>().forceMagnitude = 400f;
+        // The background wind: its sound and tint follow the effector's force, which its clip raises and lets fall with each
+        // gust (the first a second in, then one every waitTime seconds, lasting pushTime) and holds at 0 between them.
+        GameObject ambience = Make("WindAmbience", root, typeof(AreaEffector2D), typeof(Animator));
+        RuntimeAnimatorController force = new RuntimeAnimatorController { name = "WindAmbience" };
+        force.AddState("Calm", 1f);
+        force.AddState("Gusts", gusts.waitTime, true);
+        force.AddExit("Calm", "Gusts");
+        float gustPart = gusts.pushTime / gusts.waitTime;
+        force.AddCurve("Gusts", (go, t) => go.GetComponent<AreaEffector2D>().forceMagnitude = t < gustPart ? 800f * Mathf.Sin(Mathf.PI * t / gustPart) : 0f);
+        ambience.GetComponent<Animator>().runtimeAnimatorController = force;
         Make("Streaks", ambience.transform, typeof(ParticleSystem));
         WindHandler handler = ambience.AddComponent<WindHandler>();
         handler.Wind = true;

@@ -92,7 +92,7 @@ public static partial class Scenes
         particles.SpawnTransform = bubbles.transform;
         particles.IsActive = false;
 
-        // Pressing the loaded fizzie shows its power in the info card beside the dock.
+        // Pressing the loaded fizzie shows the info card beside the dock, with its power.
         AlienPowerInfoDialog info = MakeUI("PowerInfo", canvas, dockOnCanvas + new Vector2(110, 0), new Vector2(100, 100)).AddComponent<AlienPowerInfoDialog>();
         Set(info, "m_powerImage", MakeUI("PowerImage", info.transform, Vector2.zero, new Vector2(60, 60), typeof(Image)).GetComponent<Image>());
         // Its item buttons, for a bill each: one more of the power shown, or one used at once.
@@ -100,9 +100,13 @@ public static partial class Scenes
         ItemButton<UIPurchaseAndUseItem>("BuyAndUsePower", info.transform, new Vector2(0, -150));
         AlienPowerSelectedPowerSlotButton slotButton = selected.gameObject.AddComponent<AlienPowerSelectedPowerSlotButton>();
         Set(slotButton, "m_menu", tube);
+        // The card shows once a press sets its power, so its buttons always buy the power shown.
+        info.gameObject.SetActive(false);
         slotButton.onPointerDown.AddListener(() =>
         {
-            if (tube.selectedPower != null) info.SetPower(tube.selectedPower);
+            if (tube.selectedPower == null) return;
+            info.gameObject.SetActive(true);
+            info.SetPower(tube.selectedPower);
         });
 
         FizzieSelectMenu menu = BuildFizzieMenu(canvas, dockOnCanvas, tube, slots, particles, levelOver.ConveyorForPlacement.gameObject);
@@ -252,8 +256,12 @@ public static partial class Scenes
         shieldArea.radius = 2.5f;
         shieldArea.isTrigger = true;
         RuntimeAnimatorController shieldStates = Animation("Shield", "Shield Activated", "Shield Hit", "Shield Destroyed");
-        // The shield is down once its destruction has played: it comes back up when the power enables it again.
-        shieldStates.AddEnabledKey("Shield Destroyed", 1f, typeof(ShieldController), false);
+        // Its clips: the controller is off from the start of the destruction, so the power's enabling brings the shield back
+        // up (Shield Activated) at any moment; it swallows what it meets until its destruction has played, then its collider
+        // is off until it comes up again.
+        shieldStates.AddEnabledKey("Shield Destroyed", 0f, typeof(ShieldController), false);
+        shieldStates.AddEnabledKey("Shield Destroyed", 1f, typeof(CircleCollider2D), false);
+        shieldStates.AddEnabledKey("Shield Activated", 0f, typeof(CircleCollider2D), true);
         shieldObject.AddComponent<Animator>().runtimeAnimatorController = shieldStates;
         ShieldController shield = shieldObject.AddComponent<ShieldController>();
         Set(shield, "m_layer", (LayerMask)(1 << LayerMask.NameToLayer(MeteorLayer)));

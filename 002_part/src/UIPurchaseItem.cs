@@ -39,7 +39,7 @@ public class UIPurchaseItem : MonoBehaviour
     }
 
     /// <summary>
-    /// With enough currency: credits the item, takes the price, saves, then Bought.
+    /// With enough currency: credits the item, takes the price, Bought, then saves what the game holds.
     /// </summary>
     public void Purchase()
     {
@@ -49,8 +49,8 @@ public class UIPurchaseItem : MonoBehaviour
         }
         StoreData.IncrementInventory(itemId, 1, false);
         StoreData.DecrementInventory(m_currency, m_price, false);
-        StoreData.SaveInventory();
         Bought();
+        StoreData.SaveInventory();
         UpdateButtonState();
     }
 
@@ -63,7 +63,7 @@ public class UIPurchaseItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Called after a purchase has been paid for and saved.
+    /// Called after a purchase has been paid for, before it is saved.
     /// </summary>
     protected virtual void Bought()
     {

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Animator, RuntimeAnimatorController, AnimatorStateInfo, StateMachineBehaviour ...):
 // a one-layer state machine that plays named states for their length, with triggers, exits, parameters, animation events and keys that switch behaviours on or off;
-// a state's clip may set children active or not (the active flag curves), as it is entered.
+// a state's clip may set children active or not (the active flag curves), as it is entered, and its curves set values as it plays.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,6 +43,7 @@ namespace UnityEngine
         public readonly List<(float Time, string Function, object Parameter)> Events = new List<(float, string, object)>();
         public readonly List<StateMachineBehaviour> Behaviours = new List<StateMachineBehaviour>();
         public readonly List<Action<GameObject>> Poses = new List<Action<GameObject>>();
+        public readonly List<Action<GameObject, float>> Curves = new List<Action<GameObject, float>>();
         public AnimationClip Clip;
 
         public AnimatorState(string name, int hash)
@@ -107,6 +108,8 @@ namespace UnityEngine
         public void AddBehaviour(string state, StateMachineBehaviour b) { Get(state).Behaviours.Add(b); }
         /// <summary>Host: what the state's clip sets on the animator's object (its curves), applied as the state is entered.</summary>
         public void AddPose(string state, Action<GameObject> pose) { Get(state).Poses.Add(pose); }
+        /// <summary>Host: a curve of the state's clip, given the time into the clip (0 to 1, each loop) at every update.</summary>
+        public void AddCurve(string state, Action<GameObject, float> curve) { Get(state).Curves.Add(curve); }
         /// <summary>The state's clip sets the child at that path (below the animator) active or not.</summary>
         public void AddActive(string state, string path, bool active) { AddPose(state, go => go.transform.Find(path)?.gameObject.SetActive(active)); }
     }
@@ -306,6 +309,7 @@ namespace UnityEngine
             int version = m_version;
             float t0 = m_time, t1 = m_time + dt * speed;
             m_time = t1;
+            foreach (Action<GameObject, float> curve in s.Curves) curve(gameObject, s.Length > 0f ? (s.Loop ? t1 / s.Length % 1f : Math.Min(1f, t1 / s.Length)) : 1f);
             bool fresh = m_fresh;
             m_fresh = false;
             if (t1 > t0 && s.Events.Count > 0 && s.Length > 0f)

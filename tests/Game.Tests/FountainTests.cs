@@ -269,6 +269,8 @@ public class FountainTests : World
         Assert.Equal(1, StoreData.InventoryCount("glue.dock"));
         Assert.Equal(0, StoreData.InventoryCount("glue"));
         Assert.Equal(1, StoreData.InventoryCount(Currencies.Bills));
+        // The save holds the power used at once as the game does.
+        Assert.Contains("store.count.glue\tint\t0", System.IO.File.ReadAllText(System.IO.Path.Combine(DataFolder, "persistent.dat")));
         PlayerPrefs.SetInt("glue.dock", 0);
         dialog.SetPower(slot);
         Assert.False(dock.GetComponent<Button>().interactable);

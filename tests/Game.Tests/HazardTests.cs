@@ -96,11 +96,14 @@ public class HazardTests : World
         Driver.Run(2.5f);
         Assert.InRange(block.transform.position.y, 2.9f, 3.1f);
 
-        // The wind's sound and background follow the effector's force.
+        // The wind's sound and background follow the effector's force, which rises and falls with each gust.
         AudioSource sound = GameObject.Find("WindAmbience").GetComponent<AudioSource>();
+        Assert.False(sound.isPlaying);
+        Assert.True(Driver.RunUntil(() => wind.blowing, 2f));
+        Driver.Run(1.5f);
         Assert.True(sound.isPlaying);
-        Assert.Equal(0.4f, sound.volume, 3);
-        Assert.Equal(0.4f, GameObject.Find("WindBackground").GetComponent<SpriteRenderer>().color.a, 3);
+        Assert.True(sound.volume > 0.5f);
+        Assert.Equal(sound.volume, GameObject.Find("WindBackground").GetComponent<SpriteRenderer>().color.a, 3);
     }
 
     [Fact]

@@ -328,14 +328,27 @@ public class PowerTests : World
         Load(block);
         // The flaming meteor falls onto the block: the shield breaks it, and the block does not burn.
         GameObject meteor = GameObject.Find("FlamingMeteor");
+        GameObject later = Object.Instantiate(meteor);
+        later.SetActive(false);
         Assert.True(Driver.RunUntil(() => meteor == null, 8f));
         Assert.Null(block.GetComponent<FireBlock>());
 
+        // A tap as the shield goes down brings it back up.
         ShieldController shield = block.GetComponentInChildren<ShieldController>();
-        Assert.True(Driver.RunUntil(() => !shield.enabled, 8f + Scenes.WarnSeconds + 1.5f));
+        Animator states = shield.GetComponent<Animator>();
+        Assert.True(Driver.RunUntil(() => states.GetCurrentAnimatorStateInfo(0).IsName("Shield Destroyed"), 8f + Scenes.WarnSeconds + 0.5f));
         Host.Tap(block.transform.position);
         Assert.True(shield.enabled);
-        Assert.True(shield.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Shield Activated"));
+        Assert.True(states.GetCurrentAnimatorStateInfo(0).IsName("Shield Activated"));
+
+        // Once it has gone down, a meteor comes into it unharmed, until a re-arming tap brings it back up.
+        Assert.True(Driver.RunUntil(() => !shield.GetComponent<Collider2D>().enabled, 8f + Scenes.WarnSeconds + 1.5f));
+        later.transform.position = block.transform.position + Vector3.up * 2f;
+        later.SetActive(true);
+        Driver.Run(1f);
+        Assert.True(later != null);
+        Host.Tap(block.transform.position);
+        Assert.True(Driver.RunUntil(() => later == null, 0.5f));
     }
 
     [Fact]
