@@ -64,7 +64,8 @@ public static partial class Scenes
             crate.AddComponent<BlockDestructionPoints>();
             crate.AddComponent<BasicBlockEffect>().effect = BurstPrefab("Debris");
         }
-        Make("DestructionLevel", root).AddComponent<DestructionLevelController>();
+        // On the conveyor's object, as the timed level's clock: it finds its conveyor once the conveyor is turned on.
+        Make("DestructionLevel", root.Find("ConveyorRoot/Conveyor")).AddComponent<DestructionLevelController>();
     }
 
     /// <summary>
