@@ -19,9 +19,10 @@ public static class Host
     public static string Click(string name)
     {
         List<GameObject> named = Driver.SceneObjects().Where(g => g.activeInHierarchy && g.name == name).ToList();
-        if (named.Count == 0 && GameObject.Find(name) != null) named.Add(GameObject.Find(name));
+        GameObject byPath = named.Count == 0 ? GameObject.Find(name) : null;
+        if (byPath != null) named.Add(byPath);
         if (named.Count == 0) return "[player] no active object named \"" + name + "\"";
-        string refusal = "has nothing to press";
+        bool outOfReach = false, notInteractable = false;
         foreach (GameObject go in named)
         {
             IPointerClickHandler handler = go.GetComponents<Component>().OfType<IPointerClickHandler>().FirstOrDefault();
@@ -31,7 +32,7 @@ public static class Host
                 Vector3 view = Camera.main != null ? Camera.main.WorldToViewportPoint(go.transform.position) : new Vector3(0.5f, 0.5f);
                 if (view.x < 0f || view.x > 1f || view.y < 0f || view.y > 1f)
                 {
-                    refusal = "is out of a touch's reach";
+                    outOfReach = true;
                     continue;
                 }
                 Tap(go.transform.position);
@@ -41,17 +42,22 @@ public static class Host
             Button button = handler as Button;
             // A button switched off takes no click, so it need only be shown: nothing above it.
             bool switchedOff = button != null && !(button.isActiveAndEnabled && button.IsInteractable());
-            Vector2? reach = Reach(go, screen => switchedOff ? Driver.UITopAt(screen) != null && Driver.UITopAt(screen).transform.IsChildOf(go.transform) : Driver.ClickTargetAt(screen) == go);
-            if (reach == null || switchedOff)
+            Vector2? reach = Reach(go, screen =>
             {
-                refusal = reach != null || refusal == "is not interactable" ? "is not interactable" : "is out of a touch's reach";
-                continue;
+                if (!switchedOff) return Driver.ClickTargetAt(screen) == go;
+                GameObject top = Driver.UITopAt(screen);
+                return top != null && top.transform.IsChildOf(go.transform);
+            });
+            if (reach == null) outOfReach = true;
+            else if (switchedOff) notInteractable = true;
+            else
+            {
+                try { handler.OnPointerClick(new PointerEventData(EventSystem.current) { position = reach.Value }); }
+                catch (System.Exception e) { Debug.LogException(e); }
+                return "[player] pressed \"" + name + "\"";
             }
-            try { handler.OnPointerClick(new PointerEventData(EventSystem.current) { position = reach.Value }); }
-            catch (System.Exception e) { Debug.LogException(e); }
-            return "[player] pressed \"" + name + "\"";
         }
-        return "[player] \"" + name + "\" " + refusal;
+        return "[player] \"" + name + "\" " + (notInteractable ? "is not interactable" : outOfReach ? "is out of a touch's reach" : "has nothing to press");
     }
 
     /// <summary>A screen point (its middle first, else another on its rect) where a touch would find the object as asked:

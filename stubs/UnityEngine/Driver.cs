@@ -104,7 +104,7 @@ namespace StandIn
         /// <summary>The topmost UI element at a screen point that blocks raycasts.</summary>
         public static GameObject UITopAt(Vector2 screen) { return UnityEngine.EventSystems.EventSystem.RaycastTop(screen); }
         /// <summary>The object a press at a screen point would click: the click handler nearest above the topmost UI element there.</summary>
-        public static GameObject ClickTargetAt(Vector2 screen) { return UnityEngine.EventSystems.EventSystem.FindHandler<UnityEngine.EventSystems.IPointerClickHandler>(UnityEngine.EventSystems.EventSystem.RaycastTop(screen)); }
+        public static GameObject ClickTargetAt(Vector2 screen) { return UnityEngine.EventSystems.EventSystem.FindHandler<UnityEngine.EventSystems.IPointerClickHandler>(UITopAt(screen)); }
 
         /// <summary>The scene's objects (not prefabs), active or not.</summary>
         public static IEnumerable<GameObject> SceneObjects() { return Engine.AllSceneObjects(); }
