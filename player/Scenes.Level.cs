@@ -168,10 +168,13 @@ public static partial class Scenes
         GameObject cursor = Make("Cursor", root, typeof(PlacementCursor));
         cursor.transform.position = new Vector3(0, 20f, 0);
         Make("Pivot", cursor.transform);
-        // The ring is no target for rays, such as the one a held wrecking ball casts from inside it.
+        // The ring is no target for rays, such as the one a held wrecking ball casts from inside it, and touches no body:
+        // its collider is off and only gives its size; its handle takes the touches that turn the block.
         GameObject ring = MakeSprite("RotationRing", cursor.transform, new Vector2(5, 5), 100);
         ring.layer = LayerMask.NameToLayer("Ignore Raycast");
-        ring.AddComponent<CircleCollider2D>().radius = 2.5f;
+        CircleCollider2D ringArea = ring.AddComponent<CircleCollider2D>();
+        ringArea.radius = 2.5f;
+        ringArea.enabled = false;
         PlacementRotationBase ringBase = ring.AddComponent<PlacementRotationBase>();
         GameObject handle = MakeSprite("RotationHandle", ring.transform, new Vector2(1, 1), 101);
         handle.layer = LayerMask.NameToLayer("UI");

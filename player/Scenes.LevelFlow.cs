@@ -245,7 +245,8 @@ public static partial class Scenes
         // The bottle purchase menu: three more bottles for 5 bills or an ad.
         Make("Advertiser", canvas).AddComponent<Advertiser>().OfflinePrefab = Driver.Prefab(MakeText("OfflinePopup", null, Vector2.zero, "No connection").gameObject);
         GameObject bottleObject = MakeUI("BottleMenu", canvas, new Vector2(0, -300), new Vector2(400, 300), typeof(Animator));
-        bottleObject.GetComponent<Animator>().runtimeAnimatorController = Animation("BottleMenu", "ButtonHidden", "FadeButtonIn", "FadeButtonOut", "BottleMenu-OpenMenu", "BottleMenu-CloseMenu");
+        RuntimeAnimatorController bottleAnimation = Animation("BottleMenu", "ButtonHidden", "FadeButtonIn", "FadeButtonOut", "BottleMenu-OpenMenu", "BottleMenu-CloseMenu");
+        bottleObject.GetComponent<Animator>().runtimeAnimatorController = bottleAnimation;
         BottlePurchaseMenu bottles = bottleObject.AddComponent<BottlePurchaseMenu>();
         bottles.LevelShared = levelOver;
         bottles.ConveyorObject = conveyor;
@@ -258,6 +259,17 @@ public static partial class Scenes
         MakeUI("BillIcon", bottles.CrystalPurchasingButton.transform, Vector2.zero, new Vector2(30, 30), typeof(Image));
         bottles.AdWatchingButton = MakeButton("WatchAd", bottleObject.transform, new Vector2(100, -80), null, bottles.ShowAd);
         MakeButton("CloseBottleMenu", bottleObject.transform, new Vector2(0, -140), null, bottles.CloseMenu);
+        // Its clips keep its buttons off the screen until they show, so the hidden ones take no touches (the close button
+        // lies over the ability row): its button once faded in, the menu's own while it is open.
+        foreach (Button part in bottleObject.GetComponentsInChildren<Button>()) part.gameObject.AddComponent<CanvasGroup>();
+        foreach (string state in new[] { "ButtonHidden", "FadeButtonIn", "FadeButtonOut", "BottleMenu-OpenMenu", "BottleMenu-CloseMenu" })
+        {
+            bottleAnimation.AddPose(state, go =>
+            {
+                foreach (CanvasGroup part in go.GetComponentsInChildren<CanvasGroup>())
+                    part.blocksRaycasts = part.name == "OpenBottleMenu" ? state == "FadeButtonIn" || state == "BottleMenu-CloseMenu" : state == "BottleMenu-OpenMenu";
+            });
+        }
         levelOver.BottleMenu = bottles;
 
         // The countdown: the digits, the tick, and the level's end when it runs out.

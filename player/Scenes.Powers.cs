@@ -95,9 +95,10 @@ public static partial class Scenes
         // Pressing the loaded fizzie shows the info card beside the dock, with its power.
         AlienPowerInfoDialog info = MakeUI("PowerInfo", canvas, dockOnCanvas + new Vector2(110, 0), new Vector2(100, 100)).AddComponent<AlienPowerInfoDialog>();
         Set(info, "m_powerImage", MakeUI("PowerImage", info.transform, Vector2.zero, new Vector2(60, 60), typeof(Image)).GetComponent<Image>());
-        // Its item buttons, for a bill each: one more of the power shown, or one used at once.
-        ItemButton<AlienPowerPurchaseItem>("BuyPower", info.transform, new Vector2(0, -80));
-        ItemButton<UIPurchaseAndUseItem>("BuyAndUsePower", info.transform, new Vector2(0, -150));
+        // Its item buttons above it (clear of the ability row below, the dock's menu button and the bottle menu's buttons), for a
+        // bill each: one more of the power shown, or one used at once.
+        ItemButton<AlienPowerPurchaseItem>("BuyPower", info.transform, new Vector2(52, 105));
+        ItemButton<UIPurchaseAndUseItem>("BuyAndUsePower", info.transform, new Vector2(52, 175));
         AlienPowerSelectedPowerSlotButton slotButton = selected.gameObject.AddComponent<AlienPowerSelectedPowerSlotButton>();
         Set(slotButton, "m_menu", tube);
         // The card shows once a press sets its power, so its buttons always buy the power shown.
@@ -150,8 +151,10 @@ public static partial class Scenes
         menu.CoinAmount = MakeText("Coins", menuObject.transform, new Vector2(0, 320));
         MakeButton("ExitFizzieMenu", menuObject.transform, new Vector2(200, 320), "Close", menu.ExitFizzieMenu);
 
-        // The arrow beside the dock opens and closes the menu; the lock shows while it is locked.
-        menu.DownArrow = MakeButton("DownArrow", canvas, dockOnCanvas + new Vector2(0, -80), "Menu", menu.HitArrow).gameObject;
+        // The arrow below the dock opens and closes the menu; the lock shows while it is locked. Both are small enough
+        // to stay left of the ability row.
+        menu.DownArrow = MakeButton("DownArrow", canvas, dockOnCanvas + new Vector2(0, -80), null, menu.HitArrow).gameObject;
+        ((RectTransform)menu.DownArrow.transform).sizeDelta = new Vector2(60, 60);
         menu.DownArrow.SetActive(false);
         menu.LockIcon = MakeUI("LockIcon", canvas, dockOnCanvas + new Vector2(0, -80), new Vector2(40, 40), typeof(Image));
 

@@ -17,7 +17,7 @@ public static partial class Scenes
     public static void RegisterAll()
     {
         Driver.RegisterScene(First, BuildSplash);
-        // The project's collision settings: the UI layer (the rotation ring, the conveyor's area) touches nothing.
+        // The project's collision settings: the UI layer (the rotation ring's handle, the conveyor's area) touches nothing.
         for (int layer = 0; layer < 32; layer++) Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("UI"), layer);
         RegisterLevels();
         RegisterMenus();

@@ -11,6 +11,12 @@ public class AbilityTests : World
     BlockBody[] StartLevel(params float[] xs)
     {
         Driver.LoadScene(PlainLevel);
+        // Past the fifth level the ship's arrival opens the vending menu; closed, it leaves its arrow below the dock.
+        if (SaveManager.GetFurthestLevel() > 5)
+        {
+            Assert.True(Driver.RunUntil(() => GamePause.instance.isPaused, 5f));
+            Host.Click("ExitFizzieMenu");
+        }
         m_conveyor = Object.FindObjectOfType<UseAllBlocksLevelOver>().ConveyorForPlacement;
         return xs.Select(x =>
         {
@@ -47,6 +53,8 @@ public class AbilityTests : World
             Assert.True(HudIn("UsingAbility"));
             ControlMode.current.Cancel();
         }
+        // The hidden bottle menu's buttons below took none of the taps.
+        Assert.True(GameObject.Find("BottleMenu").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("ButtonHidden"));
     }
 
     [Fact]
@@ -81,6 +89,8 @@ public class AbilityTests : World
     [Fact]
     public void WreckDestroysTheBlocksWithinItsRadiusAndGivesControlBack()
     {
+        // Past the fifth level, with no fizzie docked: the dock's arrow shows beside the row and takes no tap of it.
+        SaveManager.SetStars("1-4", 1, true);
         BlockBody[] blocks = StartLevel(0f, -3f, 4f);
         Host.Click("WreckButton");
         Host.Tap(new Vector2(-0.9f, 3f));

@@ -120,6 +120,19 @@ public class HazardTests : World
     }
 
     [Fact]
+    public void TheFlamingMeteorFallsThroughAHeldBlocksRingAndSetsTheBlockBelowAlight()
+    {
+        StartLevel("Level 2-4");
+        BlockBody below = Place(0, -2.5f);
+        // The next block is held above it, so that its rotation ring lies in the meteor's way.
+        WaitForConveyor();
+        Host.Drag(Scenes.SlotPositions[1], new Vector2(-2.5f, 6f), 0.5f);
+        Assert.True(Driver.RunUntil(() => below.GetComponent<FireBlock>() != null, 15f));
+        Assert.Null(GameObject.Find("FlamingMeteor"));
+        NoExceptions();
+    }
+
+    [Fact]
     public void TheBonfireLightsAPlacedBlockAndATappedWaterBlockPutsItOut()
     {
         StartLevel("Level 2-4");
