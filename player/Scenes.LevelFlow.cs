@@ -262,7 +262,7 @@ public static partial class Scenes
         // Its clips keep its buttons off the screen until they show, so the hidden ones take no touches (the close button
         // lies over the ability row): its button once faded in, the menu's own while it is open.
         foreach (Button part in bottleObject.GetComponentsInChildren<Button>()) part.gameObject.AddComponent<CanvasGroup>();
-        foreach (string state in new[] { "ButtonHidden", "FadeButtonIn", "FadeButtonOut", "BottleMenu-OpenMenu", "BottleMenu-CloseMenu" })
+        foreach (string state in bottleAnimation.animationClips.Select(clip => clip.name))
         {
             bottleAnimation.AddPose(state, go =>
             {
