@@ -30,7 +30,7 @@ public class CowMove : InputResponder {
 	}
 	
 	public virtual void OnCollisionEnter2D ( Collision2D  coll   ){
-		if(coll.rigidbody.isKinematic == false){
+		if(coll.rigidbody && coll.rigidbody.isKinematic == false){
 			StartCoroutine(Splat());
 		}
 	}

@@ -11,7 +11,7 @@ public class ExplosiveTouch : MonoBehaviour {
 	public virtual void OnCollisionEnter2D ( Collision2D  thing   ){
 		// Any collision with a non-kinematic body sets it off. Destroying the block afterwards
 		// means it fires once.
-		if(thing.rigidbody.isKinematic == false){
+		if(thing.rigidbody && thing.rigidbody.isKinematic == false){
 			Vector2 explosionPos = transform.position;
 			Collider2D[] colliders2D = Physics2D.OverlapCircleAll(explosionPos, radius);
         	foreach (Collider2D hit in colliders2D) {

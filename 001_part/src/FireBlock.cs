@@ -13,9 +13,9 @@ public class FireBlock : MonoBehaviour {
 	
 	
 	void Start (){
-		// The loaded prefab is copied once, and that copy is cloned as a child. The child's name
-		// therefore ends in "(Clone)(Clone)", which Douse searches for.
-		GameObject fire = Instantiate(Resources.Load("burn")) as GameObject;
+		// The loaded prefab is cloned as a child. The child's name therefore ends in "(Clone)",
+		// which Douse searches for.
+		GameObject fire = Resources.Load("burn") as GameObject;
 		GameObject me =  Instantiate(fire,transform.position,transform.rotation) as GameObject;
 		me.transform.parent = gameObject.transform;
 		timeSave = spreadTimer;
@@ -70,7 +70,7 @@ public class FireBlock : MonoBehaviour {
 	public virtual void Kill (){
 		// Base blocks survive both burning out and dousing.
 		if(isBase==false){
-			GameObject explode = Instantiate(Resources.Load("explode")) as GameObject;
+			GameObject explode = Resources.Load("explode") as GameObject;
 			Instantiate(explode,transform.position,transform.rotation);
 			Destroy(gameObject);
 		}
@@ -82,7 +82,7 @@ public class FireBlock : MonoBehaviour {
 			// still removed below.
 			Destroy(this);
 			Debug.Log("SPLOOSH");
-			Transform child = gameObject.transform.Find("burn(Clone)(Clone)");
+			Transform child = gameObject.transform.Find("burn(Clone)");
 			if(child){
 				Destroy(child.gameObject);
 			}

@@ -13,7 +13,7 @@ public class FireEnvironment : MonoBehaviour {
 	
 	void Start (){
 		// This sets up the same burn child as FireBlock.
-		GameObject fire = Instantiate(Resources.Load("burn")) as GameObject;
+		GameObject fire = Resources.Load("burn") as GameObject;
 		GameObject me =  Instantiate(fire,transform.position,transform.rotation) as GameObject;
 		me.transform.parent = gameObject.transform;
 		timeSave = spreadTimer;

@@ -7,8 +7,8 @@ public class FlamingMeteor : MonoBehaviour {
 	public virtual void OnCollisionEnter2D ( Collision2D  thing   ){
 		// The meteor is used up only when it sets a target alight. Hitting Metal, water, kinematic
 		// or burning bodies leaves it intact.
-		if(thing.gameObject.GetComponent<Rigidbody2D>().isKinematic == false && thing.gameObject.tag != "Metal"){
-			if(thing!=null && thing.gameObject.GetComponent<Rigidbody2D>()){
+		if(thing!=null && thing.gameObject.GetComponent<Rigidbody2D>()){
+			if(thing.gameObject.GetComponent<Rigidbody2D>().isKinematic == false && thing.gameObject.tag != "Metal"){
 				var water = thing.gameObject.GetComponent("WaterBlock") as Component;
 				if(water == null){
 					var test = thing.gameObject.GetComponent("FireBlock") as Component;

@@ -10,6 +10,7 @@ public partial class Turret : MonoBehaviour {
 	public LineRenderer laser;
 	public float radius = 5f;
 	public float killtime = 0.09f;
+	bool targeting;
 	// Use this for initialization
 	void Start () {
 	}
@@ -19,18 +20,21 @@ public partial class Turret : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A new Target coroutine starts on every physics step, but only while this block's body is
-	/// non-kinematic.
+	/// A new Target coroutine starts on a physics step once the last one has finished, but only
+	/// while this block's body is non-kinematic.
 	/// </summary>
 	void FixedUpdate()
 	{
-		if (!GetComponent<Rigidbody2D>().isKinematic)
+		if (!GetComponent<Rigidbody2D>().isKinematic && !targeting)
 			StartCoroutine(Target());
 	}
 
+	// Disabling the object stops a running Target, so the next physics step may start another.
+	void OnDisable() { targeting = false; }
+
 	// do the turret animation and then kill
 	public virtual IEnumerator Target () {
-
+		targeting = true;
 		Vector2 objectPos = transform.position;
 		Collider2D[] colliders2D = Physics2D.OverlapCircleAll(objectPos, radius);
 		List<Collider2D> colliders2DList = new List<Collider2D>(colliders2D);
@@ -40,7 +44,7 @@ public partial class Turret : MonoBehaviour {
 			int iRandomIndex = Random.Range(0, colliders2DList.Count);
 			Collider2D hit = colliders2DList[iRandomIndex];
 
-			if (hit.tag == "Cow") {
+			if (hit && hit.tag == "Cow") {
 				//Set up cow rotation
 	        	Quaternion newRotCow = Quaternion.LookRotation (transform.position - hit.transform.position, Vector3.forward);
 
@@ -95,6 +99,6 @@ public partial class Turret : MonoBehaviour {
 			colliders2DList.RemoveAt(iRandomIndex);
 
 		}
-
+		targeting = false;
     }
 }

@@ -78,6 +78,9 @@ public class HazardTests : World
         Assert.True(Driver.RunUntil(() => GameObject.Find("Splat(Clone)") != null, 5f));
         Assert.NotNull(GameObject.Find("Zap(Clone)"));
         Assert.Equal(Vector3.zero, cow.localPosition);
+        // One shot: the turret aims again only once the last aim is done, and the cow is back out of reach.
+        Driver.Run(0.2f);
+        Assert.Single(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "Splat(Clone)");
         NoExceptions();
     }
 
@@ -139,14 +142,16 @@ public class HazardTests : World
         BlockBody block = Place(0, 2.2f);
         Assert.True(Driver.RunUntil(() => block.GetComponent<FireBlock>() != null, 15f));
         Driver.Step();
-        Assert.NotNull(block.transform.Find("burn(Clone)(Clone)"));
+        Assert.NotNull(block.transform.Find("burn(Clone)"));
+        // Each flame is the child of what burns: the bonfire's and the block's, and no stray copies.
+        Assert.All(Object.FindObjectsOfType<ParticleSystem>().Where(p => p.name.StartsWith("burn")), p => Assert.NotNull(p.transform.parent));
 
         BlockBody water = Place(1, 0.2f);
         Driver.Run(1f);
         Host.Tap(water.transform.position);
         Driver.Run(2f);
         Assert.Null(block.GetComponent<FireBlock>());
-        Assert.Null(block.transform.Find("burn(Clone)(Clone)"));
+        Assert.Null(block.transform.Find("burn(Clone)"));
         Assert.Contains("SPLOOSH", Driver.Log);
         NoExceptions();
     }
@@ -330,11 +335,27 @@ public class HazardTests : World
         Driver.Run(6f);
         Assert.True(burning == null);
         Assert.NotNull(baseFire.GetComponent<FireBlock>());
-        Assert.NotNull(GameObject.Find("explode(Clone)(Clone)"));
+        Assert.Single(Object.FindObjectsOfType<ParticleSystem>(), p => p.name.StartsWith("explode"));
 
         baseFire.GetComponent<FireBlock>().Douse();
         Driver.Step();
         Assert.NotNull(baseFire.GetComponent<FireBlock>());
+    }
+
+    [Fact]
+    public void AFlamingMeteorThatLandsOnBareGroundIsLeftWhole()
+    {
+        GameObject meteor = null;
+        Driver.Build(() =>
+        {
+            Scenes.Make("Ground", null, typeof(BoxCollider2D)).GetComponent<BoxCollider2D>().size = new Vector2(4f, 1f);
+            meteor = Body("Meteor", 0f, 2f);
+            meteor.GetComponent<Rigidbody2D>().gravityScale = 1f;
+            meteor.AddComponent<FlamingMeteor>();
+        });
+        Driver.Run(1.5f);
+        Assert.True(meteor != null);
+        NoExceptions();
     }
 
     [Fact]
@@ -359,7 +380,7 @@ public class HazardTests : World
         Assert.False(water.isReady);
         Driver.Run(2f);
         Assert.Null(near.GetComponent<FireBlock>());
-        Assert.Null(near.transform.Find("burn(Clone)(Clone)"));
+        Assert.Null(near.transform.Find("burn(Clone)"));
         Assert.NotNull(far.GetComponent<FireBlock>());
         Assert.False(water.isReady);
         Driver.Run(5f);
