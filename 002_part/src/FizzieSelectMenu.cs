@@ -194,8 +194,8 @@ public class FizzieSelectMenu : MonoBehaviour
         }
         else if (SaveManager.GetFurthestLevel() >= 5) //If you are in or past first puzzle completed
         {
-            // Powerups are switched off at load, and OpenMenu only opens the menu while StoreData
-            // reports them enabled.
+            // Powerups are switched on for this session (the argument only says not to save), and
+            // OpenMenu only opens the menu while StoreData reports them enabled.
             StoreData.EnablePowerups(false);
             //if our fizzie menu is unlocked
             if (!isFirstLevel)
@@ -227,6 +227,12 @@ public class FizzieSelectMenu : MonoBehaviour
         // closing sets it.
         if (!_HasPicked)
         {
+            // Only the select screen moves on to confirm, so a second tap while confirming changes
+            // nothing.
+            if (_CurrentMenuState != FizzieMenuState.SELECT_SCREEN) //prevent selecting two fizzies at once
+            {
+                return;
+            }
             OneFizzieButton.text = PriceOne.ToString();
             ThreeFizzieButton.text = PriceThree.ToString();
 
@@ -238,12 +244,6 @@ public class FizzieSelectMenu : MonoBehaviour
             _CurrentlySelectedFizzieName = fizzieName;
             _SlotToUse = slot;
 
-            // Only the select screen moves on to confirm, so a second tap while confirming changes
-            // nothing.
-            if (_CurrentMenuState != FizzieMenuState.SELECT_SCREEN) //prevent selecting two fizzies at once
-            {
-                return;
-            }
             // The prices must be stored before this call, because the transition tints the buy
             // buttons by comparing those prices with the cached bills.
             ChangeMenuState(FizzieMenuState.CONFIRM_SCREEN);
@@ -336,13 +336,13 @@ public class FizzieSelectMenu : MonoBehaviour
         {
             return; //no menu in first level
         }
-        //make sure we pause the game and play our stinger sound
-        SoundManager.Instance.PauseAllSound();
-        SoundManager.Instance.PlaySoundIndefinetly(MenuOpenSound);
 
         // Everything below runs only while powerups are enabled.
         if (StoreData.IsPowerupsEnabled())
         {
+            //make sure we pause the game and play our stinger sound
+            SoundManager.Instance.PauseAllSound();
+            SoundManager.Instance.PlaySoundIndefinetly(MenuOpenSound);
             _IsOpen = true;
             // When NoMoreSticking is set, _IsOpen is already true but nothing is shown and the
             // game is not paused.

@@ -283,10 +283,9 @@ public class TubeGrowthPod : MonoBehaviour
                 foreach (PrefsText pt in _Parent.Dialog.GetComponentsInChildren<PrefsText>())
                     pt.UpdateText();
 
-                // A handler is added only when none is attached, so repeat taps don't stack. If
-                // another pod's handler is still attached, this pod does not get the choice.
-                if (_Parent.Dialog.ChoiceMade == null)
-                    _Parent.Dialog.ChoiceMade += ProcessChoice;
+                // The handler replaces any attached one, so repeat taps don't stack and a pod whose
+                // picker was closed without a choice does not take this pod's choice.
+                _Parent.Dialog.ChoiceMade = ProcessChoice;
             }
             else if (System.DateTime.Now < TimeToComplete(Index))
             {
@@ -316,11 +315,10 @@ public class TubeGrowthPod : MonoBehaviour
                     }
                 }
 
-                if (_Parent.PaidUnlockEvent == null)
-                    _Parent.PaidUnlockEvent += ProcessPayment;
-
-                if (_Parent.Ads.AdPlayback == null)
-                    _Parent.Ads.AdPlayback += ProcessAdWatch;
+                // These replace the handlers another pod left attached (its ad handler once it paid
+                // bills, or its bill handler once it watched an ad), so the result reaches this pod.
+                _Parent.PaidUnlockEvent = ProcessPayment;
+                _Parent.Ads.AdPlayback = ProcessAdWatch;
             }
             else if (TubeGrowthPod.GrowthTubeContent(Index) != null && TubeGrowthPod.GrowthTubeContent(Index) != string.Empty && TubeGrowthPod.GrowthTubeContent(Index) != string.Empty && _DoneTransitioning)
             {
@@ -356,7 +354,7 @@ public class TubeGrowthPod : MonoBehaviour
                 foreach (Button b in buttons)
                     if (b.name.StartsWith("AcceptCoin"))
                     {
-                        b.enabled = false;
+                        b.interactable = false;
                         b.GetComponent<Image>().color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
                     }
 
@@ -367,7 +365,7 @@ public class TubeGrowthPod : MonoBehaviour
                 foreach (Button b in buttons)
                     if (b.name.StartsWith("AcceptGem"))
                     {
-                        b.enabled = false;
+                        b.interactable = false;
                         b.GetComponent<Image>().color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
                     }
             }

@@ -86,12 +86,12 @@ public class TwitterHandler : MonoBehaviour
     /// </summary>  
     public void PostToTwitter(Texture2D texture)
     {
-        // The field reference itself is replaced, so every later post in this scene also reads
-        // DefaultTweetField.
-        if (PostField.text == string.Empty)
-            PostField = DefaultTweetField;
+        // An empty post field sends the default text; the field itself is kept for later posts.
+        Text post = PostField;
+        if (post.text == string.Empty)
+            post = DefaultTweetField;
 
-        StartCoroutine(Twitter.API.PostTweet(PostField.text, texture,
+        StartCoroutine(Twitter.API.PostTweet(post.text, texture,
                                         CONSUMER_KEY, CONSUMER_SECRET, m_AccessTokenResponse, new Twitter.PostTweetCallback(this.OnPostTweet)));
     }
 

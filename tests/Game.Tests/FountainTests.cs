@@ -37,8 +37,12 @@ public class FountainTests : World
     [Fact]
     public void G1_AFizzieGrowsForItsHoursAndIsCollectedOnce()
     {
+        StoreData.EnableInventory(TubeUnlocks.All[1], false);
         OpenFountain(1000, 0);
 
+        // A picker opened on the second pod and closed unpicked leaves the choice to the next pod.
+        Press("_FinalCanvas/Fountain/Pod2/FillButton");
+        Press("_FinalCanvas/FizziePicker/CloseButton");
         Press(Pod1);
         Press("_FinalCanvas/FizziePicker/GrowHuddleUp");
 
@@ -92,7 +96,11 @@ public class FountainTests : World
     [Fact]
     public void G3_APodIsUnlockedWithCoins()
     {
-        OpenFountain(1000, 0);
+        OpenFountain(0, 0);
+        // Tried first while short of coins, then again once they are earned.
+        Press("_FinalCanvas/Fountain/Pod2/FillButton");
+        Press("_FinalCanvas/UnlockPod/CancelButton");
+        StoreData.IncrementInventory(Currencies.Coins, 1000);
 
         Press("_FinalCanvas/Fountain/Pod2/FillButton");
         Press("AcceptCoinButton");

@@ -1,6 +1,7 @@
 using System.IO;
 using StandIn;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The level select: planets and levels (I2), planet unlock (I3), reset (I6), characters (I7), sharing (H4).</summary>
@@ -173,7 +174,11 @@ public class LevelSelectTests : World
         Driver.Run(0.1f);
         Host.Click("PostToTwitter");
         Driver.Run(0.1f);
+        GameObject.Find("TextToPost").GetComponent<Text>().text = "My tower";
+        Host.Click("PostToTwitter");
+        Driver.Run(0.1f);
 
+        Assert.Contains("[twitter] would post \"My tower\" with 768x1024 picture", Driver.Log);
         Assert.Contains("[facebook] would post \"Look at the tower I built!\" with 768x1024 picture", Driver.Log);
         Assert.Contains("[twitter] would post \"Look at the tower I built!\" with 768x1024 picture", Driver.Log);
         Assert.Equal("player", PlayerPrefs.GetString("TwitterUserScreenName"));

@@ -112,6 +112,7 @@ public class PowerTests : World
     {
         StartLevel(20);
         Host.Click("Gloop");
+        Host.Click("ZeroCool"); // a second pick while confirming changes nothing
         Host.Click("BuyThree");
 
         Assert.Equal(20 - Scenes.FizziePriceThree, StoreData.InventoryCount(Currencies.Bills));
