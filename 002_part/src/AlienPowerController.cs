@@ -194,7 +194,7 @@ public class AlienPowerController : AnyInsideBonusZone
         
         m_animator.Play("Captured");
 
-        if (m_behaviour == null)
+        if (m_behaviour == null && FizzieSpriteAnimator != null)
             FizzieSpriteAnimator.Play("Satisfied");
 
         // Mount on the block's mount point if it has one, otherwise on the block root. Local
@@ -393,7 +393,8 @@ public class AlienPowerController : AnyInsideBonusZone
         // Type 6 hides the tap indicator, and types 5 and 1 show the sleep particle.
         if (alienType == 6)
         {
-            TappedIconIndicator.SetActive(false);
+            if (TappedIconIndicator != null)
+                TappedIconIndicator.SetActive(false);
         }
         else if (alienType == 5 || 
                  alienType == 1)

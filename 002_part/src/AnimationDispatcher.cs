@@ -161,7 +161,7 @@ public class AnimationDispatcher : MonoBehaviour
 
 	private void OnAbilityUsed(Ability ability)
 	{
-        if (null != m_animator && null != m_triggerIds)
+        if (null != m_animator && null != m_triggerIds && m_triggerIds[(int)TriggerEvents.AbilityUsed] != -1)
 		{
 			m_animator.SetTrigger(m_triggerIds[(int)TriggerEvents.AbilityUsed]);
 		}
@@ -169,7 +169,7 @@ public class AnimationDispatcher : MonoBehaviour
 
 	private void OnAbilityActivated(Ability ability)
 	{
-		if (null != m_animator && null != m_triggerIds)
+		if (null != m_animator && null != m_triggerIds && m_triggerIds[(int)TriggerEvents.AbilityActivated] != -1)
 		{
 			m_animator.SetTrigger(m_triggerIds[(int)TriggerEvents.AbilityActivated]);
 		}
@@ -177,7 +177,7 @@ public class AnimationDispatcher : MonoBehaviour
 
 	private void OnAbilityCancel(Ability ability)
 	{
-		if (null != m_animator && null != m_triggerIds)
+		if (null != m_animator && null != m_triggerIds && m_triggerIds[(int)TriggerEvents.AbilityCancelled] != -1)
 		{
 			m_animator.SetTrigger(m_triggerIds[(int)TriggerEvents.AbilityCancelled]);
 		}

@@ -714,11 +714,12 @@ public class BlockBody : Freezable
 
     /// <summary>
     /// Shows the ice effect as "Freeze" when freezeDistance is above zero, otherwise "Chill", and
-    /// makes the body kinematic, only if base.Freeze succeeds.
+    /// makes the body kinematic, only if base.Freeze succeeds. Otherwise a chilled block frozen
+    /// with a positive distance replays "Freeze".
     /// </summary>
     public bool FreezeBaseBlock(StasisBlock freezer, int freezeDistance)
     {
-        int prevFreezeDistance = freezeDistance;
+        int prevFreezeDistance = m_freezeDistance;
         if (base.Freeze(freezer, freezeDistance))
         {
             if (null != m_iceEffect)

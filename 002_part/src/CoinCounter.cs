@@ -114,13 +114,13 @@ public class CoinCounter : MonoBehaviour
 	
 	public void SaveCoinTotalToAddToStore(int amount)
 	{
-		JustSavedCoins = amount;
-		// Caps the store at 999999. With 999000 held, adding 5000 saves only 999, while
-		// JustSavedCoins keeps the uncapped 5000.
+		// Caps the store at 999999. With 999000 held, adding 5000 saves only 999, and
+		// JustSavedCoins keeps the 999 saved.
 		if(StoreData.InventoryCount(Currencies.Coins) + amount > _MaxTotal)
 		{
 			amount = _MaxTotal - StoreData.InventoryCount(Currencies.Coins);
 		}
+		JustSavedCoins = amount;
 		StoreData.IncrementInventory(Currencies.Coins, amount, true);
 	}
 }

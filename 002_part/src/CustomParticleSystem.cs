@@ -93,9 +93,14 @@ private float Height_Default = 782;
                 if(_Timer < 0) {
                     GameObject go = Instantiate(BubblePrefab, SpawnTransform.position, SpawnTransform.rotation) as GameObject;
                     go.transform.SetParent(SpawnTransform);
-                    go.transform.Translate(Random.Range(-xSpawnOffset, xSpawnOffset), Random.Range(-ySpawnOffset, ySpawnOffset), 0);
+                    if (CircleSpawner)
+                    { go.transform.Translate(Random.insideUnitCircle * RadiusForCircleSpawn); }
+                    else
+                    { go.transform.Translate(Random.Range(-xSpawnOffset, xSpawnOffset), Random.Range(-ySpawnOffset, ySpawnOffset), 0); }
                     go.GetComponent<Image>().color = colorTint;
                     go.GetComponent<Animator>().speed = Random.Range(MinSpeed, MaxSpeed);
+                    go.GetComponent<ParticleBaseClass>().VelocityX = Velocity.x;
+                    go.GetComponent<ParticleBaseClass>().VelocityY = Velocity.y;
 
                     _Timer = Random.Range(TimeBetweenBubblesMIN, TimeBetweenBubblesMAX);
                 }

@@ -130,8 +130,12 @@ public class PlanetCameraController : MonoBehaviour
 			return;
 		}
 		
-		// In Idle or Moving an unlocked target is ignored.
-		if (m_state == State.Map)
+		// In Idle the camera goes to an unlocked target; while Moving it is ignored.
+		if (m_state == State.Idle)
+		{
+			TeleportTo(planet);
+		}
+		else if (m_state == State.Map)
 		{
 			ZoomView(planet);
 		}

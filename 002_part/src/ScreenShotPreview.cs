@@ -56,7 +56,6 @@ public class ScreenShotPreview : MonoBehaviour
     }
     public void OpenShareWindow()
     {
-        _MenuOpened = true;
         NetworkReachability internetStatus = Application.internetReachability;
         // Compares the enum name. When offline, the popup is reset to local zero and unit scale
         // under its parent, and the share menu stays closed.
@@ -69,6 +68,7 @@ public class ScreenShotPreview : MonoBehaviour
         }
         else
         {
+            _MenuOpened = true;
             MenuPreview.texture = _MadeTexture;
             SharingMenu.SetActive(true);
         }
@@ -108,6 +108,7 @@ public class ScreenShotPreview : MonoBehaviour
             // take screenshot
             tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
             tex.Apply();
+            Destroy(_MadeTexture);
             _MadeTexture = tex;
             ScreenShotImage.texture = _MadeTexture;
             PicReady = true;
@@ -116,6 +117,7 @@ public class ScreenShotPreview : MonoBehaviour
         catch (System.Exception ex)
         {
             // On failure PicReady and the previous texture are left as they were.
+            Destroy(tex);
             Debug.Log(ex.Message);
         }
     }

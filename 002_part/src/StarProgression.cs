@@ -50,9 +50,8 @@ public class StarProgression : MonoBehaviour {
 	void Update () {
         if (_FloatingWidth != _CurrentWidth)
         {
-            // Lerp clamps t to 0..1, and t grows with Time.time. After 50 seconds, t is 1 and the
-            // bar snaps to the target.
-            _FloatingWidth = Mathf.Lerp(_FloatingWidth, _CurrentWidth, 0.02f * Time.time);
+            // Each frame the bar closes 2% of the gap to the target, so it fills smoothly.
+            _FloatingWidth = Mathf.Lerp(_FloatingWidth, _CurrentWidth, 0.02f);
             _MaskRect.sizeDelta = new Vector2(_FloatingWidth, 100);
         }
 	}

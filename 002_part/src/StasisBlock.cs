@@ -113,6 +113,7 @@ public class StasisBlock : TimedEffectBlock
 		{
 			Destroy(FrozenBlob);
 		}
+		FrozenBlobs.Clear();
 
         BlockBody bb = GetComponent<BlockBody>();
         bb.Unfreeze(this);

@@ -326,7 +326,7 @@ public class TubeGrowthPod : MonoBehaviour
             {
                 TimeSpan collected = System.DateTime.Now - TimeToComplete(Index);
                 // The count is shown +1 because GetFizzie adds the item only after this call.
-                GuruAnalytics.TubeRoomCollectFizzie(_Current, StoreData.InventoryCount(_Current) + 1, Mathf.Abs(collected.Minutes));
+                GuruAnalytics.TubeRoomCollectFizzie(_Current, StoreData.InventoryCount(_Current) + 1, Mathf.Abs((int)collected.TotalMinutes));
 
                 SoundManager.Instance.PlaySoundClip(CollectFizzieSound, 1f);
                 StartCoroutine(WaitTillEndOfSound());
@@ -464,7 +464,7 @@ public class TubeGrowthPod : MonoBehaviour
         {
             StoreData.DecrementInventory(Currencies.Bills, Mathf.FloorToInt(_Time / 86400.0f * 5) + 1, false);
             TimeSpan collected = System.DateTime.Now - TimeToComplete(Index);
-            GuruAnalytics.TubeRoomSpeedUpGrowth("Gems", _Current, Mathf.Abs(collected.Minutes));
+            GuruAnalytics.TubeRoomSpeedUpGrowth("Gems", _Current, Mathf.Abs((int)collected.TotalMinutes));
 
             _SpeedingUp = true;
             // The countdown drains at (hours / 2) * 5000 times normal speed. For an 8 h grow that
@@ -484,7 +484,7 @@ public class TubeGrowthPod : MonoBehaviour
         if(playback == true)
         {
             TimeSpan collected = System.DateTime.Now - TimeToComplete(Index);
-            GuruAnalytics.TubeRoomSpeedUpGrowth("Ad Watched", _Current, Mathf.Abs(collected.Minutes));
+            GuruAnalytics.TubeRoomSpeedUpGrowth("Ad Watched", _Current, Mathf.Abs((int)collected.TotalMinutes));
 
             _SpeedingUp = true;
             _TimeMultiplier = ((HoursToGrowFizzie(FizzieIndex) / 2) * INSTANT_GROW_SPEED);
