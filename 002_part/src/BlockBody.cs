@@ -236,6 +236,10 @@ public class BlockBody : Freezable
 
     private void Awake()
     {
+        if (!Application.isPlaying)
+        {
+            return;
+        }
         _RigidBody = GetComponent<Rigidbody2D>();
         contacts = new List<BlockContact>();
 

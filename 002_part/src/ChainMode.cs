@@ -185,7 +185,7 @@ public class ChainMode : SelectBlockMode
 		int count = Mathf.CeilToInt(length / linkLength);
 		float scale = (0.95f*length) / (linkLength*count);
 
-		Vector3 nextPos = lhsPoint + offset;
+		Vector3 nextPos = lhsPoint + offset * scale;
 		link.transform.position = nextPos;
 		link.transform.rotation = rot;
 		link.transform.localScale = new Vector3(scale, scale, 1.0f);
@@ -194,7 +194,7 @@ public class ChainMode : SelectBlockMode
 
 		GameObject lastLink = link;
 		for (int i = 1; i < count; ++i) {
-			nextPos += dir * linkLength;
+			nextPos += dir * linkLength * scale;
 			link = (GameObject)Instantiate(m_chainLink, nextPos, rot);
 			link.transform.localScale = new Vector3(scale, scale, 1.0f);
 			joint = link.GetComponent<HingeJoint2D>();

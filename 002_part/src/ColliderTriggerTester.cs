@@ -159,7 +159,7 @@ public class ColliderTriggerTester : MonoBehaviour {
         Vector2 a = tranform.TransformPoint(new Vector3(vertices[vertices.Length - 1].x, vertices[vertices.Length - 1].y));
         for (int idx = 0; idx < vertices.Length; ++idx) {
             Vector2 b = tranform.TransformPoint(new Vector3(vertices[idx].x, vertices[idx].y));
-            RaycastHit2D hit = Physics2D.Linecast(a, b, layerMask);
+            RaycastHit2D hit = Array.Find(Physics2D.LinecastAll(a, b, layerMask), h => h.collider != collider);
             if (null != hit.collider && hit.collider != collider) {
                 hitOther = hit.collider;
                 intersection = hit.point;

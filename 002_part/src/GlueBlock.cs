@@ -85,9 +85,9 @@ public class GlueBlock : TimedEffectBlock {
                 // Destroy takes effect at the end of the frame, but the list entries are removed
                 // now, so the indices stay aligned.
                 Destroy(m_joints[index]);
-                Destroy(m_blobs[index]);
+                if (m_glueBlob != null) Destroy(m_blobs[index]);
                 m_targets.RemoveAt(index);
-                m_blobs.RemoveAt(index);
+                if (m_glueBlob != null) m_blobs.RemoveAt(index);
                 m_joints.RemoveAt(index);
             }
         }
@@ -160,16 +160,10 @@ public class GlueBlock : TimedEffectBlock {
     }
 
     /// <summary>
-    /// Only the list entries are removed; the joint and blob stay in the scene. The joint looked up
-    /// is the first HingeJoint2D on that block.
+    /// Frees that block as selecting it does: its own joint and blob go with their list entries.
     /// </summary>
     public void RemoveBlockFromGlue(BlockBody blockToRemove) {
-        if (m_targets.Contains(blockToRemove.gameObject)) {
-            m_targets.Remove(blockToRemove.gameObject);
-        }
-        if (m_joints.Contains(blockToRemove.GetComponent<HingeJoint2D>())) {
-            m_joints.Remove(blockToRemove.GetComponent<HingeJoint2D>());
-        }
+        OnBlockSelected(blockToRemove);
     }
 
     //-------------------------------------------------------------------------

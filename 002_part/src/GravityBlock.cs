@@ -53,6 +53,7 @@ public class GravityBlock : TimedEffectBlock {
                     GetComponent<Rigidbody2D>().gravityScale = m_reverseGravityScale;
                     PlayAnimation("Activate");
                     m_timer = m_timeToWarn;
+                    m_isWarning = false;
                 }
             } else {
                 WarnStage2Starts = false;

@@ -64,6 +64,7 @@ public class ObjectDragger : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 
         // stop if we aren't dragging
         if (!m_dragging) return;
+        m_dragging = false;
 
         // call the end drag callback if one is available
         //	NOTE	if a callback is handling the drop, then it is up to the callback to 

@@ -86,6 +86,23 @@ namespace UnityEngine
             return Cast(start, (end - start) / length, length, layerMask);
         }
 
+        /// <summary>Every collider the line meets, nearest first.</summary>
+        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask)
+        {
+            float length = (end - start).magnitude;
+            Vector2 dir = length < 1e-6f ? Vector2.right : (end - start) / length;
+            List<RaycastHit2D> hits = new List<RaycastHit2D>();
+            foreach (Collider2D c in Live(layerMask))
+            {
+                float best = float.PositiveInfinity;
+                Vector2 bestN = Vector2.zero;
+                foreach (Shape s in c.WorldShapes())
+                    if (Geometry.Ray(s, start, dir, length, out float t, out Vector2 n) && t < best) { best = t; bestN = n; }
+                if (!float.IsInfinity(best)) hits.Add(new RaycastHit2D(c, start + dir * best, bestN, best, length > 0f ? best / length : 0f));
+            }
+            return hits.OrderBy(h => h.distance).ToArray();
+        }
+
         static RaycastHit2D Cast(Vector2 origin, Vector2 dir, float maxDistance, int layerMask)
         {
             Collider2D best = null;

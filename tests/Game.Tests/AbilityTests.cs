@@ -123,8 +123,11 @@ public class AbilityTests : World
     {
         BlockBody[] blocks = StartLevel(0f, -3f);
         Host.Click("ChainButton");
-        Host.Tap(blocks[0].transform.position);
-        Host.Tap(blocks[1].transform.position);
+        Host.Tap(blocks[0].transform.position + new Vector3(-0.5f, 0));
+        // In the frame of the second touch the scaled links lie end to end, each hinge's two anchors together.
+        Driver.QueueTouches(new[] { new[] { new Touch { position = Camera.main.WorldToScreenPoint(blocks[1].transform.position + new Vector3(0.4f, 0)), phase = TouchPhase.Began } } });
+        Driver.Step();
+        Assert.All(Object.FindObjectsOfType<HingeJoint2D>(), j => Assert.True((j.transform.TransformPoint(j.anchor) - j.connectedBody.transform.TransformPoint(j.connectedAnchor)).magnitude < 0.15f));
 
         HingeJoint2D[] joints = Object.FindObjectsOfType<HingeJoint2D>();
         Assert.Contains(joints, j => j.connectedBody == blocks[0].GetComponent<Rigidbody2D>());

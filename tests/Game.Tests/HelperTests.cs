@@ -77,6 +77,7 @@ public class HelperTests : World
         int blocks = LayerMask.NameToLayer("Blocks");
         GameObject bottle = null, cow = null;
         RotateObject spinner = null;
+        BoxCollider2D box = null;
         Driver.Build(() =>
         {
             GameObject zone = Make<DestroyOtherOnTrigger>("KillZone").gameObject;
@@ -98,6 +99,9 @@ public class HelperTests : World
             Scenes.Set(tester, "m_message", "OnTriggerEnter2D");
             Scenes.Set(tester, "m_layers", new[] { "Blocks" });
             At(Make<BoxCollider2D>("Crate"), 6.5f, 0).gameObject.layer = blocks;
+            box = At(Make<BoxCollider2D>("Box"), 6.5f, 0.8f);
+            box.size = new Vector2(3, 1);
+            box.gameObject.layer = blocks;
         });
 
         Driver.Run(1.5f);
@@ -105,6 +109,8 @@ public class HelperTests : World
         Assert.True(bottle == null);
         Assert.False(cow == null);
         Assert.True(spinner.enabled);
+        // A box on a tested layer finds the crate across its bottom edge past itself.
+        Assert.True(ColliderTriggerTester.Test(box, 1 << blocks, c => c.name == "Crate", (c, at) => { }, false));
     }
 
     // L3 transform helpers
@@ -298,6 +304,11 @@ public class HelperTests : World
         Host.Drag(start, start + new Vector3(200, 0, 0), 0.2f);
         Assert.Equal("Moved", card.name);
         Assert.Equal(start, card.transform.position);
+        // A drag that canDrag refuses leaves the card alone.
+        card.GetComponent<ObjectDragger>().canDrag = item => false;
+        card.name = "Card";
+        Host.Drag(start, start + new Vector3(200, 0, 0), 0.2f);
+        Assert.Equal("Card", card.name);
 
         dialog.SetActive(true);
         Assert.False(hud.blocksRaycasts);

@@ -207,6 +207,23 @@ public class PowerTests : World
     }
 
     [Fact]
+    public void ABlockTeleportedOffAGlueWithoutBlobsIsGluedAgainWhereItLands()
+    {
+        StartLevel(20);
+        Buy(Glue);
+        BlockBody glue = Place(0, 0, 6);
+        Load(glue);
+        // This glue leaves no blob where it holds.
+        Scenes.Set(glue.GetComponent<GlueBlock>(), "m_glueBlob", null);
+        BlockBody top = Place(1, 0, 7.5f);
+        Host.Click("TeleportButton");
+        Host.Drag(top.transform.position, new Vector2(0, 7.5f), 0.5f);
+        Host.Tap(new Vector2(0, 7.5f));
+        Assert.True(Driver.RunUntil(() => top.isLive && top.hasCollided, 5f));
+        Assert.NotNull(top.GetComponent<HingeJoint2D>());
+    }
+
+    [Fact]
     public void ATimeBombWaitsCalmThenWarnsAndExplodesPushingItsNeighbours()
     {
         (BlockBody bomb, BlockBody top) = PoweredBlock(TimeBomb);
@@ -268,9 +285,15 @@ public class PowerTests : World
         Driver.Run(0.5f);
         Assert.True(block.transform.position.y > 3.1f);
 
+        // A calm of a second from here on.
+        Scenes.Set(block.GetComponent<GravityBlock>(), "m_timeToWarn", 1f);
         Host.Tap(block.transform.position);
         Assert.Equal(1f, body.gravityScale);
         Assert.Equal(1, Stat(Gravity, 4));
+        // Untapped, it warns before each turn.
+        Assert.True(Driver.RunUntil(() => Alien(block).IsName("Warn"), 1.5f));
+        Assert.True(Driver.RunUntil(() => body.gravityScale < 0f, Scenes.WarnSeconds + 0.5f));
+        Assert.True(Driver.RunUntil(() => Alien(block).IsName("Warn"), 1.5f));
     }
 
     [Fact]
@@ -366,5 +389,7 @@ public class PowerTests : World
         Assert.Null(pulled.GetComponent<HingeJoint2D>());
         Assert.True(pulled.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("BlackHole"));
         Assert.True(glue.GetComponent<GlueBlock>().isActive);
+        // Its blob went with it; the one that holds the rock stays.
+        Assert.Single(glue.GetComponentsInChildren<Transform>(), t => t.name == "GlueBlob(Clone)");
     }
 }
