@@ -128,7 +128,7 @@ public class AnyInsideBonusZone : MonoBehaviour
 
             m_blocks.Remove(entry);
 
-            if (m_blocks.Count > 0)
+            if (m_blocks.Count > 0 && m_curCollecting == null)
             {
                 for (int i = 0; i < m_blocks.Count; i++)
                 {
@@ -256,10 +256,15 @@ public class AnyInsideBonusZone : MonoBehaviour
     }
 
     /// <summary>
-    /// Tracking is cleared, but any current block is left as it is.
+    /// Tracking is cleared, and any current block stops collecting.
     /// </summary>
     public void TriggerOff()
     {
+        if (m_curCollecting != null)
+        {
+            StopCollecting(m_curCollecting);
+            m_curCollecting = null;
+        }
         m_numCollecting = 0;
         m_blocks.Clear();
     }

@@ -25,7 +25,7 @@ public abstract class ControlMode : InputResponder
 			if (b.transform.parent.GetComponent<ConveyorSlot>()) {
 				continue;
 			}
-			if (predicate(b)) {
+			if (!predicate(b)) {
 				b.BroadcastMessage("OnBlockHide", SendMessageOptions.DontRequireReceiver);
 			}
 		}

@@ -248,7 +248,7 @@ public class PlacementMode : ControlMode
 					{
 						PickUpPowerup(m_heldItem, slightlyTouchRight);
 						passing = InputPassing.Hold;
-						HilightBlocks(b => b.blockType == "Upgraded");
+						HilightBlocks(b => b.isLive && b.blockType != "Upgraded");
 						m_alienMenu = menu;
 						break;
 					}
@@ -446,7 +446,7 @@ public class PlacementMode : ControlMode
 			float endAngle = m_block.transform.eulerAngles.z;
 			// Floors the current angle to the increment first: 37° with 15 gives floor(2.47)=2, so
 			// 30°.
-			float endSnap = Mathf.Floor( endAngle / m_rotationIncrement );
+			float endSnap = Mathf.Floor( Mathf.Round( endAngle ) / m_rotationIncrement );
 			endAngle = m_rotationIncrement * endSnap;
 			m_block.transform.rotation = Quaternion.Euler( 0, 0, endAngle );
 			

@@ -87,6 +87,31 @@ public class LevelFlowTests : World
     }
 
     [Fact]
+    public void AnotherBlockLeavingAnAlienKeepsTheRescueUnderwayAndTurningTheAlienOffStopsIt()
+    {
+        Conveyor conveyor = StartLevel("Level 1-1");
+        AlienPowerController alien = Find<AlienPowerController>("Alien2");
+        alien.minCollectTime = 4f;
+        BlockBody first = Place(conveyor, -0.9f);
+        BlockBody second = Place(conveyor, 0.65f);
+        Driver.Run(2f);
+        Host.Click("TeleportButton");
+        Host.Drag(second.transform.position, new Vector2(5f, 7f), 0.5f);
+        Assert.False(first.isUpgraded);
+        Assert.True(Driver.RunUntil(() => first.isUpgraded, 2.5f));
+        Host.Tap(new Vector2(5f, 7f));
+
+        alien = Find<AlienPowerController>("Alien3");
+        alien.minCollectTime = 4f;
+        BlockBody third = Place(conveyor, Scenes.AlienPositions[2].x);
+        Assert.True(Driver.RunUntil(() => third.isCollecting, 2f));
+        alien.TriggerOff();
+        Driver.Run(0.5f);
+        Assert.False(third.isCollecting);
+        Assert.DoesNotContain(Driver.Log, l => l.Contains("NullReferenceException"));
+    }
+
+    [Fact]
     public void ADroppedBlockShowsItsPointsFloatingUp()
     {
         Conveyor conveyor = StartLevel("Level 1-1");

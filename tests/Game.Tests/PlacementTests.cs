@@ -76,6 +76,25 @@ public class PlacementTests : World
     }
 
     [Fact]
+    public void ATwoFingerTwistTurnsTheHeldBlockByWholeIncrements()
+    {
+        Conveyor conveyor = StartLevel();
+        BlockBody block = PickFromSlot(conveyor, 0, new Vector2(0, 6));
+
+        // Two fingers 3 units either side of the block turn 20° about it over 10 frames.
+        List<Touch[]> frames = new List<Touch[]>();
+        for (int i = 0; i <= 11; i++)
+        {
+            Vector2 arm = Quaternion.Euler(0, 0, 2f * Mathf.Min(i, 10)) * new Vector2(3, 0);
+            TouchPhase phase = i == 0 ? TouchPhase.Began : i == 11 ? TouchPhase.Ended : TouchPhase.Moved;
+            frames.Add(new[] { -arm, arm }.Select((a, f) => new Touch { fingerId = f, phase = phase, position = Camera.main.WorldToScreenPoint(new Vector2(0, 6) + a) }).ToArray());
+        }
+        Driver.QueueTouches(frames);
+        Driver.Run(0.5f);
+        Assert.Equal(15f, block.transform.eulerAngles.z, 1);
+    }
+
+    [Fact]
     public void TheConveyorHandsOutBlocksInOrderAndRefillsItsSlots()
     {
         Conveyor conveyor = StartLevel();
