@@ -336,9 +336,9 @@ public class PlacementMode : ControlMode
 		}
 		else if (m_state == State.Dragging)
 		{
-			// A block is returned when its centre lies on the conveyor collider and returns are
-			// allowed.
-			if (null != m_block && 
+			// A block is returned when it came from the conveyor, its centre lies on the conveyor
+			// collider and returns are allowed.
+			if (null != m_block && m_conveyor.hasBlockInPlay &&
 				m_conveyor.GetComponent<Collider2D>().OverlapPoint(m_block.transform.position) &&
 				!m_conveyor.disableBlockReturn)
 			{

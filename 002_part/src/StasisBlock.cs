@@ -130,6 +130,15 @@ public class StasisBlock : TimedEffectBlock
         m_affected.Clear();
     }
 
+    // A stasis block destroyed while it holds blocks (wrecked, say) lets them go.
+    private void OnDestroy()
+    {
+        if (null != m_affected)
+        {
+            RemoveStasis();
+        }
+    }
+
     protected override void OnTapped()
     {
         base.OnTapped();

@@ -109,7 +109,10 @@ public class AbilityTests : World
     {
         BlockBody block = StartLevel(0f)[0];
         Host.Click("TeleportButton");
-        Host.Drag(block.transform.position, new Vector2(4f, 7f), 0.5f);
+        // Let go over the conveyor, it stays in hand: it came from the world, not from a slot.
+        Host.Drag(block.transform.position, new Vector2(0f, 11f), 0.5f);
+        Assert.DoesNotContain(Driver.Log, line => line.Contains("Exception"));
+        Host.Drag(new Vector2(0f, 11f), new Vector2(4f, 7f), 0.5f);
         Assert.IsType<PlacementMode>(ControlMode.current);
         Assert.False(block.isLive);
 

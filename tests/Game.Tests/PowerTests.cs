@@ -273,6 +273,17 @@ public class PowerTests : World
     }
 
     [Fact]
+    public void AStasisBlockDestroyedWhileActiveLetsGoOfTheBlocksItFroze()
+    {
+        (BlockBody stasis, BlockBody second) = PoweredBlock(Stasis);
+        Assert.True(second.isFrozen);
+        // Wrecked, say.
+        Object.Destroy(stasis.gameObject);
+        Driver.Step();
+        Assert.False(second.isFrozen || second.GetComponent<Rigidbody2D>().isKinematic);
+    }
+
+    [Fact]
     public void GravityTurnsUpsideDownAfterAMomentAndATapPutsItBack()
     {
         StartLevel(20);
