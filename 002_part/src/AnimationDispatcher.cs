@@ -161,26 +161,17 @@ public class AnimationDispatcher : MonoBehaviour
 
 	private void OnAbilityUsed(Ability ability)
 	{
-        if (null != m_animator && null != m_triggerIds && m_triggerIds[(int)TriggerEvents.AbilityUsed] != -1)
-		{
-			m_animator.SetTrigger(m_triggerIds[(int)TriggerEvents.AbilityUsed]);
-		}
+		SetTrigger(TriggerEvents.AbilityUsed);
 	}
 
 	private void OnAbilityActivated(Ability ability)
 	{
-		if (null != m_animator && null != m_triggerIds && m_triggerIds[(int)TriggerEvents.AbilityActivated] != -1)
-		{
-			m_animator.SetTrigger(m_triggerIds[(int)TriggerEvents.AbilityActivated]);
-		}
+		SetTrigger(TriggerEvents.AbilityActivated);
 	}
 
 	private void OnAbilityCancel(Ability ability)
 	{
-		if (null != m_animator && null != m_triggerIds && m_triggerIds[(int)TriggerEvents.AbilityCancelled] != -1)
-		{
-			m_animator.SetTrigger(m_triggerIds[(int)TriggerEvents.AbilityCancelled]);
-		}
+		SetTrigger(TriggerEvents.AbilityCancelled);
 	}
 
 	#endregion

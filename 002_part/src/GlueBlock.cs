@@ -85,9 +85,9 @@ public class GlueBlock : TimedEffectBlock {
                 // Destroy takes effect at the end of the frame, but the list entries are removed
                 // now, so the indices stay aligned.
                 Destroy(m_joints[index]);
-                if (m_glueBlob != null) Destroy(m_blobs[index]);
+                // Blobs are made only with a blob prefab, so only then is there one at the index.
+                if (m_glueBlob != null) { Destroy(m_blobs[index]); m_blobs.RemoveAt(index); }
                 m_targets.RemoveAt(index);
-                if (m_glueBlob != null) m_blobs.RemoveAt(index);
                 m_joints.RemoveAt(index);
             }
         }

@@ -90,31 +90,29 @@ namespace UnityEngine
         public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask)
         {
             float length = (end - start).magnitude;
-            Vector2 dir = length < 1e-6f ? Vector2.right : (end - start) / length;
-            List<RaycastHit2D> hits = new List<RaycastHit2D>();
-            foreach (Collider2D c in Live(layerMask))
-            {
-                float best = float.PositiveInfinity;
-                Vector2 bestN = Vector2.zero;
-                foreach (Shape s in c.WorldShapes())
-                    if (Geometry.Ray(s, start, dir, length, out float t, out Vector2 n) && t < best) { best = t; bestN = n; }
-                if (!float.IsInfinity(best)) hits.Add(new RaycastHit2D(c, start + dir * best, bestN, best, length > 0f ? best / length : 0f));
-            }
-            return hits.OrderBy(h => h.distance).ToArray();
+            return CastAll(start, length < 1e-6f ? Vector2.right : (end - start) / length, length, layerMask);
         }
 
         static RaycastHit2D Cast(Vector2 origin, Vector2 dir, float maxDistance, int layerMask)
         {
-            Collider2D best = null;
-            float bestT = float.PositiveInfinity;
-            Vector2 bestN = Vector2.zero;
-            if (dir.sqrMagnitude == 0f) return new RaycastHit2D();
+            return CastAll(origin, dir, maxDistance, layerMask).FirstOrDefault();
+        }
+
+        /// <summary>Each collider's nearest hit along the ray, nearest first (ties in collider order).</summary>
+        static RaycastHit2D[] CastAll(Vector2 origin, Vector2 dir, float maxDistance, int layerMask)
+        {
+            List<RaycastHit2D> hits = new List<RaycastHit2D>();
+            if (dir.sqrMagnitude == 0f) return hits.ToArray();
             foreach (Collider2D c in Live(layerMask))
+            {
+                float bestT = float.PositiveInfinity;
+                Vector2 bestN = Vector2.zero;
                 foreach (Shape s in c.WorldShapes())
-                    if (Geometry.Ray(s, origin, dir, maxDistance, out float t, out Vector2 n) && t < bestT) { best = c; bestT = t; bestN = n; }
-            if (best == null) return new RaycastHit2D();
-            float fraction = float.IsInfinity(maxDistance) ? 0f : bestT / maxDistance;
-            return new RaycastHit2D(best, origin + dir * bestT, bestN, bestT, fraction);
+                    if (Geometry.Ray(s, origin, dir, maxDistance, out float t, out Vector2 n) && t < bestT) { bestT = t; bestN = n; }
+                float fraction = float.IsInfinity(maxDistance) || maxDistance <= 0f ? 0f : bestT / maxDistance;
+                if (!float.IsInfinity(bestT)) hits.Add(new RaycastHit2D(c, origin + dir * bestT, bestN, bestT, fraction));
+            }
+            return hits.OrderBy(h => h.distance).ToArray();
         }
 
         // ---- simulation ------------------------------------------------------------------------
