@@ -42,9 +42,8 @@ public class EarthQuake : MonoBehaviour {
 	}
 	
 	public virtual void Quake (){
-		var x = true;
 		iTweenEvent.GetEvent(@base,"move").Play();
-		if(childObjects == x){
+		if(childObjects){
 			iTweenEvent.GetEvent(childA,"move").Play();
 			iTweenEvent.GetEvent(childB,"move").Play();
 		}

@@ -23,10 +23,10 @@ public class ExplosiveBlock : MonoBehaviour {
 	}
 	
 	public virtual void OnCollisionEnter2D ( Collision2D  coll   ){
-		Component bubble = coll.gameObject.GetComponent("ExplosiveBlock");
+		Component explosive = coll.gameObject.GetComponent("ExplosiveBlock");
 		// Only contact with another ExplosiveBlock sets this one off. The activated flag stops a
 		// second trigger.
-		if(bubble!=null && activated==false){
+		if(explosive!=null && activated==false){
 			foreach(ContactPoint2D contact in coll.contacts){
 				// One effect per contact point, parented so it moves with the block.
 				GameObject clone = Instantiate(contactEffect, contact.point, Quaternion.identity) as GameObject;
@@ -37,9 +37,9 @@ public class ExplosiveBlock : MonoBehaviour {
 	}
 	
 	public virtual void Explode (){
-		foreach(GameObject now in body){
-			Animator bod = now.GetComponent(typeof(Animator)) as Animator;
-			bod.Play("det");
+		foreach(GameObject part in body){
+			Animator animator = part.GetComponent(typeof(Animator)) as Animator;
+			animator.Play("det");
 		}
 		Debug.Log("boom");
 		StartCoroutine(Detonate());
@@ -66,16 +66,16 @@ public class ExplosiveBlock : MonoBehaviour {
 		// The dead body spawns at bodySpawn, not at the block's own position.
 		Instantiate(deadbody,bodySpawn.position,transform.rotation);
 		Instantiate(boom,transform.position,transform.rotation);
-		foreach(GameObject boss in toRemove){
-			boss.SetActive(false);
+		foreach(GameObject removed in toRemove){
+			removed.SetActive(false);
 		}
 		// Destroy only takes effect at the end of the frame. Hiding the sprite and disabling the
 		// collider first keeps the block from being seen or hit meanwhile. The score bonus is
 		// zeroed as well.
-		SpriteRenderer booo = GetComponent(typeof(SpriteRenderer)) as SpriteRenderer;
-		booo.enabled = false;
-		BlockPlacementPoints vs = GetComponent(typeof(BlockPlacementPoints)) as BlockPlacementPoints;
-		vs.UpdateBonusMultiplier(0,0);
+		SpriteRenderer sprite = GetComponent(typeof(SpriteRenderer)) as SpriteRenderer;
+		sprite.enabled = false;
+		BlockPlacementPoints points = GetComponent(typeof(BlockPlacementPoints)) as BlockPlacementPoints;
+		points.UpdateBonusMultiplier(0,0);
 		Collider2D c = GetComponent(typeof(Collider2D)) as Collider2D;
 		c.enabled = false;
 		Destroy(gameObject);

@@ -16,8 +16,8 @@ public class FireBlock : MonoBehaviour {
 		// The loaded prefab is cloned as a child. The child's name therefore ends in "(Clone)",
 		// which Douse searches for.
 		GameObject fire = Resources.Load("burn") as GameObject;
-		GameObject me =  Instantiate(fire,transform.position,transform.rotation) as GameObject;
-		me.transform.parent = gameObject.transform;
+		GameObject flame =  Instantiate(fire,transform.position,transform.rotation) as GameObject;
+		flame.transform.parent = gameObject.transform;
 		timeSave = spreadTimer;
 	}
 	
@@ -41,29 +41,29 @@ public class FireBlock : MonoBehaviour {
 	}
 	
 	public virtual void Spread (){
-		Vector2 sphere = transform.position;
-		Collider2D[] colliders2D = Physics2D.OverlapCircleAll(sphere,radius);
-		System.Collections.Generic.List<Collider2D> l = new System.Collections.Generic.List<Collider2D>();
+		Vector2 objectPos = transform.position;
+		Collider2D[] colliders2D = Physics2D.OverlapCircleAll(objectPos,radius);
+		System.Collections.Generic.List<Collider2D> neighbours = new System.Collections.Generic.List<Collider2D>();
 		foreach(Collider2D c in colliders2D){
-			l.Add(c);
+			neighbours.Add(c);
 		}
 		// Neighbours are tried in random order, and at most one catches fire per spread. Water
 		// blocks, Metal-tagged, kinematic and already-burning bodies are skipped.
 		spreadTimer = (float)timeSave;
-		while(l.Count!=0){
-			int myI = UnityEngine.Random.Range(0,l.Count);
-			Collider2D newC = l[myI];
-			if(newC && newC.GetComponent<Rigidbody2D>() && newC.GetComponent<Rigidbody2D>().isKinematic == false && newC.tag != "Metal"){
-				var water = newC.GetComponent("WaterBlock") as Component;
+		while(neighbours.Count!=0){
+			int index = UnityEngine.Random.Range(0,neighbours.Count);
+			Collider2D neighbour = neighbours[index];
+			if(neighbour && neighbour.GetComponent<Rigidbody2D>() && neighbour.GetComponent<Rigidbody2D>().isKinematic == false && neighbour.tag != "Metal"){
+				var water = neighbour.GetComponent("WaterBlock") as Component;
 				if(water == null){
-					var test = newC.GetComponent("FireBlock") as Component;
-					if(test == null){
-						newC.gameObject.AddComponent<FireBlock>();
+					var burning = neighbour.GetComponent("FireBlock") as Component;
+					if(burning == null){
+						neighbour.gameObject.AddComponent<FireBlock>();
 						break;
 					}
 				}	
 			}
-			l.RemoveAt(myI);
+			neighbours.RemoveAt(index);
 		}
 	}
 	

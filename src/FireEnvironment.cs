@@ -14,8 +14,8 @@ public class FireEnvironment : MonoBehaviour {
 	void Start (){
 		// This sets up the same burn child as FireBlock.
 		GameObject fire = Resources.Load("burn") as GameObject;
-		GameObject me =  Instantiate(fire,transform.position,transform.rotation) as GameObject;
-		me.transform.parent = gameObject.transform;
+		GameObject flame =  Instantiate(fire,transform.position,transform.rotation) as GameObject;
+		flame.transform.parent = gameObject.transform;
 		timeSave = spreadTimer;
 	}
 	
@@ -30,28 +30,28 @@ public class FireEnvironment : MonoBehaviour {
 	}
 	
 	public virtual void Spread (){
-		Vector2 sphere = transform.position;
-		Collider2D[] colliders2D = Physics2D.OverlapCircleAll(sphere,radius);
-		System.Collections.Generic.List<Collider2D> l = new System.Collections.Generic.List<Collider2D>();
+		Vector2 objectPos = transform.position;
+		Collider2D[] colliders2D = Physics2D.OverlapCircleAll(objectPos,radius);
+		System.Collections.Generic.List<Collider2D> neighbours = new System.Collections.Generic.List<Collider2D>();
 		foreach(Collider2D c in colliders2D){
-			l.Add(c);
+			neighbours.Add(c);
 		}
 		spreadTimer = (float)timeSave;
-		while(l.Count!=0){
-			int myI = UnityEngine.Random.Range(0,l.Count);
-			Collider2D newC = l[myI];
-			if(newC && newC.GetComponent<Rigidbody2D>() && newC.GetComponent<Rigidbody2D>().isKinematic == false && newC.tag != "Metal"){
-				var water = newC.GetComponent("WaterBlock") as Component;
+		while(neighbours.Count!=0){
+			int index = UnityEngine.Random.Range(0,neighbours.Count);
+			Collider2D neighbour = neighbours[index];
+			if(neighbour && neighbour.GetComponent<Rigidbody2D>() && neighbour.GetComponent<Rigidbody2D>().isKinematic == false && neighbour.tag != "Metal"){
+				var water = neighbour.GetComponent("WaterBlock") as Component;
 				if(water == null){
-					var test = newC.GetComponent("FireBlock") as Component;
-					if(test == null){
+					var burning = neighbour.GetComponent("FireBlock") as Component;
+					if(burning == null){
 						// Neighbours catch fire as FireBlock, so they do burn out.
-						newC.gameObject.AddComponent<FireBlock>();
+						neighbour.gameObject.AddComponent<FireBlock>();
 						break;
 					}
 				}	
 			}
-			l.RemoveAt(myI);
+			neighbours.RemoveAt(index);
 		}
 	}
 	

@@ -11,8 +11,8 @@ public class FlamingMeteor : MonoBehaviour {
 			if(thing.gameObject.GetComponent<Rigidbody2D>().isKinematic == false && thing.gameObject.tag != "Metal"){
 				var water = thing.gameObject.GetComponent("WaterBlock") as Component;
 				if(water == null){
-					var test = thing.gameObject.GetComponent("FireBlock") as Component;
-					if(test == null){
+					var burning = thing.gameObject.GetComponent("FireBlock") as Component;
+					if(burning == null){
 						thing.gameObject.AddComponent<FireBlock>();
 						Destroy(gameObject);
 					}

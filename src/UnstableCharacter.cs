@@ -33,8 +33,8 @@ public partial class UnstableCharacter : MonoBehaviour {
 	public virtual void Anger(){
 
 		counter++;
-		Animator char1 = (Animator) body.GetComponent(typeof(Animator));
-		char1.SetInteger("count", counter);
+		Animator animator = (Animator) body.GetComponent(typeof(Animator));
+		animator.SetInteger("count", counter);
 	}
 
 	public virtual void OnTriggerStay2D(Collider2D thing){
@@ -60,8 +60,8 @@ public partial class UnstableCharacter : MonoBehaviour {
 	public virtual void Calm(){
 
 		counter--;
-		Animator char1 = (Animator) body.GetComponent(typeof( Animator));
-		char1.SetInteger("count", counter);
+		Animator animator = (Animator) body.GetComponent(typeof( Animator));
+		animator.SetInteger("count", counter);
 	}
 	public virtual void OnDisable (){
 	}

@@ -36,8 +36,8 @@ public partial class VanishBlock : MonoBehaviour {
 
 	// display the warning
 	public virtual void Warn(){
-		Animator char1 = (Animator) character.GetComponent(typeof(Animator));
-		char1.Play("warn");
+		Animator animator = (Animator) character.GetComponent(typeof(Animator));
+		animator.Play("warn");
 	}
 
 	// back to baseline if player changes mind
@@ -45,8 +45,8 @@ public partial class VanishBlock : MonoBehaviour {
 		// Exact equality holds only right after Start or a reset, before the first frame's
 		// decrement.
 		if ((myTimer == (float) timeSave)){
-			Animator char1 = (Animator) character.GetComponent(typeof(Animator));
-			char1.Play("idle");
+			Animator animator = (Animator) character.GetComponent(typeof(Animator));
+			animator.Play("idle");
 		}
 	}
 	
@@ -59,7 +59,6 @@ public partial class VanishBlock : MonoBehaviour {
 		
 	// If the player taps the block, restart the countdown
 	public virtual void OnTapped(){
-		Animator char1 = (Animator) character.GetComponent(typeof(Animator));
 		GetComponent<AudioSource>().Play();
 		myTimer = (float) timeSave;
 		MeterRun();

@@ -53,7 +53,7 @@ public partial class WaterBlock : MonoBehaviour {
 		}	
 
 
-		yield return new WaitForSeconds((float)1);
+		yield return new WaitForSeconds(1);
 
 		((ParticleSystem) effect.GetComponent(typeof(ParticleSystem))).enableEmission = false;
 		StartCoroutine(Cooldown());

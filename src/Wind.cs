@@ -16,7 +16,7 @@ public partial class Wind : MonoBehaviour {
 	public virtual void Start () {
 		// The first gust comes after 1 s, then every waitTime seconds. Each gust lasts pushTime
 		// seconds.
-		InvokeRepeating("Blow", (float) 1, waitTime);
+		InvokeRepeating("Blow", 1, waitTime);
 	}
 
 	//begin pushing

@@ -57,9 +57,9 @@ public class WreckingBall : MonoBehaviour
         wrecking = true;
         ((Rigidbody2D)gameObject.GetComponent(typeof(Rigidbody2D))).isKinematic = true;
         // Kinematic and parented, the ball moves with the block below.
-        gameObject.transform.parent = @object.gameObject.transform;
+        gameObject.transform.parent = @object.transform;
         target.SetActive(true);
-        if (@object.gameObject.tag == "Unstable")
+        if (@object.tag == "Unstable")
         {
             ((ExplosiveBlock)@object.GetComponent(typeof(ExplosiveBlock))).Explode();
             yield return new WaitForSeconds(0.25f);
@@ -81,8 +81,7 @@ public class WreckingBall : MonoBehaviour
     {
         // WreckIt sets wrecking before its first yield, which stops highlighting at once.
         StartCoroutine_Auto(WreckIt());
-        Collider2D component = ((Collider2D)this.GetComponent<Collider2D>());
-        component.enabled = false;
+        GetComponent<Collider2D>().enabled = false;
     }
 
 	public virtual void Main ()
