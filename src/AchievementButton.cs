@@ -68,7 +68,7 @@ public class AchievementButton : MonoBehaviour {
 
         // Load the Popup that shows the player what they earned
         GameObject popup = Resources.Load("Panel_ClaimReward") as GameObject;
-        GameObject popupRef = Instantiate(popup) as GameObject;
+        GameObject popupRef = Instantiate(popup);
         // Goes under the third child of _FinalCanvas, and fails if that is missing. SetParent
         // keeps world scale, hence the resets below.
         popupRef.transform.SetParent(GameObject.Find("_FinalCanvas").transform.GetChild(2));

@@ -159,7 +159,7 @@ public class AlienPowerTubeController : MonoBehaviour {
 
     public void DoneCounting(){
         if (_SelectedFizzie != null && _SelectedFizzie.GetComponent<AlienPowerController>().isCollected == false){
-        Destroy(_SelectedFizzie.gameObject);
+        Destroy(_SelectedFizzie);
         }
     }
     

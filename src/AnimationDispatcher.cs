@@ -134,8 +134,7 @@ public class AnimationDispatcher : MonoBehaviour
         // -1 entries are skipped instead of being sent to the Animator.
         if (null != m_animator && null != m_triggerIds && m_triggerIds[triggerType] != -1)
         {
-            int triggerProperty = m_triggerIds[triggerType];
-            m_animator.SetTrigger(triggerProperty);
+            m_animator.SetTrigger(m_triggerIds[triggerType]);
         }
     }
 
@@ -180,17 +179,17 @@ public class AnimationDispatcher : MonoBehaviour
 	{
 		if (null != m_blockAimer && null != m_blockFollower)
 		{
-			Vector3 wtfIsThis = m_blockFollower.tractorBeamTarget - m_blockFollower.tractorBeamRoot;
-			float mag = wtfIsThis.magnitude;
+			Vector3 direction = m_blockFollower.tractorBeamTarget - m_blockFollower.tractorBeamRoot;
+			float mag = direction.magnitude;
 			// The aimer only turns when the target is more than 2 units from the root, and
 			// otherwise keeps its last angle.
 			if (mag > 2)
 			{
 
-				wtfIsThis *= 1.0f / mag;
+				direction *= 1.0f / mag;
 				// Radians to degrees. Example: direction (0,1) gives 90, plus the default offset
 				// 45, for 135.
-				float angle = 57.29578f * Mathf.Atan2(wtfIsThis.y, wtfIsThis.x);
+				float angle = Mathf.Rad2Deg * Mathf.Atan2(direction.y, direction.x);
 				angle += m_blockAimerAngleOffset;
 				m_blockAimer.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 			}

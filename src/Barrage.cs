@@ -59,7 +59,7 @@ public class Barrage : MonoBehaviour {
 
         GetComponent<Animator>().Play("WarnAnim");
 
-        Transform bullet = (Transform)Instantiate(bulletPrefab);
+        Transform bullet = Instantiate(bulletPrefab);
         bullet.position = transform.position;
         bullet.GetComponent<Rigidbody2D>().velocity = new Vector2(bulletVelocityX, bulletVelocityY);
         // A single fixed torque makes every bullet tumble.

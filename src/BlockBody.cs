@@ -677,14 +677,14 @@ public class BlockBody : Freezable
         {
             // copy the behaviour component
             Component[] behaviorComponents = bhvTemplate.gameObject.GetComponents<Component>();
-            foreach (Component bhavior in behaviorComponents)
+            foreach (Component behavior in behaviorComponents)
             {
                 // skip transform
-                if (bhavior is Transform)
+                if (behavior is Transform)
                 {
                     continue;
                 }
-                CopyComponent(bhavior, gameObject);
+                CopyComponent(behavior, gameObject);
             }
         }
     }
