@@ -85,13 +85,13 @@ public class BlockPointsTextPool : SingletonBehaviour<BlockPointsTextPool> {
         iconObject.transform.rotation = Quaternion.identity;
 
         // Recovers the level 0-3 from the pool index. For example, pool 6 gives 2.
-        int r = pool % NumIconLevels;
+        int level = pool % NumIconLevels;
         var reaction = m_minusIconReaction;
-        if (r == 1) {
+        if (level == 1) {
             reaction = m_minusIconReaction2;
-        } else if (r == 2) {
+        } else if (level == 2) {
             reaction = m_minusIconReaction5;
-        } else if (r == 3) {
+        } else if (level == 3) {
             reaction = m_minusIconReaction10;
         }
 
@@ -142,13 +142,13 @@ public class BlockPointsTextPool : SingletonBehaviour<BlockPointsTextPool> {
         iconObject.transform.position = position;
         iconObject.transform.rotation = Quaternion.identity;
 
-        int r = pool % NumIconLevels;
+        int level = pool % NumIconLevels;
         var reaction = m_plusIconReaction;
-        if (r == 1) {
+        if (level == 1) {
             reaction = m_plusIconReaction2;
-        } else if (r == 2) {
+        } else if (level == 2) {
             reaction = m_plusIconReaction5;
-        } else if (r == 3) {
+        } else if (level == 3) {
             reaction = m_plusIconReaction10;
         }
 
@@ -198,19 +198,19 @@ public class BlockPointsTextPool : SingletonBehaviour<BlockPointsTextPool> {
     /// peak number in use at once and never shrinks.
     /// </summary>
     private GameObject AcquireFromDestructionPool(GameObject template) {
-        GameObject textObject;
+        GameObject iconObject;
 
         if (m_destructionPool.Count == 0) {
-            textObject = Instantiate(template) as GameObject;  
+            iconObject = Instantiate(template) as GameObject;  
         } else {
             int lastIndex = m_destructionPool.Count - 1;
-            textObject = m_destructionPool[lastIndex];
+            iconObject = m_destructionPool[lastIndex];
             m_destructionPool.RemoveAt(lastIndex);
         }
 
-        textObject.SetActive(true);
+        iconObject.SetActive(true);
 
-        return textObject;
+        return iconObject;
     }
 
     private void ReleaseToDestructionPool(GameObject target) {
@@ -225,7 +225,7 @@ public class BlockPointsTextPool : SingletonBehaviour<BlockPointsTextPool> {
     /// instances are reused only within the same pool index.
     /// </summary>
     private GameObject AcquireFromIconPool(int pool) {
-        GameObject textObject;
+        GameObject iconObject;
 
         var amount = m_iconPools[pool].Count;
         GameObject template = null;
@@ -242,16 +242,16 @@ public class BlockPointsTextPool : SingletonBehaviour<BlockPointsTextPool> {
 
         if (amount == 0) {
             // Instantiated without a parent, so callers must set position and rotation.
-            textObject = Instantiate(template) as GameObject;  
+            iconObject = Instantiate(template) as GameObject;  
         } else {
             int lastIndex = amount - 1;
-            textObject = m_iconPools[pool][lastIndex];
+            iconObject = m_iconPools[pool][lastIndex];
             m_iconPools[pool].RemoveAt(lastIndex);
         }
 
-        textObject.SetActive(true);
+        iconObject.SetActive(true);
 
-        return textObject;
+        return iconObject;
     }
 
     private void ReleaseBackToIconPool(int pool, GameObject target) {

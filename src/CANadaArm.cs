@@ -60,7 +60,7 @@ public class CANadaArm : MonoBehaviour
 
 	void Start()
 	{
-		TargetObject = GameObject.Find("Pivot").gameObject;
+		TargetObject = GameObject.Find("Pivot");
 		defaultPos = transform.position;
 		// Index 0 is an extra segment under the arm root, turned 180. Indices 1 to m_numSegments
 		// form a chain, each parented to the previous one.
@@ -275,9 +275,9 @@ public class CANadaArm : MonoBehaviour
 
 		for (int i = 0; i < m_numSegments; ++i)
         {
-            Vector3 anchorPos = m_segments[i].position;
-            Vector3 targetTransform = TargetObject.transform.position;
-            Debug.DrawLine(anchorPos, targetTransform, ((i % 2) == 1) ? Color.green : Color.red);
+            Vector3 segmentPos = m_segments[i].position;
+            Vector3 targetPos = TargetObject.transform.position;
+            Debug.DrawLine(segmentPos, targetPos, ((i % 2) == 1) ? Color.green : Color.red);
         }
 		
 	}

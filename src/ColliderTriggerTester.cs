@@ -155,10 +155,10 @@ public class ColliderTriggerTester : MonoBehaviour {
     static Collider2D TestPath(Collider2D collider, int layerMask, Vector2[] vertices, out Vector2 intersection) {
         intersection = Vector2.zero;
         Collider2D hitOther = null;
-        Transform tranform = collider.transform;
-        Vector2 a = tranform.TransformPoint(new Vector3(vertices[vertices.Length - 1].x, vertices[vertices.Length - 1].y));
+        Transform colliderTransform = collider.transform;
+        Vector2 a = colliderTransform.TransformPoint(new Vector3(vertices[vertices.Length - 1].x, vertices[vertices.Length - 1].y));
         for (int idx = 0; idx < vertices.Length; ++idx) {
-            Vector2 b = tranform.TransformPoint(new Vector3(vertices[idx].x, vertices[idx].y));
+            Vector2 b = colliderTransform.TransformPoint(new Vector3(vertices[idx].x, vertices[idx].y));
             RaycastHit2D hit = Array.Find(Physics2D.LinecastAll(a, b, layerMask), h => h.collider != collider);
             if (null != hit.collider && hit.collider != collider) {
                 hitOther = hit.collider;

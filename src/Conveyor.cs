@@ -438,11 +438,11 @@ for (var iSlot = 0; iSlot < (maxSlots); ++iSlot)
     /// Hiding reaches only blocks still sitting in slots. Showing reaches every BlockBody under the
     /// root, including the one in play.
     /// </summary>
-    void SetBlockState(bool state)
+    void SetBlockState(bool hidden)
     {
-        m_blocksHidden = state;
+        m_blocksHidden = hidden;
 
-        if (state)
+        if (hidden)
         {
             foreach (var slot in m_slots)
             {
