@@ -107,16 +107,16 @@ public class FizzieSelectMenuButton : MonoBehaviour
             return;
         }
 
-        string fizppowerUpToPurchase = string.Empty;
-        fizppowerUpToPurchase = (Powerups.All[(int)ButtonsFizziePowerup-1]);
+        string powerUpToPurchase = string.Empty;
+        powerUpToPurchase = (Powerups.All[(int)ButtonsFizziePowerup-1]);
 
-        if (fizppowerUpToPurchase == string.Empty)
+        if (powerUpToPurchase == string.Empty)
         {
             Debug.Log("ERROR: chosen powerup in object " + gameObject.name + "is not set");
             return;
         }
 
-        _InventoryCount = StoreData.InventoryCount(fizppowerUpToPurchase);
+        _InventoryCount = StoreData.InventoryCount(powerUpToPurchase);
         UpdateInvText();
     }
 

@@ -36,7 +36,7 @@ public class GameModeToggle : MonoBehaviour
             // The panel appears once for each change from locked to unlocked.
             _UnlockedTimed = true;
             GameObject prefab = Resources.Load("Panel_UnlockTimed") as GameObject;
-            GameObject inst = Instantiate(prefab) as GameObject;
+            GameObject inst = Instantiate(prefab);
 
             inst.transform.SetParent(transform.parent);
             inst.transform.localScale = Vector3.one;
@@ -54,7 +54,7 @@ public class GameModeToggle : MonoBehaviour
                 {
                     _UnlockedMystery = true;
                     GameObject prefab = Resources.Load("Panel_UnlockMystery") as GameObject;
-                    GameObject inst = Instantiate(prefab) as GameObject;
+                    GameObject inst = Instantiate(prefab);
 
                     inst.transform.SetParent(transform.parent);
                     inst.transform.localScale = Vector3.one;

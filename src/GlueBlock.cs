@@ -135,7 +135,7 @@ public class GlueBlock : TimedEffectBlock {
         limits.max = +m_wiggleRoom;
 
         // create and add a new joint
-        HingeJoint2D newJoint = thatBlock.gameObject.AddComponent<HingeJoint2D>();
+        HingeJoint2D newJoint = thatBlock.AddComponent<HingeJoint2D>();
         newJoint.connectedBody = GetComponent<Rigidbody2D>();
         newJoint.connectedAnchor = thisContactPoint;
         newJoint.anchor = thatContactPoint;

@@ -8,7 +8,7 @@ public class InGameSettingsButton : MonoBehaviour {
     public void OpenSettings()
     {
         //create the popup
-        GameObject newPopup = (GameObject)Instantiate(SettingsPrefab);
+        GameObject newPopup = Instantiate(SettingsPrefab);
         // Setting parent directly keeps the world position, so local position and scale are reset
         // afterwards.
         newPopup.transform.parent = CanvasObject.transform;
