@@ -72,10 +72,10 @@ public class LevelOverDialog : MonoBehaviour {
     /// </summary>
     void PlayNextStarReaction(GameObject target) {
         if (m_currentStar < m_starsEarned) {
-            var gameObject = m_earnedStars[m_currentStar];
-            gameObject.SetActive(true);
+            var star = m_earnedStars[m_currentStar];
+            star.SetActive(true);
 
-            ReactionPlayer.Play(m_starReaction, gameObject, this, PlayNextStarReaction);
+            ReactionPlayer.Play(m_starReaction, star, this, PlayNextStarReaction);
             m_missedStars[m_currentStar].SetActive(false);
             m_currentStar++;
         } else {

@@ -34,9 +34,9 @@ public static class MonoBehaviourEx
 
   // Go through ALL children - if you want to look deeper into the hierarchy for a
   // component, use the below function FindComponentInChildren
-  public static T FindComponentInChildren<T>(this GameObject bhv) where T : MonoBehaviour
+  public static T FindComponentInChildren<T>(this GameObject obj) where T : MonoBehaviour
   {
-    return FindComponentInChildren<T>(bhv.transform);
+    return FindComponentInChildren<T>(obj.transform);
   }
   /// <summary>
   /// Depth-first: a child's whole subtree is searched before its next sibling. Iterating the

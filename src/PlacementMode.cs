@@ -126,7 +126,7 @@ public class PlacementMode : ControlMode
 		HasFizzie = false;
 		this.transform.Translate(0, 20, 0);
         // Find fails if "CANadaArm Base" or "LevelShared" is absent from the scene.
-        CanArmObject = GameObject.Find("CANadaArm Base").gameObject.GetComponent<CANadaArm>();
+        CanArmObject = GameObject.Find("CANadaArm Base").GetComponent<CANadaArm>();
 
 		m_blockColliderTester = GetComponent<ColliderTriggerTester>();
 		m_blockColliderTester.enabled = false;
@@ -149,7 +149,7 @@ public class PlacementMode : ControlMode
 		PickUpObject(block.transform, touchPosition);
 		if (null != m_cursor)
         {
-			m_cursor.gameObject.transform.position = new Vector3(m_cursor.gameObject.transform.position.x, 20, m_cursor.transform.position.z);
+			m_cursor.transform.position = new Vector3(m_cursor.transform.position.x, 20, m_cursor.transform.position.z);
             m_cursor.SetActive(true);
 			bool isLeftSideScreen = true;
 			// A world x of exactly 0 counts as the left side.
@@ -201,18 +201,18 @@ public class PlacementMode : ControlMode
         }
 
         InputPassing passing = InputPassing.Pass;
-        Vector2 slightlyTouchRight = touch.worldPosition;
+        Vector2 touchPosition = touch.worldPosition;
         // With a rolled camera the conveyor lookups use the mirrored point, but menus and
         // adjustment still use touch.worldPosition.
         if(UnityEngine.Camera.main.transform.localRotation.z != 0)
         {
-            Debug.Log("SCREEN TO WORLD " + slightlyTouchRight + " -> " + -slightlyTouchRight);
-            slightlyTouchRight = -slightlyTouchRight;
+            Debug.Log("SCREEN TO WORLD " + touchPosition + " -> " + -touchPosition);
+            touchPosition = -touchPosition;
         }
 
 		// A tap on the conveyor while a block waits drops it if allowed. If not, the state stays
 		// WaitingAdjustment, so the adjustment branch below also runs for this touch.
-		if (m_state == State.WaitingAdjustment && m_conveyor.PlayerTappingOnBlock(slightlyTouchRight))
+		if (m_state == State.WaitingAdjustment && m_conveyor.PlayerTappingOnBlock(touchPosition))
 		{
 			if (CanDrop())
 			{
@@ -231,11 +231,11 @@ public class PlacementMode : ControlMode
 		}
 		if (m_state == State.WaitingDragFromConveyor)
 		{
-            RotationHandleImage.gameObject.SetActive(false);
-            m_block = m_conveyor.TransferBlockUnder(slightlyTouchRight, this.transform.parent);
+            RotationHandleImage.SetActive(false);
+            m_block = m_conveyor.TransferBlockUnder(touchPosition, this.transform.parent);
 			if (m_block != null)
 			{
-				PickUpBlock(m_block, slightlyTouchRight);
+				PickUpBlock(m_block, touchPosition);
 				passing = InputPassing.Hold;
 			}
 			else
@@ -246,7 +246,7 @@ public class PlacementMode : ControlMode
 					m_heldItem = menu.PickPowerUnder(touch.screenPosition, touch.worldPosition, transform.parent);
 					if (null != m_heldItem)
 					{
-						PickUpPowerup(m_heldItem, slightlyTouchRight);
+						PickUpPowerup(m_heldItem, touchPosition);
 						passing = InputPassing.Hold;
 						HilightBlocks(b => b.isLive && b.blockType != "Upgraded");
 						m_alienMenu = menu;
@@ -257,7 +257,7 @@ public class PlacementMode : ControlMode
 		}
 		else if (m_state == State.WaitingAdjustment)
 		{
-            RotationHandleImage.gameObject.SetActive(false);
+            RotationHandleImage.SetActive(false);
             SetState(State.AdjustmentStationary);
 			// The handle collider is enabled only for these overlap tests, then restored.
 			bool wasEnabled = m_block.getHandleCollider.enabled;
@@ -317,7 +317,7 @@ public class PlacementMode : ControlMode
 
 	public override InputPassing OnTouchEnded(InputTouch touch)
 	{
-        RotationHandleImage.gameObject.SetActive(true);
+        RotationHandleImage.SetActive(true);
         if (m_state == State.WaitingDragFromConveyor)
 		{
 			// Waiting for block from conveyor - did nothing.
@@ -505,7 +505,7 @@ public class PlacementMode : ControlMode
 		// Only the block's reaction calls OnSwipeComplete, which returns the state to
 		// WaitingAdjustment.
 		ReactionPlayer.Play(m_swipeReaction, m_block.gameObject, this, OnSwipeComplete);
-		ReactionPlayer.Play(m_swipeReaction, m_rotationHandle.gameObject, this);
+		ReactionPlayer.Play(m_swipeReaction, m_rotationHandle, this);
 		
 	}
 
@@ -539,7 +539,7 @@ public class PlacementMode : ControlMode
 
 	private void OnSwipeComplete(GameObject target)
 	{
-        RotationHandleImage.gameObject.SetActive(true);
+        RotationHandleImage.SetActive(true);
         SoundManager.Instance.PlaySoundOnce(RotateSound, 1f);
         BroadcastRoot.BroadcastMessageToAll("OnBlockRotated", m_block);
 		SetState(State.WaitingAdjustment);

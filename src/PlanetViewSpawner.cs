@@ -46,7 +46,7 @@ public class PlanetViewSpawner : MonoBehaviour
         // This must run before _CurrentPlanet is replaced, because it keeps the current planet as
         // planetLeavingView instead of destroying it.
         DestroyLastPlanets();
-        _CurrentPlanet = Instantiate(HolderPlanetPrefabs[index]) as GameObject;
+        _CurrentPlanet = Instantiate(HolderPlanetPrefabs[index]);
         _CurrentPlanet.transform.parent = transform;
         _CurrentPlanet.transform.localPosition = HolderPlanetPrefabs[index].transform.position;
 
@@ -58,7 +58,7 @@ public class PlanetViewSpawner : MonoBehaviour
             // it is reused.
             if (OldIndex < index || firstPass)
             {
-                planetAbove = Instantiate(HolderPlanetPrefabs[index + 1]) as GameObject;
+                planetAbove = Instantiate(HolderPlanetPrefabs[index + 1]);
                 planetAbove.transform.parent = transform;
                 planetAbove.transform.localPosition = HolderPlanetPrefabs[index + 1].transform.position;
 
@@ -77,7 +77,7 @@ public class PlanetViewSpawner : MonoBehaviour
             // sits below and is reused.
             if (OldIndex > index || firstPass)
             {
-                planetBelow = Instantiate(HolderPlanetPrefabs[index - 1]) as GameObject;
+                planetBelow = Instantiate(HolderPlanetPrefabs[index - 1]);
                 planetBelow.transform.parent = transform;
                 planetBelow.transform.localPosition = HolderPlanetPrefabs[index - 1].transform.position;
 

@@ -13,7 +13,7 @@ public class PlayerAchievementStar : MonoBehaviour
 	{
 		// A missing key reads as 0, so no star counts as collected.
 		int storedAchievementLvl = PlayerPrefs.GetInt(m_achievementId, 0);
-		int currentAchievemtLvl = Achievements.LevelFromStat(m_statId);
+		int currentAchievementLvl = Achievements.LevelFromStat(m_statId);
 
 		// The star is collected when the stored level exceeds its own, so a stored 2 covers stars
 		// of level 0 and 1. It is collectable when only the stat-derived level does.
@@ -24,7 +24,7 @@ public class PlayerAchievementStar : MonoBehaviour
 			m_notCollectable.SetActive(false);
 
 		}
-		else if (m_achievementLevel < currentAchievemtLvl)
+		else if (m_achievementLevel < currentAchievementLvl)
 		{
 			m_collectable.SetActive(true);
 			m_collected.SetActive(false);
