@@ -61,10 +61,10 @@ public class ScreenShotPreview : MonoBehaviour
         // under its parent, and the share menu stays closed.
         if (internetStatus.ToString() == "NotReachable")
         {
-            GameObject _ConfirmMenu = Instantiate(OfflinePrefab, Vector3.zero, Quaternion.identity) as GameObject;
-            _ConfirmMenu.transform.SetParent(OfflinePopupParent.transform);
-            _ConfirmMenu.transform.localPosition = Vector3.zero;
-            _ConfirmMenu.transform.localScale = new Vector3(1, 1, 1);
+            GameObject offlinePopup = Instantiate(OfflinePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+            offlinePopup.transform.SetParent(OfflinePopupParent.transform);
+            offlinePopup.transform.localPosition = Vector3.zero;
+            offlinePopup.transform.localScale = new Vector3(1, 1, 1);
         }
         else
         {

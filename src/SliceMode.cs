@@ -141,9 +141,9 @@ public class SliceMode : ControlMode {
 	/// time.
 	/// </summary>
 	private Vector3 GetSliceVelocity(InputTouch touch) {
-		Vector2 currSliceVelocity = touch.worldPosition - m_sliceStartPosition;
+		Vector2 sliceDisplacement = touch.worldPosition - m_sliceStartPosition;
 		float dt = touch.time - m_sliceStartTime;
-		return currSliceVelocity / dt;
+		return sliceDisplacement / dt;
 	}
 	
 	private IEnumerator WaitAndDestroy(GameObject gameObj) {

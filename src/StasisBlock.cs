@@ -19,8 +19,7 @@ public class StasisBlock : TimedEffectBlock
 
 		if ( m_state == State.Warning )
 		{
-			AnimatorStateInfo ASI = m_animator.GetCurrentAnimatorStateInfo(0);
-			if(ASI.normalizedTime > 0.8f && !WarnStage2Starts)
+			if(m_animator.GetCurrentAnimatorStateInfo(0).normalizedTime > 0.8f && !WarnStage2Starts)
 			{
 				WarnStage2Starts = true;
 			}
@@ -53,8 +52,7 @@ public class StasisBlock : TimedEffectBlock
 
     private void ApplyStasis()
     {
-        BlockBody bb = GetComponent<BlockBody>();
-        bb.FreezeBaseBlock(this, m_freezeDistance);
+        GetComponent<BlockBody>().FreezeBaseBlock(this, m_freezeDistance);
     }
 
     /// <summary>
@@ -115,8 +113,7 @@ public class StasisBlock : TimedEffectBlock
 		}
 		FrozenBlobs.Clear();
 
-        BlockBody bb = GetComponent<BlockBody>();
-        bb.Unfreeze(this);
+        GetComponent<BlockBody>().Unfreeze(this);
 
         foreach (Freezable b in m_affected)
         {

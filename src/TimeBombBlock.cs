@@ -87,15 +87,15 @@ public class TimeBombBlock : TimedEffectBlock
 			Rigidbody2D rb = coll.GetComponent<Rigidbody2D>();
 			if (null != rb)
 			{
-				Vector3 deltatPos = transform.position - coll.transform.position;
+				Vector3 deltaPos = transform.position - coll.transform.position;
 				float angle = Vector2.Angle(transform.position, coll.transform.position);
-				rb.AddForceAtPosition(-deltatPos * (m_explosionPower * 100), position2d);
+				rb.AddForceAtPosition(-deltaPos * (m_explosionPower * 100), position2d);
 				rb.AddForce(Vector2.up * (m_explosionPowerUp * 100));
 				rb.AddTorque(angle * (m_explosionPower / 4));
 			}
 		}
 
-        GameObject GameObj = Instantiate(boom, transform.position, transform.rotation) as GameObject;
+        GameObject explosion = Instantiate(boom, transform.position, transform.rotation) as GameObject;
 
 		if (m_destroyOnExplode)
 		{

@@ -68,9 +68,9 @@ public class TubeGrowthPicker : MonoBehaviour {
 	public int RetrieveChoice() {
 		// Each choice can be read once. Reading it resets the index to -1.
 		if (_Index >= 0) {
-			int conversion = _Index;
+			int choice = _Index;
 			_Index = -1;
-			return conversion;
+			return choice;
 		}
 		Debug.LogWarning("No choice was made, error?");
 		return -1;
