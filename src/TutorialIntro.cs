@@ -146,9 +146,9 @@ public class TutorialIntro : TutorialController
 
 	private void HideGhostBlocks()
 	{
-		foreach (var _block in m_ghostBlocks)
+		foreach (var ghostBlock in m_ghostBlocks)
 		{
-			_block.SetActive(false);
+			ghostBlock.SetActive(false);
 		}
 	}
 

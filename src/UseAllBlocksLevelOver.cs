@@ -267,8 +267,8 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
         PauseButton.SetActive(false);
 		// The bottle menu button is offered only while collectables are still left under
 		// Collectables.
-		AlienPowerController[] gos = _Collectables.GetComponentsInChildren<AlienPowerController>();
-		if (gos.Length > 0) {
+		AlienPowerController[] remaining = _Collectables.GetComponentsInChildren<AlienPowerController>();
+		if (remaining.Length > 0) {
 			BottleMenu.ShowMenuButton ();
 		}
         
@@ -544,18 +544,18 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
 
         bool LastWentOff = false;
 
-        foreach (AlienPowerController acp in collectables)
+        foreach (AlienPowerController alien in collectables)
         {
-            acp.isSaved = true;
-            acp.enabled = false;
+            alien.isSaved = true;
+            alien.enabled = false;
             
-            BlockBody bb = acp.GetComponentInParent<BlockBody>();
+            BlockBody bb = alien.GetComponentInParent<BlockBody>();
             bb.SetAnimationState("Count");
             // Alternates the flag, so the count sound plays for the 1st, 3rd, 5th... alien only.
             if (!LastWentOff)
             {
                 LastWentOff = true;
-                acp.PlayCountSound = true;
+                alien.PlayCountSound = true;
 
             }
             else
@@ -584,9 +584,9 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
             }
             
             yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(0.45f));
-            if (!acp.wasPlacedByPlayer)
+            if (!alien.wasPlacedByPlayer)
             {
-                Achievements.AlienRescued(acp.GetAlienType());
+                Achievements.AlienRescued(alien.GetAlienType());
                 Hashtable moveParams = new Hashtable();
                 moveParams["time"] = 0.25f;
                 moveParams["ignoretimescale"] = true;
@@ -595,8 +595,7 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
                 // Indexing by curStars needs the array to be longer than curStars.
                 moveParams["position"] = m_firstTimeBonusStars[curStars].transform.position;
 
-                curScore += acp.points;
-                string scoreText = curScore.ToString();
+                curScore += alien.points;
                 curCollected++;
                 // Stars come from the number of rescued aliens, not from curScore.
                 int StarsForScore = LevelScore.instance.GetStarsForScore(curCollected);
@@ -684,9 +683,9 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
 
             // The store total counts every collected alien, including player-placed ones, with no
             // time-mode doubling. The animated counter below is driven separately.
-            foreach (AlienPowerController acp in collectables)
+            foreach (AlienPowerController alien in collectables)
             {
-                coinTotal += acp.points;
+                coinTotal += alien.points;
             }
 
             if (curStars >= 1 && oldStars < 1)
@@ -709,9 +708,9 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
             
              Camera camera = Camera.main;
              
-             foreach (AlienPowerController acp in collectables)
+             foreach (AlienPowerController alien in collectables)
              {
-                BlockBody bb = acp.GetComponentInParent<BlockBody>();
+                BlockBody bb = alien.GetComponentInParent<BlockBody>();
                 bb.SetAnimationState("Saved");
                  // Parenting to the camera makes the aliens travel with the camera launch.
                  // Kinematic bodies and trigger colliders stop them from falling or colliding on
@@ -723,16 +722,16 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
                     rb.isKinematic = true;
                 }
 
-                foreach (Collider2D rb in bb.GetComponentsInChildren<Collider2D>())
+                foreach (Collider2D col in bb.GetComponentsInChildren<Collider2D>())
                 {
-                    rb.isTrigger = true;
+                    col.isTrigger = true;
                 }
             }
 
-            foreach (AnyInsideBonusZone cc in collectionManager.collectables)
+            foreach (AnyInsideBonusZone zone in collectionManager.collectables)
             {
                 // Stops the bonus zones from collecting anything else during the end sequence.
-                cc.collectable = false;
+                zone.collectable = false;
             }
 			
 			// line up the camera faces the AlienSpacecraft
@@ -875,13 +874,13 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
             // The win sound starts 1.6 s after coin counting begins.
             StartCoroutine(WaitToPlaySuccessSound());
             
-            foreach (AlienPowerController acp in collectables)
+            foreach (AlienPowerController alien in collectables)
             {
                 // Only aliens the player did not place get a coin pop-up.
-                if (!acp.wasPlacedByPlayer)
+                if (!alien.wasPlacedByPlayer)
                 {
                     yield return new WaitForSeconds(_CoinCounterBeingUsed.FizzieDelayTimer);
-                     AddCoinEffect(acp.points, acp.transform.position);
+                     AddCoinEffect(alien.points, alien.transform.position);
                 }
             }
 
@@ -896,10 +895,10 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
         {
             GamePause.instance.Unpause();
             SoundManager.Instance.PlaySoundClip(LoseScreenSound, 1.0f);
-            foreach (AlienPowerController acp in collectables)
+            foreach (AlienPowerController alien in collectables)
             {
-                BlockBody bb = acp.GetComponentInParent<BlockBody>();
-                acp.GetComponentInParent<Animator>().enabled = false;
+                BlockBody bb = alien.GetComponentInParent<BlockBody>();
+                alien.GetComponentInParent<Animator>().enabled = false;
                 foreach (Animator anim in bb.GetComponentsInChildren<Animator>())
                 {
                     if (anim.runtimeAnimatorController.name == "good_alien")
@@ -909,10 +908,10 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
                 }
                 // Physics is frozen while each alien is moved. The loop further down turns it back
                 // on.
-                foreach (Collider2D rb in bb.GetComponentsInChildren<Collider2D>())
+                foreach (Collider2D col in bb.GetComponentsInChildren<Collider2D>())
                 {
-                    rb.enabled = false;
-                    rb.attachedRigidbody.isKinematic = true;
+                    col.enabled = false;
+                    col.attachedRigidbody.isKinematic = true;
                 }
                 if (bb != null)
                 {
@@ -946,8 +945,8 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
 					    if (trans.GetComponent("FaceUp"))
 					
 				        {
-                        MonoBehaviour temp = trans.GetComponent("FaceUp") as MonoBehaviour; 
-                        temp.enabled=false;
+                        MonoBehaviour faceUp = trans.GetComponent("FaceUp") as MonoBehaviour; 
+                        faceUp.enabled=false;
 				        }					
                     }
                 }
@@ -955,14 +954,14 @@ public class UseAllBlocksLevelOver : MonoBehaviour {
 
             // Colliders are restored one at a time, 0.2 s apart, so the aliens fall back in
             // staggered.
-            foreach (AlienPowerController acp in collectables)
+            foreach (AlienPowerController alien in collectables)
             {
-                BlockBody bb = acp.GetComponentInParent<BlockBody>();
-                foreach (Collider2D rb in bb.GetComponentsInChildren<Collider2D>())
+                BlockBody bb = alien.GetComponentInParent<BlockBody>();
+                foreach (Collider2D col in bb.GetComponentsInChildren<Collider2D>())
                 {
-                    acp.isSaved = false;
-                    rb.enabled = true;
-                    rb.attachedRigidbody.isKinematic = false;
+                    alien.isSaved = false;
+                    col.enabled = true;
+                    col.attachedRigidbody.isKinematic = false;
                     yield return new WaitForSeconds(0.2f);
                 }
             }
