@@ -201,7 +201,7 @@ public class BlockPointsTextPool : SingletonBehaviour<BlockPointsTextPool> {
         GameObject iconObject;
 
         if (m_destructionPool.Count == 0) {
-            iconObject = Instantiate(template) as GameObject;  
+            iconObject = Instantiate(template);  
         } else {
             int lastIndex = m_destructionPool.Count - 1;
             iconObject = m_destructionPool[lastIndex];
@@ -242,7 +242,7 @@ public class BlockPointsTextPool : SingletonBehaviour<BlockPointsTextPool> {
 
         if (amount == 0) {
             // Instantiated without a parent, so callers must set position and rotation.
-            iconObject = Instantiate(template) as GameObject;  
+            iconObject = Instantiate(template);  
         } else {
             int lastIndex = amount - 1;
             iconObject = m_iconPools[pool][lastIndex];
@@ -265,7 +265,7 @@ public class BlockPointsTextPool : SingletonBehaviour<BlockPointsTextPool> {
 
         int amount = m_textPool.Count;
         if (amount == 0) {
-            textObject = Instantiate(m_textToClone) as GameObject;  
+            textObject = Instantiate(m_textToClone);  
         } else {
             int lastIndex = amount - 1; 
             textObject = m_textPool[lastIndex];

@@ -67,7 +67,7 @@ public class CANadaArm : MonoBehaviour
 		m_segments = new Transform[m_numSegments+1];
 		Transform parentLink = transform;
 		{
-			m_segments[0] = Instantiate(m_segmentPrefab) as Transform;
+			m_segments[0] = Instantiate(m_segmentPrefab);
 			m_segments[0].parent = transform;
 			m_segments[0].localRotation = Quaternion.Euler(0, 0, 180);
 			m_segments[0].localPosition = new Vector3(m_length, 0, 0);
@@ -82,7 +82,7 @@ public class CANadaArm : MonoBehaviour
 			{
 				prefab = m_endSegmentPrefab;
 			}
-			Transform instance = Instantiate(prefab) as Transform;
+			Transform instance = Instantiate(prefab);
 
             SpriteRenderer SR = instance.GetComponentInChildren<SpriteRenderer>();
             // Links nearer the root draw on top. With 4 segments the chain adds 3, 2, 1, 0, and

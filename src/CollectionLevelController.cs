@@ -98,7 +98,7 @@ public class CollectionLevelController : MonoBehaviour {
 			        
             yield return new WaitForSeconds(1.5f);
 
-            GameObject go = (GameObject)Instantiate(StarEarnedPrefab);
+            GameObject go = Instantiate(StarEarnedPrefab);
             // Parented at the controller's origin with unit scale.
             go.transform.parent = transform;
             go.transform.localPosition = Vector3.zero;
@@ -116,7 +116,7 @@ public class CollectionLevelController : MonoBehaviour {
 
             yield return new WaitForSeconds(1.5f);
 
-            GameObject go = (GameObject)Instantiate(StarLostPrefab);
+            GameObject go = Instantiate(StarLostPrefab);
             go.transform.parent = transform;
             go.transform.localPosition = Vector3.zero;
             go.transform.localScale = new Vector3(1,1,1);
