@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The level's abilities: one object per ability with its control mode (Wreck, Teleport, Chain, Slice,
-/// Modify), the AbilitySelectDialog with a button for each in a row along the bottom, the HUD whose
-/// animator the AnimationDispatcher drives (with its cancel control), and a rock on the Default layer for the slice to cut.
+/// Modify), the HUD whose animator the AnimationDispatcher drives, with the AbilitySelectDialog (a button for each
+/// in a row along the bottom, out of play while a block is held) and its cancel control, and a rock on the Default layer for the slice to cut.
 /// </summary>
 public static partial class Scenes
 {
@@ -62,7 +62,9 @@ public static partial class Scenes
         Set(modes[4], "m_effectPrefab", effect);
         Set(modes[4], "m_targetType", "Metal");
 
-        GameObject dialog = Make("AbilitySelectDialog", root);
+        // The ability row is part of the HUD, so the HUD's animator takes it out of play while a block is held.
+        GameObject hud = Make("HUD", root);
+        GameObject dialog = Make("AbilitySelectDialog", hud.transform);
         GameObject[] buttons = new GameObject[AbilityNames.Length];
         for (int i = 0; i < buttons.Length; i++)
         {
@@ -80,7 +82,6 @@ public static partial class Scenes
         Set(rowShower, "m_toActivate", new[] { dialog });
         Set(rowShower, "m_toDeactivate", new GameObject[0]);
 
-        GameObject hud = Make("HUD", root);
         RuntimeAnimatorController controller = new RuntimeAnimatorController { name = "HUD" };
         controller.AddState("Placing", 1f, true);
         controller.AddState("UsingAbility", 1f, true);
@@ -91,6 +92,12 @@ public static partial class Scenes
         controller.AddTransition("Placing", "AbilityActivated", "UsingAbility");
         controller.AddTransition("UsingAbility", "AbilityUsed", "Placing");
         controller.AddTransition("UsingAbility", "AbilityCancelled", "Placing");
+        // A block dropped or taken back to the conveyor is deselected.
+        controller.AddState("BlockHeld", 1f, true);
+        controller.AddTransition("Placing", "BlockSelected", "BlockHeld");
+        controller.AddTransition("BlockHeld", "BlockDeselected", "Placing");
+        controller.AddActive("Placing", "AbilitySelectDialog", true);
+        controller.AddActive("BlockHeld", "AbilitySelectDialog", false);
         controller.AddState("Leave", 1f);
         controller.defaultState = "Placing";
         hud.AddComponent<Animator>().runtimeAnimatorController = controller;

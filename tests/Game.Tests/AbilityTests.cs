@@ -122,6 +122,32 @@ public class AbilityTests : World
     }
 
     [Fact]
+    public void WhileABottleIsHeldTheRowTakesNoTapUntilItIsDroppedOrTakenBack()
+    {
+        BlockBody placed = StartLevel(0f)[0];
+        Assert.True(Driver.RunUntil(() => m_conveyor.conveyorSlots[0].readyToGrab, 10f));
+        BlockBody held = m_conveyor.conveyorSlots[0].block;
+        Host.Drag(Scenes.SlotPositions[0], new Vector2(3f, 7f), 0.5f);
+        Assert.Contains("no active object", Host.Click("TeleportButton"));
+        Host.Tap(Scenes.AbilityButtonPosition(1));
+        Assert.IsType<PlacementMode>(ControlMode.current);
+        Assert.True(Driver.RunUntil(() => held.hasCollided && HudIn("Placing"), 5f));
+
+        // Teleport's lifted block is held too; the row is back once it is placed.
+        Host.Click("TeleportButton");
+        Host.Drag(placed.transform.position, new Vector2(-3f, 7f), 0.5f);
+        Assert.Null(GameObject.Find("AbilitySelectDialog"));
+        Host.Tap(new Vector2(-3f, 7f));
+        Assert.True(Driver.RunUntil(() => placed.hasCollided && GameObject.Find("TeleportButton") != null, 5f));
+
+        Assert.True(Driver.RunUntil(() => m_conveyor.conveyorSlots[0].readyToGrab, 10f));
+        Host.Drag(Scenes.SlotPositions[0], new Vector2(0f, 7f), 0.5f);
+        Host.Drag(new Vector2(0f, 7f), Scenes.SlotPositions[0], 0.5f);
+        Driver.Step();
+        Assert.NotNull(GameObject.Find("TeleportButton"));
+    }
+
+    [Fact]
     public void ChainLinksTwoBlocks()
     {
         BlockBody[] blocks = StartLevel(0f, -3f);
